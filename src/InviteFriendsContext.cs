@@ -1,0 +1,14 @@
+/*
+ * Menu-loader context that registers the invite-friends component through AddWithDependency.
+ */
+using GameContextSystem;
+using GameFlowSystem;
+using UnityEngine;
+
+public class InviteFriendsContext : MenuLoaderContext
+{
+    public InviteFriendsContext(Domain domain) : base(domain)
+    {
+        AddWithDependency(new InviteFriendsComponent());
+    }
+}

@@ -1,0 +1,14 @@
+/*
+ * Menu-loader context that registers the leaderboard component through AddWithDependency.
+ */
+using GameContextSystem;
+using GameFlowSystem;
+using UnityEngine;
+
+public class LeaderboardContext : MenuLoaderContext
+{
+    public LeaderboardContext(Domain domain) : base(domain)
+    {
+        AddWithDependency(new LeaderboardComponent());
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class PurchasedItem : MonoBehaviour
+{
+	public abstract void ApplyItemEffect( bool saveRightAway = true );
+}

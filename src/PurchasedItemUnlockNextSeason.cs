@@ -1,0 +1,7 @@
+public class PurchasedItemUnlockNextSeason : PurchasedItem
+{
+    public override void ApplyItemEffect(bool saveRightAway = true)
+    {
+        GameProgressManager.Instance.UnlockNextSeason();
+    }
+}
