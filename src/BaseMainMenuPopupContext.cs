@@ -7,7 +7,7 @@
 using UnityEngine;
 using System;
 
-using GameContextSystem;
+using static GameContextSystem;
 using GameFlowSystem;
 
 public class BaseMainMenuPopupContext : Context 

@@ -298,7 +298,7 @@ public class CatalogManager : MonoBehaviour
        		StoreItem item = GetRealMoneyItem(receipt.ItemId);
             if(item != null)
             {
-                if (item.Type == StoreItem.ItemType.IAPBundle || item.Type == StoreItem.ItemType.SoftCurrency)
+                if (item.Type == StoreItem.ItemType.HardCurrency || item.Type == StoreItem.ItemType.SoftCurrency)
                 {
                     AdjustIAPBundle(item);
                 }

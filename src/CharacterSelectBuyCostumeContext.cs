@@ -5,7 +5,7 @@
  */
 using System;
 using UnityEngine;
-using GameContextSystem;
+using static GameContextSystem;
 using GameFlowSystem;
 
 public class CharacterSelectBuyCostumeContext : BaseMainMenuPopupContext

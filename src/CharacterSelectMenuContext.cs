@@ -2,7 +2,7 @@
  * Menu-loader context that registers the character select menu component through
  * AddWithDependency.
  */
-using GameContextSystem;
+using static GameContextSystem;
 using GameFlowSystem;
 using UnityEngine;
 

@@ -3,7 +3,7 @@
  */
 using UnityEngine;
 
-using GameContextSystem;
+using static GameContextSystem;
 using GameFlowSystem;
 
 public class CharacterUpgradeContext : Context

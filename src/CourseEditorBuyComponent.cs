@@ -4,7 +4,7 @@
  */
 using System;
 
-public class CourseEditorBuyComponent : BaseCourseEditorPopupComponent<CourseEditorBuyPopup>
+public class CourseEditorBuyComponent : BaseMenuComponent<CourseEditorBuyPopup>
 {
 	public CourseEditorBuyComponent()
 	{
@@ -12,8 +12,8 @@ public class CourseEditorBuyComponent : BaseCourseEditorPopupComponent<CourseEdi
 
 	protected override void BindButtons()
 	{
-		_popup.YesPressed += OnYesPressed;
-		_popup.NoPressed += OnNoPressed;
+		_menu.YesPressed += OnYesPressed;
+		_menu.NoPressed += OnNoPressed;
 	}
 
 	/// <summary>
@@ -22,8 +22,8 @@ public class CourseEditorBuyComponent : BaseCourseEditorPopupComponent<CourseEdi
 	/// </summary>
 	protected override void UnbindButtons()
 	{
-		_popup.YesPressed -= OnYesPressed;
-		_popup.NoPressed -= OnNoPressed;
+		_menu.YesPressed -= OnYesPressed;
+		_menu.NoPressed -= OnNoPressed;
 	}
 
 	protected override UnityEngine.GameObject GetWrapperObject()

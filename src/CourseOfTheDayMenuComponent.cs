@@ -7,7 +7,7 @@
  * unfocus and store open or close turn the button colliders and the rankings on or off together.
  * Play either starts the run or goes through the retry purchase.
  */
-using Demonware;
+using static Demonware;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -74,7 +74,7 @@ public class CourseOfTheDayMenuComponent : BaseMenuComponent<CourseOfTheDayMenu>
                     _menu.Rankings.ShowRanking(RankingUI.RankingPageView.FacebookFriendsScrollView, 0);
                 }
 
-                return GameFlowSystem.Domain.DoneTaskHandle;
+                return Domain.DoneTaskHandle;
 
             default:
                 throw new InvalidOperationException("Invalid action task uid");
@@ -192,7 +192,7 @@ public class CourseOfTheDayMenuComponent : BaseMenuComponent<CourseOfTheDayMenu>
 
         SetSentiveWidgetActive(true);
 
-        return GameFlowSystem.Domain.DoneTaskHandle;
+        return Domain.DoneTaskHandle;
     }
 
     protected override GameFlowSystem.TaskHandle Unfocus(uint aActionTaskUid)
@@ -201,7 +201,7 @@ public class CourseOfTheDayMenuComponent : BaseMenuComponent<CourseOfTheDayMenu>
 
         SetSentiveWidgetActive(false);
 
-        return GameFlowSystem.Domain.DoneTaskHandle;
+        return Domain.DoneTaskHandle;
     }
 
     private void StoreResquested()

@@ -8,7 +8,7 @@
  * leaving listener or on regaining focus. A saved next-eligible date in PlayerPrefs limits how
  * often the popup appears.
  */
-using Demonware;
+using static Demonware;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,7 +60,7 @@ public class CourseOfTheDayResultComponent : BaseMenuComponent<CourseOfTheDayRes
                     _menu.Rankings.ShowRanking(RankingUI.RankingPageView.FacebookFriendsScrollView, 0);
 
                 FillStars();
-                return GameFlowSystem.Domain.DoneTaskHandle;
+                return Domain.DoneTaskHandle;
             default:
                 throw new InvalidOperationException("Invalid action task uid.");
         }
@@ -137,7 +137,7 @@ public class CourseOfTheDayResultComponent : BaseMenuComponent<CourseOfTheDayRes
             ProceedWithFacebookFriends();
         }
 
-        return GameFlowSystem.Domain.DoneTaskHandle;
+        return Domain.DoneTaskHandle;
     }
 
     protected override GameFlowSystem.TaskHandle Unfocus(uint aActionTaskUid)
@@ -146,7 +146,7 @@ public class CourseOfTheDayResultComponent : BaseMenuComponent<CourseOfTheDayRes
 
         SetSentiveWidgetActive(false);
 
-        return GameFlowSystem.Domain.DoneTaskHandle;
+        return Domain.DoneTaskHandle;
     }
 
     private void StoreResquested()

@@ -50,7 +50,7 @@ public class FlyByMenu : MonoBehaviour
             // checkbox. A goal at progression 1 or more shows the checkbox instead.
             if (nextObjectiveGoals[0].GetProgression() < 1f)
             {
-                if (nextObjectiveGoals[0].GetGoalType() != GoalBase.GoalTypes.Seasonal)
+                if (nextObjectiveGoals[0].GetGoalType() != GoalBase.GoalType.Seasonal)
                 {
                     FirstObjectiveProgressionLabel.gameObject.SetActive(true);
                 }
@@ -88,7 +88,7 @@ public class FlyByMenu : MonoBehaviour
             // The second objective follows the same rules as the first.
             if (nextObjectiveGoals[1].GetProgression() < 1f)
             {
-                if (nextObjectiveGoals[1].GetGoalType() != GoalBase.GoalTypes.Seasonal)
+                if (nextObjectiveGoals[1].GetGoalType() != GoalBase.GoalType.Seasonal)
                 {
                     SecondObjectiveProgressionLabel.gameObject.SetActive(true);
                 }

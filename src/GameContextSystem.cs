@@ -49,6 +49,6 @@ public class GameContextSystem : ContextSystem
         Add((uint)ContextGroupUid.Popup, popup);
         Add((uint)ContextGroupUid.CourseOfDay, courseOfDay);
         Add((uint)ContextGroupUid.SeasonEnd, seasonEnd);
-        SetEntryPoint((uint)ContextGroupUid.Main, (uint)MainContextGroup.ContextUid.Boot);
+        SetEntryPoint((uint)ContextGroupUid.Main, (uint)MainContextGroup.ContextUid.SplashScreen);
     }
 }

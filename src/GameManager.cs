@@ -298,6 +298,7 @@ public class GameManager : MonoBehaviour
         CourseOfTheDay = 3,
         CourseOfYesterday = 4,
     }
+    public enum ConsumableType { None = 0, EnergyDrink = 1, Rewind, Teleport, TakeTwo }
 
     public enum ScreenName
     {

@@ -1,7 +1,7 @@
 /*
  * Menu-loader context that registers the invite-friends component through AddWithDependency.
  */
-using GameContextSystem;
+using static GameContextSystem;
 using GameFlowSystem;
 using UnityEngine;
 

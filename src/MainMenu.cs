@@ -12,7 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Demonware;
+using static Demonware;
 
 public class MainMenu : MonoBehaviour, DemonwareManager.IFacebookReadyHandler
 {

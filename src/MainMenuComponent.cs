@@ -6,7 +6,7 @@
  * raises the ResultsAreIn popup once the daily reward panel is hidden. CheckIfResultsAreIn also
  * lights the exclamation mark and reads _now, so it sees the time captured by the latest Run.
  */
-using GameContextSystem;
+using static GameContextSystem;
 using GameFlowSystem;
 using System;
 using UnityEngine;

@@ -86,7 +86,7 @@ public class MainMenuPopUpComponent : BaseMenuComponent<MainMenuPopUp>
 
         // The delegate must assign all five outputs; a null or empty string hides the matching
         // element.
-        _fetchPopupInfoDelegate(out title, out description, out yesButtonLabel, out noButtonLabel, out alternateButtonLabel);
+        _fetchPopupInfoDelegate(ref title, ref description, ref yesButtonLabel, ref noButtonLabel, ref alternateButtonLabel);
 
         NGUITools.SetActive(_menu.TitleLabel.gameObject, !string.IsNullOrEmpty(title));
         _menu.TitleLabel.text = title;

@@ -494,7 +494,7 @@ public class PauseMenuComponent : ContextComponent
 					}
 					else
 					{
-						if (goalsToComplete[0].GetGoalType() != GoalBase.Type.BooleanList)
+						if (goalsToComplete[0].GetGoalType() != GoalBase.GoalType.BooleanList)
 						{
 							_pauseMenu.LblProgress1.enabled = true;
 						}
@@ -542,7 +542,7 @@ public class PauseMenuComponent : ContextComponent
 					}
 					else
 					{
-						if (goalsToComplete[1].GetGoalType() != GoalBase.Type.BooleanList)
+						if (goalsToComplete[1].GetGoalType() != GoalBase.GoalType.BooleanList)
 						{
 							_pauseMenu.LblProgress2.enabled = true;
 						}

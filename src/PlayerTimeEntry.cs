@@ -6,7 +6,7 @@
  * labels. Every label, texture and frame is optional and is skipped when unassigned.
  */
 using UnityEngine;
-using Demonware;
+using static Demonware;
 
 public class PlayerTimeEntry : MonoBehaviour
 {

@@ -11,7 +11,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Demonware;
+using static Demonware;
 using UnityEngine;
 
 public class RankingUI : MonoBehaviour, DemonwareManager.IFacebookReadyHandler

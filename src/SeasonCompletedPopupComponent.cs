@@ -6,7 +6,7 @@
  * written on every press except the first of two doubled picks, and again on OK.
  */
 using System.Collections.Generic;
-using GameContextSystem;
+using static GameContextSystem;
 using GameFlowSystem;
 using System;
 using UnityEngine;

@@ -288,7 +288,7 @@ public class SecondaryGoalManager
             {
                 // Progress counts only in single player and course of the day, and never on a
                 // tutorial course.
-                if (GameManager.Instance.CurrentMode == GameManager.GameMode.SinglePlayer || GameManager.Instance.CurrentMode == GameManager.GameMode.CourseOfTheDay)
+                if (GameManager.Instance.CurrentMode == GameManager.GameMode.Gameplay || GameManager.Instance.CurrentMode == GameManager.GameMode.CourseOfTheDay)
                 {
                     CourseData courseData = CourseDataHelper.GetCourseDataByCurrentMode();
 

@@ -491,7 +491,7 @@ public class SkillSetManager
 		/// <summary>
 		/// Level every skill is reset to before the scheme is replayed.
 		/// </summary>
-		private const long DEFAULT_SKILL_LEVEL = 0;
+		private const int DEFAULT_SKILL_LEVEL = 0;
 		private int _avatarLevel;
 		private SkillScheme.AvatarSkillScheme _skillScheme;
 		private int _energy;

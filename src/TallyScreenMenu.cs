@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Demonware;
+using static Demonware;
 
 public class TallyScreenMenu : MonoBehaviour
 {
@@ -1288,7 +1288,7 @@ public class TallyScreenMenu : MonoBehaviour
         int leaderboardId = -1;
         float score = _gameManager.UIManager.Timer.GetElapsedTime();
 
-        if (_gameManager.CurrentMode == GameManager.GameMode.Fable)
+        if (_gameManager.CurrentMode == GameManager.GameMode.Gameplay)
         {
             GamePlatformServicesManager.Instance.ReportScore("STARS_TOTAL", GameProgressManager.Instance.GetTotalStarsCount());
             GamePlatformServicesManager.Instance.SendScores();

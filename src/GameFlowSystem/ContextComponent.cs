@@ -196,6 +196,9 @@ namespace GameFlowSystem
                 mActionCountArray[(uint)ContextAction.eFocus] = aFocus;
             }
 
+            /// <summary>Counts only enter tasks (aQueue) and leave tasks (aStack).</summary>
+            public ActionTaskCount(uint aQueue = 0, uint aStack = 0) : this(0, 0, aQueue, aStack, 0, 0) {}
+
             public uint GetActionTaskCount(ContextAction aAction)
             {
                 return mActionCountArray[(uint)aAction];

@@ -1,28 +1,28 @@
 /*
- * Shows and hides a course editor popup for a context. On enter it activates the wrapper object
+ * Shows and hides a menu or popup for a context. On enter it activates the wrapper object
  * from GetWrapperObject and binds the subclass's button handlers; on leave it deactivates that
  * object and unbinds them.
  */
 using UnityEngine;
 
 /// <summary>
-/// Base component for the Course Editor popups.
+/// Base component for the menus and the Course Editor popups.
 /// </summary>
-public abstract class BaseCourseEditorPopupComponent<T> : GameFlowSystem.ContextComponent where T : MonoBehaviour
+public abstract class BaseMenuComponent<T> : GameFlowSystem.ContextComponent where T : MonoBehaviour
 {
 	protected GameObject _wrapperObject;
-	protected T _popup;
+	protected T _menu;
 
 	protected abstract void BindButtons();
 	protected abstract void UnbindButtons();
 	protected abstract GameObject GetWrapperObject();
 	
-	protected BaseCourseEditorPopupComponent(ActionTaskCount actionTaskCount, GameFlowSystem.ContextRunScope contextRunScope)
+	protected BaseMenuComponent(ActionTaskCount actionTaskCount, GameFlowSystem.ContextRunScope contextRunScope)
 	: base(actionTaskCount, contextRunScope)
 	{
 	}
 	
-	protected BaseCourseEditorPopupComponent()
+	protected BaseMenuComponent()
 	: this(
 		new GameFlowSystem.ContextComponent.ActionTaskCount(0, 0, 1, 1, 0, 0),
 		GameFlowSystem.ContextRunScope.eRunWhenActive)
@@ -34,7 +34,7 @@ public abstract class BaseCourseEditorPopupComponent<T> : GameFlowSystem.Context
 		// afterwards. GetWrapperObject must return an object, since its component is read at once.
 		if (_wrapperObject == null) {
 			_wrapperObject = GetWrapperObject();
-			_popup = _wrapperObject.GetComponent<T>();
+			_menu = _wrapperObject.GetComponent<T>();
 		}
 		
 		NGUITools.SetActive(_wrapperObject, true);

@@ -1,0 +1,81 @@
+/*
+ * Not part of the game: the scene builders for the start of the game, standing in for the first
+ * scene (the expansion-file check) and the Bootstrap scene (the persistent managers, the context
+ * system, the game camera and the splash). The managers are children of Bootstrap in the order
+ * their Awake must run: GameManager first, CatalogManager before AssetsManager and InAppPurchases.
+ */
+using UnityEngine;
+
+public static class BootScenes
+{
+	/// <summary>The first scene: the loader that checks the expansion file, then loads Bootstrap.</summary>
+	public static void BuildFirstScene()
+	{
+		new GameObject("FirstSceneLoader").AddComponent<FirstSceneLoader>();
+	}
+
+	/// <summary>
+	/// Bootstrap: the persistent Bootstrap root with the managers, the context system object, the
+	/// game camera with its camera behaviours, and the UI root with the splash screen.
+	/// </summary>
+	public static void BuildBootstrap()
+	{
+		// GameManager's references are set by the game at run time; their null-ness is read.
+		Host.NoFill.Add("GameManager");
+
+		GameObject bootstrap = new GameObject("Bootstrap");
+		bootstrap.AddComponent<Bootstrap>();
+		GameObject gameManagerObject = Child("GameManager", bootstrap);
+		GameManager gameManager = gameManagerObject.AddComponent<GameManager>();
+		gameManagerObject.AddComponent<TimedCallbackService>();
+		gameManager.CheckpointConfetti = Prefab("CheckpointConfetti");
+		gameManager.CheckpointConfettiForest = Prefab("CheckpointConfettiForest");
+		Child("CatalogManager", bootstrap).AddComponent<CatalogManager>();
+		Child("AssetsManager", bootstrap).AddComponent<AssetsManagerGameObject>();
+		Child("InAppPurchases", bootstrap).AddComponent<InAppPurchasesManager>();
+		Child("Demonware", bootstrap).AddComponent<DemonwareManager>();
+		Child("TimeScale", bootstrap).AddComponent<TimeScaleManager>();
+		Child("Obstacles", bootstrap).AddComponent<ObstaclesUpdateManager>();
+		Child("ChartBoost", bootstrap).AddComponent<ChartBoostManager>();
+		Child("UserPreferences", bootstrap).AddComponent<UserPreferencesManager>();
+
+		new GameObject("ContextSystemObject").AddComponent<ContextSystemObject>();
+
+		GameObject gameCamera = new GameObject("GameCamera");
+		gameCamera.AddComponent<Camera>();
+		gameCamera.AddComponent<SmoothSideFollow>();
+		gameCamera.AddComponent<CourseCreatorCamera>();
+		gameCamera.AddComponent<TallyScreenCamera>();
+		gameCamera.AddComponent<FlyByCamera>();
+		gameCamera.AddComponent<ChunksCamera>();
+		gameCamera.AddComponent<WipeoutCamera>();
+		CameraManager cameraManager = gameCamera.AddComponent<CameraManager>();
+		cameraManager.HammerTween = Child("Hammer", gameCamera).AddComponent<TweenRotation>();
+
+		GameObject uiRoot = new GameObject("UI Root");
+		GameObject uiCamera = Child("Camera", uiRoot);
+		uiCamera.AddComponent<Camera>();
+		uiCamera.AddComponent<UICamera>();
+		GameObject splashObject = Child("Splash", uiCamera);
+		SplashScreen splash = splashObject.AddComponent<SplashScreen>();
+		splash.DeviceNotSupported = Child("DeviceNotSupported", splashObject);
+		splash.DeviceNotSupported.SetActive(false);
+		Child("Version", uiCamera).AddComponent<UILabel>().gameObject.AddComponent<Version>();
+	}
+
+	private static GameObject Child(string name, GameObject parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A blank prefab (an asset, in no scene) carrying a particle system.</summary>
+	private static GameObject Prefab(string name)
+	{
+		GameObject prefab = (GameObject)Resources.Load(name, typeof(GameObject));
+		if (prefab.GetComponent<ParticleSystem>() == null)
+			prefab.AddComponent<ParticleSystem>();
+		return prefab;
+	}
+}

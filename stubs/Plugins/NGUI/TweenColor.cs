@@ -1,0 +1,16 @@
+/*
+ * Stands in for NGUI's TweenColor: tweens the colour of the widget on its object.
+ */
+using UnityEngine;
+
+public class TweenColor : UITweener
+{
+	public Color from = Color.white;
+	public Color to = Color.white;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null) w.color = Color.Lerp(from, to, factor);
+	}
+}
