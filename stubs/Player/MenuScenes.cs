@@ -28,7 +28,10 @@ public static class MenuScenes
 
 		GameObject root = Obj("MenuManager", null);
 		MenuManager mm = root.AddComponent<MenuManager>();
-		mm.MainMenu = Menu<MainMenu>(root, "MainMenu").gameObject;
+		GameObject mainMenu = Menu<MainMenu>(root, "MainMenu").gameObject;
+		foreach (string button in new[] { "Play", "Compete", "CourseCreator", "Options", "Information", "Store", "CourseOfTheDay", "Facebook" })
+			Button<UISprite>(mainMenu, "Btn" + button, "On" + button + "Pressed");
+		mm.MainMenu = mainMenu;
 		mm.MainMenuPopUp = Popup(root, "MainMenuPopUp");
 		mm.TutorialPopup = Popup(root, "TutorialPopup");
 

@@ -1,0 +1,37 @@
+/*
+ * The start of the game (J01, J05) as the player runs it: first scene, Bootstrap, splash, main menu, and the
+ * quit popup that the back key opens on the main menu.
+ */
+using Xunit;
+
+namespace Game.Tests
+{
+	public class BootTests
+	{
+		[Fact]
+		public void StartsFromTheFirstSceneThroughTheSplashToTheMainMenu()
+		{
+			var player = new PlayerRunner().Run("frames 5", "screen", "frames 25", "screen", "frames 150", "screen");
+			string[] screens = player.Output.Split("contexts:");
+			Assert.StartsWith("FirstSceneLoader\n", screens[0]);
+			Assert.Contains("Splash", screens[0]);
+			Assert.StartsWith(" Main=SplashScreen", screens[1]);
+			Assert.Contains("MenuManager\n  MainMenu\n    BtnPlay", screens[1]);
+			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=-", screens[2]);
+			Assert.DoesNotContain("[Exception]", player.Log);
+			Assert.DoesNotContain("[Error]", player.Log);
+		}
+
+		[Fact]
+		public void BackOnTheMainMenuAsksToQuitAndYesQuits()
+		{
+			var player = new PlayerRunner().Run("frames 150", "back", "click MenuManager/MainMenuPopUp/BtnNo", "frames 5", "screen",
+				"back", "screen", "click MenuManager/MainMenuPopUp/BtnYes", "frames 5", "screen");
+			string[] screens = player.Output.Split("contexts:");
+			Assert.Equal(3, screens.Length);
+			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=- ", screens[1]);
+			Assert.Contains("DescriptionLabel \"UI_QuitPopup_Description\"", screens[1]);
+			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=QuitGame", screens[2]);
+		}
+	}
+}
