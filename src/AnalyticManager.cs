@@ -40,7 +40,7 @@ public class AnalyticManager
         _globalData = _readWrite.LoadFromFile();
         _globalData.SessionNumber++;
         _readWrite.WriteToFile(_globalData);
-        Send("SessionStart", "session", _globalData.SessionNumber, "purchased_before", _globalData.PurchasedBefore);
+        Send("SessionStart", "purchased_before", _globalData.PurchasedBefore);
     }
 
     private static AnalyticManager _instance;
@@ -67,10 +67,10 @@ public class AnalyticManager
         Send("AchievementUnlocked", "achievement", achievement != null ? achievement.LocalId : null);
     }
 
-    /// <summary>A tutorial step or group started (done false) or finished (done true).</summary>
-    public void SendTutorialEvent(string tutorial, bool done)
+    /// <summary>A tutorial step or group started (started true) or finished (started false).</summary>
+    public void SendTutorialEvent(string tutorial, bool started)
     {
-        Send("Tutorial", "tutorial", tutorial, "done", done);
+        Send("Tutorial", "tutorial", tutorial, "started", started);
     }
 
     public void SendFrameRateAvgEvent(float averageFrameRate)

@@ -3,8 +3,10 @@
  * selected character's details (a purchase or upgrade may have changed them), and binding starts
  * the character select tutorial. Continue keeps the shown character and costume as the player's
  * choice and goes on to the episode map; back drops the choice by restoring the saved one and
- * returns to the previous main screen. Level up opens the upgrade menu, and buy character asks to
- * confirm the purchase (or goes straight to the not-enough-money path, as costumes do).
+ * returns to the previous main screen. Level up opens the upgrade menu, and buy character buys the
+ * shown character at once (or opens the not-enough-money popup), as the character select tutorial
+ * expects: it tops the hard currency up to the price, highlights buy, and then shows its own popup
+ * and highlights Continue, with no confirmation step between.
  */
 using GameFlowSystem;
 using System;
@@ -103,9 +105,7 @@ public class CharacterSelectMenuComponent : BaseMenuComponent<CharacterSelectMen
         if (item == null)
             return;
 
-        if (item.HardCurrencyPrice <= InventoryManager.Instance.GetTotalHardCurrency())
-            CatalogManager.Instance.ShowConfirmPurchase(item, StoreItem.CurrencyType.HardCurrency);
-        else
-            CatalogManager.Instance.PurchaseItem(item, StoreItem.CurrencyType.HardCurrency, "buy_character", true);
+        CatalogManager.Instance.PurchaseItem(item, StoreItem.CurrencyType.HardCurrency, "buy_character", true);
+        _menu.SetupUI();
     }
 }

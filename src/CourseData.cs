@@ -39,14 +39,17 @@ public class CourseData
 	}
 
 	/// <summary>
-	/// The course's leaderboard: the current course-of-the-day board for 0-0-0, else
-	/// season * 10000 + episode * 100 + course (course 1-2-3 → 10203).
+	/// The course's leaderboard: for 0-0-0 the current course-of-the-day board (the previous one
+	/// while yesterday's results are shown), else season * 10000 + episode * 100 + course
+	/// (course 1-2-3 → 10203).
 	/// </summary>
 	public int GetLeaderboardId()
 	{
 		if (IsCourseOfTheDay())
 		{
-			return CourseOfTheDayManager.Instance.GetCurrentLeaderboardId();
+			return GameManager.Instance.CurrentMode == GameManager.GameMode.CourseOfYesterday
+				? CourseOfTheDayManager.Instance.GetPreviousLeaderboardId()
+				: CourseOfTheDayManager.Instance.GetCurrentLeaderboardId();
 		}
 		return Season * 10000 + Episode * 100 + CourseNumber;
 	}

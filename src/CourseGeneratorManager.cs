@@ -1,5 +1,6 @@
 /*
- * Holds the course being played and lays it out from ChunksManager's chunks. A campaign course
+ * Holds the course being played, lays it out from ChunksManager's chunks and builds it in the
+ * gameplay scene (BuildCourse: each chunk's prefab at its place). A campaign course
  * uses the chunk ids of its layout code (CoursesManager's course asset); a campaign course
  * without a code and the course of the day are generated from a seed (the course numbers, or the
  * course-of-the-day seed): a start zone, RoundDifficulty.CourseLength random obstacle chunks (5
@@ -86,6 +87,23 @@ public class CourseGeneratorManager
             season++;
         }
         CurrentCourseData = CoursesManager.Instance.GetCourse(season, episode, courseNumber);
+    }
+
+    /// <summary>
+    /// Puts the current course's chunk prefabs into the loaded gameplay scene, each at its place
+    /// along +x; the scene's unload takes them away again.
+    /// </summary>
+    public void BuildCourse()
+    {
+        List<ChunkData> layout = GetLayout();
+        for (int i = 0; i < layout.Count; i++)
+        {
+            GameObject prefab = ChunksManager.Instance.LoadChunk(layout[i]);
+            if (prefab != null)
+            {
+                ChunksManager.Instance.InstantiateChunkAtPosition(prefab, new Vector3(i * CHUNK_LENGTH, 0f, 0f));
+            }
+        }
     }
 
     #region Course queries

@@ -1,7 +1,7 @@
 /*
  * The course of the day: its schedule, leaderboards, character and rewards. A weekday challenge
- * runs from midnight to midnight; the weekend challenge runs from Saturday midnight to Monday
- * midnight, so an end on a Monday marks a weekend challenge. Each challenge has its own leaderboard
+ * runs from noon to noon (results are in at noon); the weekend challenge runs from Saturday noon
+ * to Monday noon, so an end on a Monday marks a weekend challenge. Each challenge has its own leaderboard
  * numbered from its end date, and the character and costume everybody plays with come from the
  * day's seed. Rewards: the star rewards of the last round of the player's current season, that
  * season's beating-a-friend reward, a grand prize that grows with the number of friends taking
@@ -45,22 +45,24 @@ public class CourseOfTheDayManager
 
     #region Schedule
 
-    /// <summary>When the current challenge ends: next midnight, or Monday midnight over a weekend.</summary>
+    /// <summary>When the current challenge ends: the next noon, or Monday noon over a weekend.</summary>
     public DateTime GetCourseOfTheDayEndDate()
     {
-        DateTime start = GetStartDate(DateTime.Now);
-        return start.AddDays(start.DayOfWeek == DayOfWeek.Saturday ? 2 : 1);
+        DateTime now = DateTime.Now;
+        DateTime end = now.Date.AddHours(12);
+        return SkipSunday(now >= end ? end.AddDays(1) : end, 1);
     }
 
     /// <summary>When the challenge before the current one ended (the current one's start).</summary>
     public DateTime GetPreviousCourseOfTheDayEndDate()
     {
-        return GetStartDate(DateTime.Now);
+        return SkipSunday(GetCourseOfTheDayEndDate().AddDays(-1), -1);
     }
 
-    private static DateTime GetStartDate(DateTime now)
+    /// <summary>No challenge ends on a Sunday: such a date moves a day on (or back).</summary>
+    private static DateTime SkipSunday(DateTime date, int days)
     {
-        return now.DayOfWeek == DayOfWeek.Sunday ? now.Date.AddDays(-1) : now.Date;
+        return date.DayOfWeek == DayOfWeek.Sunday ? date.AddDays(days) : date;
     }
 
     #endregion

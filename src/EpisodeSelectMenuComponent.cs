@@ -1,7 +1,8 @@
 /*
  * Drives the episode map. Enter makes the current course (the next one to play when none is
  * chosen) the selection, shows the season pages around it, the selected character, its level and
- * energy, and the total stars, then starts the episode-map tutorials. A course press selects that
+ * energy, and the total stars, then starts the episode-map tutorials; back from a season's last
+ * course, finished for the first time, it opens the season-end chests. A course press selects that
  * course; Continue plays it when the character has the energy for it (tutorial courses are free)
  * and opens the not-enough-energy popup otherwise. The other buttons lead to character select, the
  * stores' currency tabs, the stargate unlock popup and the starter pack popup; back returns to the
@@ -34,6 +35,11 @@ public class EpisodeSelectMenuComponent : BaseMenuComponent<EpisodeSelectMenu>
                 SetCharacterLabels();
                 if (_menu.Rankings != null)
                     _menu.Rankings.ShowRanking();
+                if (GameProgressManager.Instance.SeasonCompleted > 0)
+                {
+                    GameProgressManager.Instance.SeasonCompleted = 0;
+                    UnityService<GameFlowService>.Instance.RequestTransition((uint)GameContextSystem.ContextGroupUid.SeasonEnd, (uint)EndSeasonContextGroup.ContextUid.SeasonCompleted);
+                }
                 return Domain.DoneTaskHandle;
             default: throw new InvalidOperationException("Invalid action task uid");
         }

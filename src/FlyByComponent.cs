@@ -102,11 +102,15 @@ public class FlyByComponent : ContextComponent
     }
 
     /// <summary>
-    /// Back from the store opened over the fly-by: the buy buttons show the new counts.
+    /// Back from the store opened over the fly-by: the buy buttons show the new counts. The menu
+    /// raises this after every store visit of the course, so it stays bound until Leave.
     /// </summary>
     void OnRefreshData(object sender, EventArgs e)
     {
-        GameManager.Instance.ConsumableUI.ShowBuyButtons(true);
+        if (!_done)
+        {
+            GameManager.Instance.ConsumableUI.ShowBuyButtons(true);
+        }
     }
 
     void Finish()
@@ -114,7 +118,9 @@ public class FlyByComponent : ContextComponent
         if (_done)
             return;
         _done = true;
-        Unbind();
+        FlyByCamera.RemoveStartedListener(OnFlyByStarted);
+        FlyByCamera.RemoveFlyByDoneListener(OnFlyByDone);
+        _flyByMenu.SkipPressed -= OnSkipPressed;
 
         GameManager gm = GameManager.Instance;
         gm.StopIntroMusic();

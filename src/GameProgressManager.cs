@@ -49,6 +49,12 @@ public class GameProgressManager
     /// <summary>True while a change waits to be written by WriteToFile.</summary>
     public bool NeedToSave { get; private set; }
 
+    /// <summary>
+    /// The season whose last course was just finished for the first time (0 when none): the
+    /// episode map opens its season-end chests and clears it.
+    /// </summary>
+    public int SeasonCompleted { get; set; }
+
     private GameProgressManager()
     {
         LoadFromFile();
@@ -72,13 +78,18 @@ public class GameProgressManager
 
     /// <summary>
     /// Records a finished course: the best stars and best time are kept, the course becomes the
-    /// last one progressed, and the rewards for the stars above the previous best are paid through
+    /// last one progressed (a season's last course, finished for the first time, completes the
+    /// season), and the rewards for the stars above the previous best are paid through
     /// RewardsManager.AddRewardsForTheCourse.
     /// </summary>
     public void AddProgress(CourseData courseData, int stars, long elapsedMilliseconds)
     {
         string key = courseData.ToString();
         int oldStars = GetStarsCount(key);
+        if (!_courses.ContainsKey(key) && courseData.Episode == CoursesManager.EpisodesPerSeason && courseData.CourseNumber == CoursesManager.CoursesPerEpisode)
+        {
+            SeasonCompleted = courseData.Season;
+        }
 
         CourseProgress progress;
         if (_courses.TryGetValue(key, out progress))
@@ -238,6 +249,24 @@ public class GameProgressManager
             Completed = completed
         };
         NeedToSave = true;
+    }
+
+    /// <summary>
+    /// Counts a start of the current course of the day (the free play or a paid retry): a record
+    /// of an earlier challenge, or none, gives way to a new one for the current challenge with no
+    /// stars yet; a record of the current challenge has its count raised.
+    /// </summary>
+    public void AddCourseOfTheDayPlay()
+    {
+        DateTime endDate = CourseOfTheDayManager.Instance.GetCourseOfTheDayEndDate();
+        if (_lastCourseOfTheDay != null && _lastCourseOfTheDay.EndTicks == endDate.Ticks)
+        {
+            _lastCourseOfTheDay.CountPlayed++;
+            NeedToSave = true;
+            return;
+        }
+        SetLastCourseOfTheDayPlayed(endDate, false, false, 1, false);
+        LastCourseOfTheDayStars = 0;
     }
 
     /// <summary>True when the recorded course of the day is the one ending at endDate.</summary>

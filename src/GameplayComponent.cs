@@ -1,8 +1,8 @@
 /*
  * Last step of a course: the run itself. Enter puts the course on screen, follows the avatar with
  * the side camera, shows the HUD and the "ready" label (the clock waits for it), sets the ghost
- * opponent off on the course, and listens for the end of the course, which brings up the tally
- * screen. While a popup or the store covers the course the context is unfocused; when focus comes
+ * opponent off on the course, counts a course-of-the-day play, and listens for the end of the
+ * course, which brings up the tally screen. While a popup or the store covers the course the context is unfocused; when focus comes
  * back a game paused for the pause popup resumes. Leave stops listening and ends the run.
  */
 using GameFlowSystem;
@@ -23,6 +23,10 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
         gm.CurrentScreen = GameManager.ScreenName.Course;
         gm.CourseInProgress = true;
         gm.AddCourseEndedListener(this);
+        if (gm.CurrentMode == GameManager.GameMode.CourseOfTheDay)
+        {
+            GameProgressManager.Instance.AddCourseOfTheDayPlay();
+        }
 
         NGUITools.SetActive(ui.HUD, true);
         if (gm.AvatarController != null)

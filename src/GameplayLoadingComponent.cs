@@ -2,7 +2,7 @@
  * First step of a course: loads the gameplay scene through the loading screen, which saves the
  * game, loads the decor and then the course scene. The step ends once that scene is built and
  * started, which is when its UI has registered as GameManager.UIManager and its power-up bar as
- * GameManager.ConsumableUI.
+ * GameManager.ConsumableUI; the course's chunks are then built into it.
  */
 using GameFlowSystem;
 using UnityEngine;
@@ -30,6 +30,8 @@ public class GameplayLoadingComponent : SceneLoadingComponent
         // The loading screen runs between two loads, so "not loading" alone is not enough.
         if (_sceneReadyTask != null && !Application.isLoadingLevel && gm != null && gm.UIManager != null && gm.ConsumableUI != null)
         {
+            CourseGeneratorManager.Instance.BuildCourse();
+            gm.UIManager.UpdateRingsCounter();
             _sceneReadyTask.TerminateTask(true);
             _sceneReadyTask = null;
         }

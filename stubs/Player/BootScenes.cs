@@ -46,7 +46,13 @@ public static class BootScenes
 		gameCamera.AddComponent<SmoothSideFollow>();
 		gameCamera.AddComponent<CourseCreatorCamera>();
 		gameCamera.AddComponent<TallyScreenCamera>();
-		gameCamera.AddComponent<FlyByCamera>();
+		// The fly-by's tuning lives in the scene: it waits a second, then sweeps along the course.
+		FlyByCamera flyBy = gameCamera.AddComponent<FlyByCamera>();
+		flyBy.StartPosition = new Vector3(0f, 6f, -20f);
+		flyBy.TranslationPerSecond = new Vector3(40f, 0f, 0f);
+		flyBy.TimeBeforeStart = 1f;
+		flyBy.TimeToMaxSpeed = 1f;
+		flyBy.EndOffsetX = 20f;
 		gameCamera.AddComponent<ChunksCamera>();
 		gameCamera.AddComponent<WipeoutCamera>();
 		CameraManager cameraManager = gameCamera.AddComponent<CameraManager>();

@@ -4,7 +4,7 @@
  * with the game's components and set by hand the references that must carry a particular component,
  * sit at a particular place in the hierarchy, or start inactive; everything else is left null for
  * Host.FillSerializedFields.
- * The course's chunks are not part of the scene: CourseGeneratorManager lays them out at run time.
+ * The course's chunks are not part of the scene: CourseGeneratorManager builds them into it at run time.
  *
  * The avatar carries two bone sets: the joint_* chain that AvatarController and HitAnimationBehavior
  * find by path, and humanoid-named bones (Hips, Spine, Head, arms, legs) that the Animator maps for
@@ -65,7 +65,7 @@ public static class GameplayScenes
 		GameplayUI ui = root.AddComponent<GameplayUI>();
 		UICamera(root);
 		Add<TutorialHand>(root, "TutorialHand");
-		Add<TutorialBanner>(root, "TutorialBanner");
+		MenuScenes.Banner(root);
 
 		HUDControls hud = Add<HUDControls>(root, "HUD");
 		hud.JumpButton = Button(hud.gameObject, "JumpButton");
@@ -96,8 +96,8 @@ public static class GameplayScenes
 		// One store object: the store context shows it, and it is what "store open" tests.
 		ui.StorePopup = (GameObject)MenuBuilder("BuildStore", root);
 		ui.Store = ui.StorePopup;
-		ui.MenuPopup = Menu<MainMenuPopUp>(root, "MenuPopup").gameObject;
-		ui.TutorialPopup = Menu<MainMenuPopUp>(root, "TutorialPopup").gameObject;
+		ui.MenuPopup = (GameObject)MenuBuilder("Popup", root, "MenuPopup");
+		ui.TutorialPopup = (GameObject)MenuBuilder("Popup", root, "TutorialPopup");
 		ui.TutorialConsumablePopup = Menu<TutorialConsumablePopup>(root, "TutorialConsumablePopup");
 		ui.EliminatedScreen = Menu<EliminatedScreenMenu>(root, "EliminatedScreen");
 
@@ -140,7 +140,7 @@ public static class GameplayScenes
 
 	/// <summary>
 	/// The power-up bar: its effects are particle systems (the step effect is pooled), its gift
-	/// popup holds three items.
+	/// popup holds three items; only the energy drink button shows at the start.
 	/// </summary>
 	private static void BuildConsumableUI(GameObject root)
 	{
@@ -158,6 +158,11 @@ public static class GameplayScenes
 		consumables.GiftItemPopup = Menu<GiftItemPopup>(consumables.gameObject, "GiftItemPopup");
 		consumables.ReadyLabel = Obj("ReadyLabel", consumables.gameObject);
 		consumables.ReadyLabel.SetActive(false);
+		// Rewind and teleport wait for a wipeout, TakeTwo and its label for the clock to run out.
+		consumables.RewindButton = Hidden(consumables.gameObject, "RewindButton");
+		consumables.TeleportButton = Hidden(consumables.gameObject, "TeleportButton");
+		consumables.TakeTwoButton = Hidden(consumables.gameObject, "TakeTwoButton");
+		consumables.OutOfTimeLabel = Hidden(consumables.gameObject, "OutOfTimeLabel");
 	}
 
 	/// <summary>
@@ -269,13 +274,20 @@ public static class GameplayScenes
 	}
 
 	/// <summary>
-	/// The menu scene builder's store and rankings builders, shared so the store and rankings shown
-	/// over a course are the same as in the menus.
+	/// The menu scene builder's store, rankings and popup builders, shared so the store, rankings and
+	/// popups shown over a course are the same as in the menus.
 	/// </summary>
-	private static object MenuBuilder(string method, GameObject parent)
+	private static object MenuBuilder(string method, params object[] args)
 	{
 		return typeof(MenuScenes).GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
-			.Invoke(null, new object[] { parent });
+			.Invoke(null, args);
+	}
+
+	private static GameObject Hidden(GameObject parent, string name)
+	{
+		GameObject go = Obj(name, parent);
+		go.SetActive(false);
+		return go;
 	}
 
 	private static GameObject Obj(string name, GameObject parent)

@@ -24,13 +24,16 @@ public static class MenuScenes
 		camera.AddComponent<Camera>();
 		camera.AddComponent<UICamera>();
 		Add<TutorialHand>(uiRoot, "TutorialHand");
-		Add<TutorialBanner>(uiRoot, "TutorialBanner");
+		Banner(uiRoot);
 
 		GameObject root = Obj("MenuManager", null);
 		MenuManager mm = root.AddComponent<MenuManager>();
 		GameObject mainMenu = Menu<MainMenu>(root, "MainMenu").gameObject;
 		foreach (string button in new[] { "Play", "Compete", "CourseCreator", "Options", "Information", "Store", "CourseOfTheDay", "Facebook" })
 			Button<UISprite>(mainMenu, "Btn" + button, "On" + button + "Pressed");
+		DailyRewardScreen reward = Add<DailyRewardScreen>(mainMenu, "DailyReward");
+		Button<UISprite>(reward.gameObject, "BtnClose", "OnDailyRewardClose");
+		mainMenu.GetComponent<MainMenu>().DailyReward = reward;
 		mm.MainMenu = mainMenu;
 		mm.MainMenuPopUp = Popup(root, "MainMenuPopUp");
 		mm.TutorialPopup = Popup(root, "TutorialPopup");
@@ -38,16 +41,35 @@ public static class MenuScenes
 		OptionsMenu options = Menu<OptionsMenu>(root, "OptionsMenu");
 		options.RestoreConfirmationPopup = Add<RestorePurchaseConfirm>(options.gameObject, "RestoreConfirmationPopup").gameObject;
 		options.RestoreResultPopup = Add<RestoreNotify>(options.gameObject, "RestoreResultPopup").gameObject;
+		options.BtnSFX = Button<UISprite>(options.gameObject, "BtnSFX", "OnSFXToggled").gameObject;
+		options.BtnMusic = Button<UISprite>(options.gameObject, "BtnMusic", "OnMusicToggled").gameObject;
+		Button<UISprite>(options.gameObject, "BtnControls", "OnControlsChanged");
+		Button<UISprite>(options.gameObject, "BtnControlScheme", "OnControlSchemeChanged");
+		Button<UISprite>(options.gameObject, "BtnFacebook", "OnFacebookPressed");
+		Button<UISprite>(options.gameObject, "BtnBack", "OnBackPressed");
 		mm.OptionsMenu = options.gameObject;
 
-		mm.InformationMenu = Menu<InformationMenu>(root, "InformationMenu").gameObject;
-		mm.LegalMenu = Menu<LegalMenu>(root, "LegalMenu").gameObject;
+		InformationMenu information = Menu<InformationMenu>(root, "InformationMenu");
+		foreach (string button in new[] { "Back", "ReplayTutorial", "SocialPlatform", "Trophies", "Credits", "Legal" })
+			Button<UISprite>(information.gameObject, "Btn" + button, "On" + button + "Pressed");
+		information.CreditsMenu = BuildCredits(information.gameObject);
+		mm.InformationMenu = information.gameObject;
+		LegalMenu legal = Menu<LegalMenu>(root, "LegalMenu");
+		legal.ScrollBox = ScrollView(legal.gameObject, "ScrollBox");
+		legal.TextPage = new UILabel[3];
+		for (int i = 0; i < legal.TextPage.Length; i++)
+			legal.TextPage[i] = Add<UILabel>(legal.ScrollBox.gameObject, "Page" + (i + 1));
+		Button<UISprite>(legal.gameObject, "BtnPrevious", "PreviousPage");
+		Button<UISprite>(legal.gameObject, "BtnNext", "NextPage");
+		Button<UISprite>(legal.gameObject, "BtnBack", "ReturnToMenu");
+		mm.LegalMenu = legal.gameObject;
 		mm.Store = BuildStore(root);
 
 		CharacterUpgradeMenu upgrade = Menu<CharacterUpgradeMenu>(root, "CharacterUpgradeMenu");
 		upgrade.CharacterUpgradeList = new List<CharacterUpgrade>();
 		for (int i = 1; i <= 3; i++)
 			upgrade.CharacterUpgradeList.Add((CharacterUpgrade)Prices(Add<CharacterUpgrade>(upgrade.gameObject, "CharacterUpgrade" + i)));
+		Button<UISprite>(upgrade.gameObject, "BtnClose", "OnClosePressed");
 		mm.CharacterUpgradeMenu = upgrade.gameObject;
 
 		mm.EpisodeSelectMenu = BuildEpisodeSelect(root);
@@ -57,21 +79,44 @@ public static class MenuScenes
 		season.Chests = new List<ChestButtonComponent>();
 		for (int i = 0; i < 3; i++)
 		{
-			season.Chests.Add(Add<ChestButtonComponent>(season.gameObject, "Chest" + (i + 1)));
+			season.Chests.Add(Button<ChestButtonComponent>(season.gameObject, "Chest" + (i + 1), "OnChestPressed"));
 			season.Chests[i].ChestID = i;
+			// The three reward groups a chest shows: costume, currency and consumable.
+			season.Chests[i].SingleRewardItem = new ChestButtonComponent.SingleReward[3];
+			for (int r = 0; r < 3; r++)
+			{
+				GameObject group = Obj("Reward" + (r + 1), season.Chests[i].gameObject);
+				season.Chests[i].SingleRewardItem[r] = new ChestButtonComponent.SingleReward
+				{
+					MainGroup = group, ValueLabel = Add<UILabel>(group, "Value"), CoinIconGroup = Obj("Coin", group),
+					BallsyIconGroup = Obj("Ballsy", group), BoostIconGroup = Obj("Boost", group),
+					BoostIcon = Add<UISprite>(group, "BoostIcon"), MainIcon = Add<UISprite>(group, "MainIcon")
+				};
+			}
 		}
 		mm.SeasonCompletedPopup = season.gameObject;
 
 		CourseOfTheDayMenu cotd = Menu<CourseOfTheDayMenu>(root, "CourseOfTheDayMenu");
 		cotd.Rankings = Ranking(cotd.gameObject);
+		cotd.Buttons = Array.ConvertAll(new[] { "Back", "Play", "Character", "Yesterday" },
+			button => Button<BoxCollider>(cotd.gameObject, "Btn" + button, "On" + button + "Pressed").gameObject);
+		cotd.BtnYesterdaysResult = cotd.Buttons[3];
+		cotd.StarsRanking = Stars(cotd.gameObject);
+		// The retry price shows once today's course was played; the countdown runs on its label.
+		cotd.LblRetry = Add<UILabel>(cotd.gameObject, "LblRetry");
+		cotd.ObjectsToHideWhenNotPlayed = new[] { cotd.LblRetry.gameObject };
+		Add<UILabel>(cotd.gameObject, "LblTimeLeft").gameObject.AddComponent<TimeRemainingComponent>();
 		mm.CourseOfTheDayMenu = cotd.gameObject;
 		CourseOfTheDayResultMenu result = Menu<CourseOfTheDayResultMenu>(root, "CourseOfTheDayResult");
 		result.Rankings = Ranking(result.gameObject);
+		foreach (string button in new[] { "Back", "Continue", "Todays" })
+			Button<UISprite>(result.gameObject, "Btn" + button, "On" + button + "Pressed");
+		result.WorldStarsRanking = Stars(result.gameObject);
 		mm.CourseOfTheDayResult = result.gameObject;
 
-		mm.CompeteMenu = Menu<CompeteMenu>(root, "CompeteMenu").gameObject;
-		mm.CourseCreatorMenu = Menu<CourseCreatorMenu>(root, "CourseCreatorMenu").gameObject;
-		mm.CourseMenu = Menu<CourseMenu>(root, "CourseMenu").gameObject;
+		mm.CompeteMenu = Buttons(Menu<CompeteMenu>(root, "CompeteMenu"), "InviteFriends", "Leaderboard", "Back");
+		mm.CourseCreatorMenu = Buttons(Menu<CourseCreatorMenu>(root, "CourseCreatorMenu"), "Back", "PlayFriendsLevel", "Course");
+		mm.CourseMenu = Buttons(Menu<CourseMenu>(root, "CourseMenu"), "Play", "Edit", "Share", "Back", "Delete");
 		GameObject themes = Menu<CourseThemeSelectMenu>(root, "CourseThemeSelectMenu").gameObject;
 		foreach (CourseGeneratorManager.Theme theme in Enum.GetValues(typeof(CourseGeneratorManager.Theme)))
 			Button<ThemeButtonComponent>(themes, "Theme" + theme, "OnThemePressed").Theme = theme;
@@ -80,7 +125,48 @@ public static class MenuScenes
 		foreach (CourseGeneratorManager.CourseLength length in Enum.GetValues(typeof(CourseGeneratorManager.CourseLength)))
 			Button<LayoutButtonComponent>(layouts, "Layout" + length, "OnLayoutPressed").CourseLength = length;
 		mm.CourseLayoutSelectMenu = layouts;
-		mm.CourseDeletePopup = Menu<CourseDeletePopup>(root, "CourseDeletePopup").gameObject;
+		mm.CourseDeletePopup = Buttons(Menu<CourseDeletePopup>(root, "CourseDeletePopup"), "Yes", "No");
+	}
+
+	/// <summary>
+	/// The tutorial banner: a bottom and a top group, each holding its title and description, so
+	/// that hiding a group hides its texts.
+	/// </summary>
+	public static TutorialBanner Banner(GameObject parent)
+	{
+		TutorialBanner banner = Add<TutorialBanner>(parent, "TutorialBanner");
+		banner.GroupVisibility = Obj("GroupVisibility", banner.gameObject);
+		banner.Title = Add<UILabel>(banner.GroupVisibility, "Title");
+		banner.Description = Add<UILabel>(banner.GroupVisibility, "Description");
+		banner.GroupVisibilityTop = Obj("GroupVisibilityTop", banner.gameObject);
+		banner.TitleTop = Add<UILabel>(banner.GroupVisibilityTop, "TitleTop");
+		banner.DescriptionTop = Add<UILabel>(banner.GroupVisibilityTop, "DescriptionTop");
+		return banner;
+	}
+
+	/// <summary>
+	/// The credits panel, closed until its button opens it: the list that the script fills from the
+	/// row prefabs (each a label) and a grid lays out top-down, the anchor above the view that the
+	/// end marker passes before the list starts over, and the back button.
+	/// </summary>
+	private static GameObject BuildCredits(GameObject parent)
+	{
+		GameObject panel = Obj("CreditsMenu", parent);
+		panel.SetActive(false);
+		CreditsScript credits = panel.AddComponent<CreditsScript>();
+		credits.CreditsText = Obj("CreditsText", panel);
+		UIGrid list = credits.CreditsText.AddComponent<UIGrid>();
+		list.arrangement = UIGrid.Arrangement.Vertical;
+		list.cellHeight = 0.08f;
+		credits.TopAnchor = Obj("TopAnchor", panel);
+		credits.TopAnchor.transform.localPosition = new Vector3(0f, 1f, 0f);
+		credits.Credits_Company_Title = Prefab("Credits_Company_Title", typeof(UILabel));
+		credits.Credits_Section_Title = Prefab("Credits_Section_Title", typeof(UILabel));
+		credits.Credits_Title = Prefab("Credits_Title", typeof(UILabel));
+		credits.Credits_Person = Prefab("Credits_Person", typeof(UILabel));
+		credits.HitchHiker = Prefab("HitchHiker");
+		Button<UISprite>(panel, "BtnBack", "OnBackButtonPressed");
+		return panel;
 	}
 
 	/// <summary>
@@ -115,6 +201,16 @@ public static class MenuScenes
 	}
 
 	/// <summary>
+	/// Gives a menu the buttons "Btn" + name, each calling the menu's "On" + name + "Pressed".
+	/// </summary>
+	private static GameObject Buttons(Component menu, params string[] names)
+	{
+		foreach (string name in names)
+			Button<UISprite>(menu.gameObject, "Btn" + name, "On" + name + "Pressed");
+		return menu.gameObject;
+	}
+
+	/// <summary>
 	/// The CourseEditor scene's popups manager: the buy popup and the four yes/no popups, inactive
 	/// until their context shows them.
 	/// </summary>
@@ -122,11 +218,11 @@ public static class MenuScenes
 	{
 		GameObject root = Obj("CourseEditorPopupsManager", null);
 		CourseEditorPopupsManager pm = root.AddComponent<CourseEditorPopupsManager>();
-		pm.BuyPopup = Menu<CourseEditorBuyPopup>(root, "BuyPopup").gameObject;
-		pm.QuitPopup = Menu<CourseEditorPopup>(root, "QuitPopup").gameObject;
-		pm.ReadyPopup = Menu<CourseEditorPopup>(root, "ReadyPopup").gameObject;
-		pm.SavePopup = Menu<CourseEditorPopup>(root, "SavePopup").gameObject;
-		pm.SharePopup = Menu<CourseEditorPopup>(root, "SharePopup").gameObject;
+		pm.BuyPopup = Buttons(Menu<CourseEditorBuyPopup>(root, "BuyPopup"), "Yes", "No");
+		pm.QuitPopup = Buttons(Menu<CourseEditorPopup>(root, "QuitPopup"), "Yes", "No");
+		pm.ReadyPopup = Buttons(Menu<CourseEditorPopup>(root, "ReadyPopup"), "Yes", "No");
+		pm.SavePopup = Buttons(Menu<CourseEditorPopup>(root, "SavePopup"), "Yes", "No");
+		pm.SharePopup = Buttons(Menu<CourseEditorPopup>(root, "SharePopup"), "Yes", "No");
 	}
 
 	/// <summary>
@@ -146,7 +242,7 @@ public static class MenuScenes
 		es.DraggableCamera.gameObject.AddComponent<Camera>();
 		es.DraggableCamera.gameObject.AddComponent<UICamera>();
 		es.DraggableCamera.gameObject.AddComponent<TutorialItem>().Key = "ScrollCamera";
-		es.AvatarEnergy = Add<EnergySystemUI>(es.gameObject, "AvatarEnergy");
+		es.AvatarEnergy = Energy(es.gameObject, "AvatarEnergy");
 		TutorialButton(es.AvatarEnergy.gameObject, "BtnRefill", es.AvatarEnergy.gameObject, "OnRefillClicked", "refill_energy");
 		es.Rankings = Ranking(es.gameObject);
 		es.PlayerLevelSelectEntryPrefab = Filled(Prefab("PlayerLevelSelectEntry", typeof(PlayerLevelSelectEntry)));
@@ -181,15 +277,37 @@ public static class MenuScenes
 		CharacterSelectMenu cs = Menu<CharacterSelectMenu>(root, "CharacterSelectMenu");
 		Set(cs, "CharacterButtonPrefab", Filled(Prefab("CharacterButton", typeof(CharacterButtonComponent), typeof(UIDragScrollView))));
 		cs.CharacterScrollView = ScrollView(cs.gameObject, "CharacterScrollView");
+		// The carousel: a grid inside the scroll view, which its UICenterOnChild centres on a button.
+		GameObject grid = Obj("CharacterGrid", cs.CharacterScrollView.gameObject);
+		Set(cs, "CharacterGrid", grid.AddComponent<UIGrid>());
+		cs.CenterOnChildItem = grid.AddComponent<UICenterOnChild>();
+		Button<UISprite>(cs.gameObject, "BtnPrevious", "OnPreviousPressed");
+		Button<UISprite>(cs.gameObject, "BtnBack", "OnBackPressed");
 		GameObject buy = TutorialButton(cs.gameObject, "BtnBuyCharacter", cs.gameObject, "OnBuyCharacterPressed", "BuyCharButton");
 		Add<UILabel>(buy, "Label");
 		Set(cs, "BtnBuyCharacter", buy);
 		Set(cs, "BtnContinue", TutorialButton(cs.gameObject, "BtnContinue", cs.gameObject, "OnContinuePressed", "SelectCharButton"));
 		TutorialButton(cs.gameObject, "BtnNext", cs.gameObject, "OnNextPressed", "NextCharButton");
-		Set(cs, "CharacterUpgradeButton", Add<BoxCollider>(cs.gameObject, "CharacterUpgradeButton").gameObject);
+		Set(cs, "CharacterUpgradeButton", Button<BoxCollider>(cs.gameObject, "CharacterUpgradeButton", "OnLevelUpPressed").gameObject);
+		cs.Energy = Energy(cs.gameObject, "Energy");
+		// One bar per skill: its sprite is widened by the skill's level, switched off at level 0.
+		var skills = new List<SkillProgressBar>();
+		foreach (SkillSet.SkillNames skill in Enum.GetValues(typeof(SkillSet.SkillNames)))
+		{
+			SkillProgressBar bar = Add<SkillProgressBar>(cs.gameObject, "Skill" + skill);
+			bar.SkillName = skill;
+			bar.Sprite = Add<UISprite>(bar.gameObject, "Sprite");
+			skills.Add(bar);
+		}
+		Set(cs, "SkillProgressBars", skills);
+		// A costume button selects on a tap; its price label sits on its buy button.
 		var costumes = new List<CostumeButtonComponent>();
 		for (int i = 1; i <= 3; i++)
-			costumes.Add(Add<CostumeButtonComponent>(cs.gameObject, "CostumeButton" + i));
+		{
+			CostumeButtonComponent costume = Add<CostumeButtonComponent>(cs.gameObject, "CostumeButton" + i);
+			Set(costume, "_lblPrice", Add<UILabel>(Button<UISprite>(costume.gameObject, "BtnBuy", "OnBuyPressed").gameObject, "Label"));
+			costumes.Add(costume);
+		}
 		Set(cs, "CostumeButtons", costumes);
 		return cs.gameObject;
 	}
@@ -216,24 +334,54 @@ public static class MenuScenes
 			store.StoreItemGameObject.Add(prefab);
 		}
 		store.TodaysSpecialStoreItemGameObject = Add<TodaysSpecial>(store.gameObject, "TodaysSpecialStoreItemGameObject").gameObject;
+		// The tab, back and restore buttons, and the restore and ultimate-pack popups (closed until opened) with theirs.
+		foreach (string tab in new[] { "Consumables", "SpecialItems", "Characters", "SoftCurrency", "HardCurrency" })
+			Set(store, "Btn" + tab, Button<UISprite>(store.gameObject, "Btn" + tab, "On" + tab + "Pressed").gameObject);
+		Button<UISprite>(store.gameObject, "BtnBack", "OnBackPressed");
+		Button<UISprite>(store.gameObject, "BtnRestore", "SetRestoreConfirmActive");
 		store.RestoreConfirm = Add<RestorePurchaseConfirm>(store.gameObject, "RestoreConfirm").gameObject;
+		Button<UISprite>(store.RestoreConfirm, "BtnYes", "OnRetrieveCompletedTransactionsClicked").GetComponent<UIButtonMessage>().target = store.gameObject;
+		Button<UISprite>(store.RestoreConfirm, "BtnNo", "OnNoPressed");
 		store.RestoreResult = Add<RestoreNotify>(store.gameObject, "RestoreResult").gameObject;
+		Button<UISprite>(store.RestoreResult, "BtnBack", "OnBackPressed");
 		store.UltimatePackPopup = Add<UltimatePackPopup>(store.gameObject, "UltimatePackPopup").gameObject;
+		Button<UISprite>(store.UltimatePackPopup, "BtnBuy", "Buy");
+		Button<UISprite>(store.UltimatePackPopup, "BtnClose", "ClosePopup");
+		foreach (GameObject popup in new[] { store.RestoreConfirm, store.RestoreResult, store.UltimatePackPopup })
+			popup.SetActive(false);
 		store.ScrollView = ScrollView(store.gameObject, "ScrollView");
+		store.HardCurrencyLabel = Add<CurrencyLabel>(store.gameObject, "HardCurrencyLabel");
+		store.HardCurrencyLabel.IsHardCurrency = true;
 		return store.gameObject;
 	}
 
 	/// <summary>
-	/// Gives a store item its three price buttons (and an upgrade entry its state objects).
+	/// Gives a store item its three price buttons, its sale badge (the label's parent, which the
+	/// item hides and shows), its three crossed regular-price areas, each holding a label and
+	/// hidden until a sale shows it, its hidden loading overlay (and an upgrade entry its state objects).
 	/// </summary>
 	private static UIStoreItem Prices(UIStoreItem item)
 	{
 		item.HardCurrencyText = PriceButton(item, "BtnHardCurrency", "ItemClickedHardCurrency");
 		item.SoftCurrencyText = PriceButton(item, "BtnSoftCurrency", "ItemClickedSoftCurrency");
 		item.RealCurrencyText = PriceButton(item, "BtnRealCurrency", "ItemClickedRealMoney");
+		item.ButtonTextSale = Add<UILabel>(Obj("SaleBadge", item.gameObject), "ButtonTextSale");
+		item.HardCurrencySaleRegularPrice = RegularPrice(item, "HardCurrencySaleRegularPrice");
+		item.SoftCurrencySaleRegularPrice = RegularPrice(item, "SoftCurrencySaleRegularPrice");
+		item.RealCurrencySaleRegularPrice = RegularPrice(item, "RealCurrencySaleRegularPrice");
+		item.LoadingStoreOverlay = Obj("LoadingStoreOverlay", item.gameObject);
+		item.LoadingStoreOverlay.SetActive(false);
 		if (item is CharacterUpgrade)
 			Upgrade((CharacterUpgrade)item);
 		return item;
+	}
+
+	private static GameObject RegularPrice(UIStoreItem item, string name)
+	{
+		GameObject area = Obj(name, item.gameObject);
+		Add<UILabel>(area, "Label");
+		area.SetActive(false);
+		return area;
 	}
 
 	/// <summary>
@@ -243,6 +391,21 @@ public static class MenuScenes
 	private static UILabel PriceButton(UIStoreItem item, string name, string handler)
 	{
 		return Add<UILabel>(Button<UISprite>(item.gameObject, name, handler).gameObject, "Label");
+	}
+
+	/// <summary>
+	/// Three rating stars, each showing its "_star" child when full and its "_alternateStar" child
+	/// when empty.
+	/// </summary>
+	private static StarRanking[] Stars(GameObject parent)
+	{
+		StarRanking[] stars = new StarRanking[3];
+		for (int i = 0; i < 3; i++)
+		{
+			stars[i] = Add<StarRanking>(parent, "Star" + (i + 1));
+			stars[i].IsUsingAlternateSprite = true;
+		}
+		return stars;
 	}
 
 	/// <summary>
@@ -282,11 +445,25 @@ public static class MenuScenes
 		return button;
 	}
 
+	/// <summary>
+	/// An energy bar: its green part (a course affordable) shown and its yellow part hidden, as the
+	/// bar only swaps the two when the energy crosses a course's cost.
+	/// </summary>
+	private static EnergySystemUI Energy(GameObject parent, string name)
+	{
+		EnergySystemUI energy = Add<EnergySystemUI>(parent, name);
+		energy.EnergyGreen = Obj("EnergyGreen", energy.gameObject);
+		energy.EnergyYellow = Obj("EnergyYellow", energy.gameObject);
+		energy.EnergyYellow.SetActive(false);
+		return energy;
+	}
+
 	private static void Upgrade(CharacterUpgrade upgrade)
 	{
 		upgrade.CurrentState = new CharacterUpgrade.EnableComponent();
 		upgrade.CurrentState.DisabledComponent = Obj("DisabledComponent", upgrade.gameObject);
-		upgrade.CurrentState.BuyButton = Add<BoxCollider>(upgrade.gameObject, "BuyButton").gameObject;
+		upgrade.CurrentState.BuyButton = upgrade.HardCurrencyText.transform.parent.gameObject;
+		upgrade.CurrentState.BuyButton.AddComponent<BoxCollider>();
 	}
 
 	private static UIScrollView ScrollView(GameObject parent, string name)

@@ -2,8 +2,10 @@
  * The console player: does the host's part for the game. It registers the scene builders, loads the first scene,
  * then reads one command per line from standard input (a script can be piped in) and runs the frames each needs:
  *   frames N            run N frames of 1/30 s
- *   screen              print the active objects under each root (label texts, sprite names) and the contexts
- *   click PATH          a tap on a button: its "OnClick" message (NGUI's UIButton and UIButtonMessage answer it)
+ *   screen              print the active objects under each root (label texts, sprite names; "(off)" after a
+ *                       widget switched off, which is not drawn) and the contexts
+ *   click PATH          a tap on a button: its "OnClick" message (NGUI's UIButton and UIButtonMessage answer it);
+ *                       "blocked: PATH" when no UI camera takes events from the button's layer (a tutorial's input lock)
  *   press PATH METHOD   SendMessage(METHOD, button) on the object at PATH (a button wired in a missing prefab)
  *   back                the Android back key (Escape) down for one frame, then up
  *   key NAME [down|up]  a KeyCode tapped (down one frame, up the next), or held down / released
@@ -60,7 +62,8 @@ public static class Program
 			case "click":
 				{
 					GameObject go = Resolve(rest);
-					if (ClickHandler != null) ClickHandler(go); else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					if (!TakesEvents(go)) Console.WriteLine("blocked: " + rest);
+					else if (ClickHandler != null) ClickHandler(go); else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 					Host.Frame();
 					break;
 				}
@@ -109,6 +112,23 @@ public static class Program
 		Host.Frame();
 		Host.SetKey(key, false);
 		Host.Frame();
+	}
+
+	/// <summary>Whether NGUI would hand a tap to the object: some active UICamera both draws its layer (Camera culling
+	/// mask) and takes events from it (eventReceiverMask). A scene with no active UICamera takes every tap. A button
+	/// whose collider is disabled takes none.</summary>
+	private static bool TakesEvents(GameObject go)
+	{
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled) return false;
+		UICamera[] cameras = UnityEngine.Object.FindObjectsOfType<UICamera>();
+		if (cameras.Length == 0) return true;
+		foreach (UICamera c in cameras)
+		{
+			Camera cam = c.GetComponent<Camera>();
+			if (c.enabled && ((cam != null ? cam.cullingMask : -1) & c.eventReceiverMask.value & (1 << go.layer)) != 0) return true;
+		}
+		return false;
 	}
 
 	/// <summary>OnTriggerEnter(collider of the second object) on the first object's components. The two paths are
@@ -175,6 +195,7 @@ public static class Program
 			string text = Read(c, "text"), sprite = Read(c, "spriteName");
 			if (text != null) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
 			if (sprite != null) sb.Append(" <").Append(sprite).Append('>');
+			if ((text != null || sprite != null) && c is Behaviour b && !b.enabled) sb.Append(" (off)");
 		}
 		sb.AppendLine();
 		foreach (Transform c in t)

@@ -6,7 +6,8 @@
  * "$type": "TypeName" picks a derived type (and the type of a Resources file loaded without a type, which is
  * otherwise the type named like the file or the one ScriptableObject type having every key as a field). A game
  * object (or a component on one) is {"prefab": "Name", "components": {"TypeName": {"Field": value}}}: a blank
- * prefab named Name (not in any scene) carrying those components with those fields. A string where an engine
+ * prefab named Name (not in any scene) carrying those components with those fields, and its "children" (an array of
+ * such objects) under it. A string where an engine
  * asset is expected is the Resources path of that asset; other engine objects (textures, meshes, ...) are blank.
  */
 using System;
@@ -195,7 +196,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		/// <summary>A blank prefab from {"prefab": "Name", "components": {"TypeName": {...}}}.</summary>
+		/// <summary>A blank prefab from {"prefab": "Name", "components": {"TypeName": {...}}, "children": [...]}.</summary>
 		public static GameObject Prefab(JsonElement e, string name)
 		{
 			string prefabName = e.TryGetProperty("prefab", out JsonElement n) ? n.GetString() : name;
@@ -208,6 +209,8 @@ namespace UnityEngine
 					Component c = t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
 					if (p.Value.ValueKind == JsonValueKind.Object) Populate(c, p.Value, name);
 				}
+			if (e.TryGetProperty("children", out JsonElement children))
+				foreach (JsonElement child in children.EnumerateArray()) Prefab(child, name).transform.SetParent(go.transform, false);
 			return go;
 		}
 	}

@@ -259,11 +259,11 @@ namespace Game.Tests
             DateTime end = CourseOfTheDayManager.Instance.GetCourseOfTheDayEndDate();
             DateTime previousEnd = CourseOfTheDayManager.Instance.GetPreviousCourseOfTheDayEndDate();
 
-            // A challenge ends at a midnight within two days, the weekend one on a Monday.
-            Assert.Equal(end.Date, end);
+            // A challenge ends at a noon within two days, the weekend one on a Monday.
+            Assert.Equal(end.Date.AddHours(12), end);
             Assert.InRange((end - DateTime.Now).TotalHours, 0, 48);
             Assert.True(previousEnd <= DateTime.Now && previousEnd < end);
-            Assert.True(DateTime.Now.DayOfWeek != DayOfWeek.Saturday && DateTime.Now.DayOfWeek != DayOfWeek.Sunday || end.DayOfWeek == DayOfWeek.Monday);
+            Assert.True(DateTime.Now.DayOfWeek != DayOfWeek.Sunday || end.DayOfWeek == DayOfWeek.Monday);
             Assert.NotEqual(CourseOfTheDayManager.Instance.GetCurrentLeaderboardId(), CourseOfTheDayManager.Instance.GetPreviousLeaderboardId());
 
             Assert.Null(progress.GetLastCourseOfTheDayPlayed());

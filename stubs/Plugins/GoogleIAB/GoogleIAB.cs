@@ -4,7 +4,8 @@
  * lists no purchases and the asked products that the game's catalog (Data/CatalogDataContainer.json beside the
  * assembly) knows, with its titles, descriptions and prices; every purchase fails and nothing is owned, so every
  * consume fails. Only a test's own call to SimulatePaidPurchaseForTest makes a purchase succeed. The licence key
- * given to init is not checked. Answers arrive through GoogleIABManager's events on its next Update.
+ * given to init is not checked. Answers arrive through GoogleIABManager's events on its next Update. As the service
+ * does, a listing's title ends with the app's name in parentheses (here a neutral " (Game)").
  */
 using System;
 using System.Collections.Generic;
@@ -91,18 +92,19 @@ public static class GoogleIAB
 		if (_logging) Debug.Log("GoogleIAB: " + message);
 	}
 
-	/// <summary>The listing of <paramref name="sku"/> from the first catalog object whose ItemId matches (any case).</summary>
+	/// <summary>The listing of <paramref name="sku"/> from the first catalog object whose ItemId matches (any case; an id
+	/// starting with '.' is the end of the full id; "<id>_catalog", the regular-price product, lists as <id>).</summary>
 	private static GoogleSkuInfo FindInCatalog(string sku)
 	{
 		string path = Path.Combine(AppContext.BaseDirectory, "Data", "CatalogDataContainer.json");
 		if (sku == null || !File.Exists(path)) return null;
 		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
 		{
-			JsonElement? item = Find(doc.RootElement, sku);
+			JsonElement? item = Find(doc.RootElement, sku.EndsWith("_catalog", StringComparison.OrdinalIgnoreCase) ? sku.Substring(0, sku.Length - 8) : sku);
 			if (item == null) return null;
 			double price = Number(item.Value, "RegularPrice");
 			if (price <= 0) price = Number(item.Value, "Price");
-			return new GoogleSkuInfo(sku, Text(item.Value, "Title"), price > 0 ? price.ToString("0.00", CultureInfo.InvariantCulture) : "", Text(item.Value, "Description"));
+			return new GoogleSkuInfo(sku, Text(item.Value, "Title") + " (Game)", price > 0 ? price.ToString("0.00", CultureInfo.InvariantCulture) : "", Text(item.Value, "Description"));
 		}
 	}
 
@@ -110,7 +112,8 @@ public static class GoogleIAB
 	{
 		if (e.ValueKind == JsonValueKind.Object)
 		{
-			if (string.Equals(Text(e, "ItemId"), sku, StringComparison.OrdinalIgnoreCase)) return e;
+			string id = Text(e, "ItemId");
+			if (string.Equals(id, sku, StringComparison.OrdinalIgnoreCase) || id.StartsWith(".") && sku.EndsWith(id, StringComparison.OrdinalIgnoreCase)) return e;
 			foreach (JsonProperty p in e.EnumerateObject()) { JsonElement? r = Find(p.Value, sku); if (r != null) return r; }
 		}
 		else if (e.ValueKind == JsonValueKind.Array)

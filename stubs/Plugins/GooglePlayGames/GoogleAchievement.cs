@@ -1,11 +1,12 @@
 /*
  * Stands in for the Google Play Games binding's GoogleAchievement: one achievement of the signed-in player as the
- * games service reports it. The stand-in knows only the achievements unlocked on this machine, so each is a
- * standard (type 0) achievement, unlocked, with no name or description beyond its id.
+ * games service reports it. The stand-in's achievements are standard (type 0) ones, locked or unlocked, with no
+ * name or description beyond their id.
  */
 public class GoogleAchievement
 {
 	private readonly string _id;
+	/// <summary>When it was unlocked (milliseconds since 1970, UTC), or -1 while locked.</summary>
 	private readonly long _unlockedMillis;
 
 	public GoogleAchievement(string id, long unlockedMillis)
@@ -20,10 +21,10 @@ public class GoogleAchievement
 	public string GetDescription() { return ""; }
 	/// <summary>0 = standard, 1 = incremental.</summary>
 	public int GetAchievementType() { return 0; }
-	public int GetCurrentSteps() { return 1; }
+	public int GetCurrentSteps() { return IsUnlocked() ? 1 : 0; }
 	public int GetTotalSteps() { return 1; }
-	public bool IsUnlocked() { return true; }
+	public bool IsUnlocked() { return _unlockedMillis >= 0; }
 	public bool IsHidden() { return false; }
-	/// <summary>When it was unlocked, in milliseconds since 1970 (UTC).</summary>
+	/// <summary>When it was unlocked, in milliseconds since 1970 (UTC); -1 while locked.</summary>
 	public long GetLastUpdatedTimestamp() { return _unlockedMillis; }
 }

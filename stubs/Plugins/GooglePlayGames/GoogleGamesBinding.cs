@@ -3,7 +3,9 @@
  * is local: the local player (an id made once, the machine's user name) signs in when the network is reachable;
  * achievements unlocked and scores submitted while signed in are recorded in GooglePlayGames.json under
  * Application.persistentDataPath and read back by the loads, whose answers GoogleGamesManager raises on its next
- * Update. The service's own screens are only logged.
+ * Update. The game is set up on the service with the achievements its data names (the release ids of
+ * Resources/GamePlatformServices/GamePlatformServicesData.json), so a load lists those, locked until unlocked.
+ * The service's own screens are only logged.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -100,8 +102,20 @@ public static class GoogleGamesBinding
 			GoogleGamesManager.Post(() => GoogleGamesManager.RaiseAchievementsLoaded(GamesClientStatusCode.CommonStatusCode.SIGN_IN_REQUIRED, new List<GoogleAchievement>()));
 			return;
 		}
-		List<GoogleAchievement> list = Data.Achievements.Select(a => new GoogleAchievement(a.Key, a.Value)).ToList();
+		List<GoogleAchievement> list = SetUpAchievements().Union(Data.Achievements.Keys)
+			.Select(id => new GoogleAchievement(id, Data.Achievements.TryGetValue(id, out long millis) ? millis : -1)).ToList();
 		GoogleGamesManager.Post(() => GoogleGamesManager.RaiseAchievementsLoaded(GamesClientStatusCode.CommonStatusCode.SUCCESS, list));
+	}
+
+	/// <summary>The achievement ids the game is set up with on the service.</summary>
+	private static IEnumerable<string> SetUpAchievements()
+	{
+		string file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "GamePlatformServices", "GamePlatformServicesData.json");
+		if (!File.Exists(file)) return Enumerable.Empty<string>();
+		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+			return doc.RootElement.GetProperty("Achievements").EnumerateArray()
+				.Select(a => a.TryGetProperty("GPGSReleaseID", out JsonElement id) ? id.GetString() : null)
+				.Where(id => !string.IsNullOrEmpty(id)).ToList();
 	}
 
 	/// <summary>Records <paramref name="score"/> for the signed-in player when it beats their best.</summary>

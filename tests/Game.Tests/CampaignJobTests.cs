@@ -1,0 +1,300 @@
+/*
+ * The jobs of the campaign as the player runs them: the first Play into course 1-1-1 (J07), the episode map (J08),
+ * a run with rings, checkpoint and end zone (J09), boosts (J10), out of time (J11), pause (J12), the tally (J13),
+ * objectives and level up (J14), the level gift (J15), the season-end chests (J16) and the next season (J17).
+ * The first course is played once for the class; the later jobs start from a copy of its save folder.
+ */
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class CampaignJobTests : IClassFixture<CampaignJobTests.FirstCourse>
+	{
+		private const string Tally = "UIGameplay/TallyScreen";
+		private const string Pause = "UIGameplay/PauseMenu";
+		private const string Boosts = "UIGameplay/ConsumableUI";
+		private const string Hips = "Avatar/joint_Char/Hips";
+
+		/// <summary>Play from the main menu, past the map's tutorial popup, Continue on the selected course, fly-by skipped.</summary>
+		private static readonly string[] NextCourse = { "frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60",
+			"click MenuManager/TutorialPopup/BtnYes", "frames 30", "press MenuManager/EpisodeSelectMenu OnContinuePressed", "frames 60",
+			"press UIGameplay/FlyByMenu OnSkipPressed", "frames 90" };
+
+		/// <summary>
+		/// Course 1-1-1 played by a new player: Play, the free teleport of the tutorial popup, the fly-by to its end, a run
+		/// to the end zone (6 units a second over 4 chunks of 40) with two rings and the checkpoint, the tally and
+		/// Continue twice.
+		/// </summary>
+		public sealed class FirstCourse
+		{
+			public readonly PlayerRunner Player = new PlayerRunner().Run("frames 150", "click MenuManager/MainMenu/BtnPlay",
+				"frames 3", "screen", "frames 57", "screen", "press UIGameplay/TutorialConsumablePopup OnBoost3Pressed", "frames 400",
+				"axis Horizontal 1", "frames 60", "trigger Obstacle01(Clone)/Ring1 Avatar", "trigger Obstacle01(Clone)/Ring2 Avatar",
+				"frames 30", "trigger Checkpoint01(Clone) " + Hips, "frames 600", "trigger EndZone01(Clone) " + Hips,
+				"frames 300", "screen", "press " + Tally + " OnContinuePressed", "frames 60", "screen",
+				"press " + Tally + " OnContinuePressed", "frames 100", "screen");
+		}
+
+		private readonly FirstCourse _first;
+
+		public CampaignJobTests(FirstCourse first) { _first = first; }
+
+		/// <summary>A runner whose save folder holds the first course's save.</summary>
+		private PlayerRunner AfterFirstCourse()
+		{
+			var player = new PlayerRunner();
+			foreach (string file in Directory.GetFiles(_first.Player.SaveFolder, "*", SearchOption.AllDirectories))
+			{
+				string target = Path.Combine(player.SaveFolder, Path.GetRelativePath(_first.Player.SaveFolder, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.Copy(file, target);
+			}
+			return player;
+		}
+
+		/// <summary>A runner whose save holds these finished courses ("S1E1C1", ...) with 3 stars, the last one last.</summary>
+		private static PlayerRunner WithProgress(params string[] courses)
+		{
+			var player = new PlayerRunner();
+			Directory.CreateDirectory(Path.Combine(player.SaveFolder, "PlayerSettings"));
+			File.WriteAllLines(Path.Combine(player.SaveFolder, "PlayerSettings", "Progress"),
+				courses.Select(c => "C|" + c + "|3|30000").Append("L|" + courses.Last()));
+			return player;
+		}
+
+		/// <summary>The output split at the context lines: piece k starts with screen k's contexts (1-based) and holds the
+		/// objects of screen k + 1.</summary>
+		private static string[] Screens(PlayerRunner player)
+		{
+			Assert.DoesNotContain("[Exception]", player.Log);
+			return player.Output.Split("contexts:");
+		}
+
+		private static string Line(string file, string start)
+		{
+			return file.Split('\n').FirstOrDefault(l => l.StartsWith(start));
+		}
+
+		[Fact]
+		public void FirstPlayGoesStraightIntoCourse111WithSurferPirateBoy()
+		{
+			string[] s = Screens(_first.Player);
+			Assert.StartsWith(" Main=Gameplay", s[1]);
+			Assert.Contains("LoadingScreen\nUI Root\n  Camera\n    Tip \"Loading_Tip_", s[0]);
+			Assert.Contains("StartZone01(Clone)\nObstacle01(Clone)\n  Ring1", s[1]);
+			Assert.Contains("SelectedAvatar=SurferPirateBoy", _first.Player.SavedFile("PlayerSettings/UserPreferences"));
+			Assert.Contains("SelectedCostume=1", _first.Player.SavedFile("PlayerSettings/UserPreferences"));
+		}
+
+		[Fact]
+		public void RunCountsRingsAndTheEndZoneBringsTheTallyThenTheMapWithTheNextCourse()
+		{
+			string[] s = Screens(_first.Player);
+			Assert.Contains("RingsLabel \"2/10\"", s[2]);
+			Assert.Contains("  TallyScreen\n    StarGroup\n      Star1\n      Star2\n      Star3", s[2]);
+			Assert.Contains("TryAgainButton", s[3]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu", s[5]);
+			Assert.Contains("StarsSprite <EpSelect_icon_stars03>", s[4]);
+			Assert.Contains("LblCourseNumber \"02\"", s[4]);
+			// 2 rings and 110 for three new stars; best time in milliseconds.
+			Assert.Equal("SoftCurrency=112", Line(_first.Player.SavedFile("PlayerSettings/Inventory"), "SoftCurrency"));
+			Assert.Matches(@"^C\|S1E1C1\|3\|\d+$", Line(_first.Player.SavedFile("PlayerSettings/Progress"), "C|S1E1C1"));
+		}
+
+		[Fact]
+		public void LaterPlayOpensTheMapAndContinueSpendsEnergyThatARestartStillShows()
+		{
+			var player = AfterFirstCourse().Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen",
+				"click MenuManager/TutorialPopup/BtnYes", "frames 30", "press MenuManager/EpisodeSelectMenu OnContinuePressed",
+				"frames 60", "screen");
+			string[] s = Screens(player);
+			Assert.StartsWith(" Main=EpisodeSelectMenu", s[1]);
+			Assert.Contains("Course1\n          BallSprite <EpSelect_btn_rounds_idle>\n          StarsSprite <EpSelect_icon_stars03>", s[0]);
+			Assert.Contains("Course3\n          BallSprite <EpSelect_btn_rounds_disable>", s[0]);
+			Assert.Contains("NbCourses \"3\"", s[0]);
+			Assert.Contains("LblTotalStars \"3\"", s[0]);
+			Assert.StartsWith(" Main=Gameplay", s[2]);
+			Assert.Contains("Energy:10", player.SavedFile("PlayerSettings/SurferPirateBoy"));
+
+			player.Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen");
+			s = Screens(player);
+			Assert.Contains("NbCourses \"2\"", s[0]);
+			Assert.Contains("LblTotalStars \"3\"", s[0]);
+			Assert.Contains("SoftCurrency=112", player.SavedFile("PlayerSettings/Inventory"));
+		}
+
+		[Fact]
+		public void BoostsAreUsedOrBoughtOnTheSpotAndTooLittleMoneyShowsThePopup()
+		{
+			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "axis Horizontal 1", "frames 100",
+				"trigger Checkpoint01(Clone) " + Hips, "frames 10", "press " + Boosts + " OnTeleport", "frames 30",
+				"press " + Boosts + " OnRewind", "frames 30", "screen", "press " + Boosts + " OnEnergyDrink", "frames 30", "screen" }).ToArray());
+			string[] s = Screens(player);
+			Assert.Contains("BoostUsed boost=teleport", player.Log);
+			Assert.Contains("soft currency -100 (consumable.rewind, Boost_purchased)", player.Log);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[1]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=NotEnoughMoney", s[2]);
+			Assert.Contains("TitleLabel \"UI_NotEnoughMoney_Title\"", s[1]);
+			string inventory = player.SavedFile("PlayerSettings/Inventory");
+			Assert.Contains("SoftCurrency=12\n", inventory);
+			Assert.Contains("EnergyDrink=0\n", inventory);
+			// The teleport moved the respawn point on to the next subcheckpoint, whose state (no teleport left) the
+			// rewind then went back to.
+			Assert.Contains("Rewind=0\nTeleport=0\n", inventory);
+		}
+
+		[Fact]
+		public void OutOfTimeShowsTheEliminatedScreenWhereRetryRestartsAndQuitGoesToTheMap()
+		{
+			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "frames 2400", "screen",
+				"press UIGameplay/EliminatedScreen OnRetry", "frames 100", "screen", "frames 2700",
+				"press UIGameplay/EliminatedScreen OnQuit", "frames 60", "screen" }).ToArray());
+			string[] s = Screens(player);
+			Assert.Contains("EliminatedScreen\n    TipOfTheDay \"Survival_Tip_1\"", s[0]);
+			Assert.Contains("TimeLabel \"0:00\"", s[0]);
+			Assert.DoesNotContain("EliminatedScreen", s[1]);
+			Assert.Contains("TimeLabel \"0:4", s[1]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu", s[3]);
+			Assert.Contains("LevelFinished level=S1E1C2 reason=out_of_time", player.Log);
+		}
+
+		[Fact]
+		public void PauseResumesOpensOptionsAndShopRestartsWhileEnergyLastsAndQuitsToTheMap()
+		{
+			string restart = "press " + Pause + " OnRestartPressed";
+			string yes = "press " + Pause + " OnConfirmYesPressed";
+			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "press UIGameplay Pause", "frames 30", "screen",
+				"press " + Pause + " OnResumePressed", "frames 30", "screen",
+				"press UIGameplay Pause", "frames 30", "press " + Pause + " OnOptionsPressed", "frames 30", "screen",
+				"press UIGameplay/OptionsMenu OnBackPressed", "frames 30", "screen",
+				"press " + Pause + " OnShopPressed", "frames 30", "screen", "press UIGameplay/Store OnBackPressed", "frames 60", "screen",
+				restart, "frames 10", yes, "frames 200", "screen", "press UIGameplay Pause", "frames 30", restart, "frames 10", yes,
+				"frames 200", "press UIGameplay Pause", "frames 30", "press " + Pause + " OnQuitPressed", "frames 10", "screen",
+				"press " + Pause + " OnConfirmNoPressed", "frames 10", "press " + Pause + " OnQuitPressed", "frames 10", yes,
+				"frames 100", "screen" }).ToArray());
+			string[] s = Screens(player);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[1]);
+			Assert.Contains("BtnRestart", s[0]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[2]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenuOptions", s[3]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[4]);
+			Assert.StartsWith(" Main=Gameplay Store=Store CourseOfDay=- Popup=-", s[5]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[6]);
+			// Restarted: a new run on a running clock.
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[7]);
+			Assert.DoesNotContain("EliminatedScreen", s[6]);
+			// Two restarts at 5 each after Continue (15 - 5 - 5 - 5): the last pause has no restart button.
+			Assert.Contains("Energy:0", player.SavedFile("PlayerSettings/SurferPirateBoy"));
+			Assert.Contains("TitleLabel \"UI_PauseMenu_QuitText_Title\"", s[7]);
+			Assert.DoesNotContain("BtnRestart", s[7]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu", s[9]);
+		}
+
+		/// <summary>The run of course 1-1-2 (4 chunks after the start zone) at full speed to the end zone, then the tally.</summary>
+		private static readonly string[] FastRun = { "axis Horizontal 1", "frames 780", "trigger EndZone01(Clone) " + Hips, "frames 300",
+			"screen", "press " + Tally + " OnContinuePressed", "frames 60" };
+
+		[Fact]
+		public void TallyPaysNewStarsOnlyRefundsEnergyByStarsAndKeepsTheBestTime()
+		{
+			// 3 stars, Try Again, then a run that waits 25 s first: 2 stars.
+			var player = AfterFirstCourse().Run(NextCourse.Concat(FastRun).Concat(new[] { "press " + Tally + " OnTryAgainPressed",
+				"frames 60", "press UIGameplay/FlyByMenu OnSkipPressed", "frames 90", "axis Horizontal 0", "frames 750",
+				"axis Horizontal 1", "frames 780", "trigger EndZone01(Clone) " + Hips, "frames 900", "screen",
+				"press " + Tally + " OnContinuePressed", "frames 60", "press " + Tally + " OnContinuePressed", "frames 100", "screen" }).ToArray());
+			string[] s = Screens(player);
+			Assert.Contains("StarsScore stars=3 level=S1E1C2", player.Log);
+			Assert.Contains("StarsScore stars=2 level=S1E1C2", player.Log);
+			Assert.Single(player.Log.Split('\n'), l => l.Contains("end_of_level_reward"));
+			Assert.Contains("soft currency +140 (, end_of_level_reward)", player.Log);
+			string best = Line(player.SavedFile("PlayerSettings/Progress"), "C|S1E1C2");
+			Assert.Matches(@"^C\|S1E1C2\|3\|2\d{4}$", best);
+			// 15 - 5 + 3 (three stars) - 5 + 2 (two stars).
+			Assert.Contains("Energy:10", player.SavedFile("PlayerSettings/SurferPirateBoy"));
+			Assert.StartsWith(" Main=EpisodeSelectMenu", s[3]);
+			Assert.Contains("LblCourseNumber \"03\"", s[2]);
+		}
+
+		[Fact]
+		public void CompletedObjectivesPayCoinsAndLevelTheCharacterUp()
+		{
+			var rings = Enumerable.Range(1, 5).SelectMany(i => new[] { "trigger Obstacle02(Clone)/Ring" + i + " Avatar",
+				"trigger Obstacle01(Clone)/Ring" + i + " Avatar" });
+			var player = AfterFirstCourse().Run(NextCourse.Concat(rings).Concat(FastRun)
+				.Concat(new[] { "press " + Tally + " OnContinuePressed", "frames 100", "screen" }).ToArray());
+			string[] s = Screens(player);
+			Assert.Equal(2, player.Log.Split('\n').Count(l => l.Contains("soft currency +50 (, secondary_goal_completed)")));
+			Assert.StartsWith("3\n", player.SavedFile("PlayerSettings/SurferPirateBoy"));
+			Assert.Contains("CollectXRingInSameLevel1 : 1", player.SavedFile("PlayerSettings/SurferPirateBoy"));
+			Assert.Contains("LblCharacterLevel \"3\"", s[1]);
+			// 112 + 10 rings + 2 x 50 + 140 for three new stars.
+			Assert.Contains("SoftCurrency=362", player.SavedFile("PlayerSettings/Inventory"));
+		}
+
+		[Fact]
+		public void TheGiftOfCourse113IsClaimedOnceAtTheFlyBy()
+		{
+			string[] start = { "frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "click MenuManager/TutorialPopup/BtnYes",
+				"frames 30", "press MenuManager/EpisodeSelectMenu OnContinuePressed", "frames 60", "screen" };
+			var player = WithProgress("S1E1C1", "S1E1C2").Run(start.Concat(new[] {
+				"press " + Boosts + "/GiftItemPopup ClaimGiftItem3", "frames 60", "screen" }).ToArray());
+			string[] s = Screens(player);
+			Assert.Contains("GiftItemPopup\n      Item3\n        Name \"Title_consumable.energydrink\"", s[0]);
+			Assert.Contains("Count \"2\"", s[0]);
+			Assert.DoesNotContain("GiftItemPopup", s[1]);
+			Assert.Contains("EnergyDrink=2", player.SavedFile("PlayerSettings/Inventory"));
+			Assert.Equal("1-1-3", player.SavedFile("PlayerSettings/GiftItem").Trim());
+
+			player.Run(start);
+			Assert.DoesNotContain("GiftItemPopup", Screens(player)[0]);
+		}
+
+		[Fact]
+		public void FinishingTheSeasonsLastCourseOpensTheChestsAndThePickedOneIsGranted()
+		{
+			var done = from e in Enumerable.Range(1, 3) from c in Enumerable.Range(1, 3) where e < 3 || c < 3 select "S1E" + e + "C" + c;
+			// Course 1-3-3 is made from its seed: 10 chunks, the end zone at 360.
+			var player = WithProgress(done.ToArray()).Run(NextCourse.Concat(new[] { "axis Horizontal 1", "frames 1680",
+				"trigger EndZone01(Clone) " + Hips, "frames 400", "press " + Tally + " OnContinuePressed", "frames 100",
+				"press " + Tally + " OnContinuePressed", "frames 100", "screen", "click MenuManager/SeasonCompletedPopup/Chest2",
+				"frames 30", "screen", "press MenuManager/SeasonCompletedPopup OnOkPressed", "frames 30", "screen" }).ToArray());
+			string[] s = Screens(player);
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=SeasonCompleted", s[1]);
+			Assert.Contains("LblChestsToOpen \"UI_SeasonChest_Pick1\"", s[0]);
+			Assert.Contains("StoreItemPurchased item=random_items_from_chest quantity=1 currency=Gift source=end_of_season_reward", player.Log);
+			Assert.Contains("Value \"x", s[1]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=-", s[3]);
+			Assert.Contains("LblEpisodeNumber \"04\"\n    LblCourseNumber \"01\"", s[2]);
+		}
+
+		[Fact]
+		public void TheNextSeasonOpensByStarsAndTheUnpaidStargatePurchaseGrantsNothing()
+		{
+			var player = WithProgress("S1E1C1", "S1E1C2", "S1E1C3").Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60",
+				"screen", "click MenuManager/TutorialPopup/BtnYes", "frames 30", "press MenuManager/EpisodeSelectMenu OnEpisodePressed",
+				"frames 30", "screen", "press MenuManager/MainMenuPopUp OnYesPressed", "frames 60", "screen");
+			string[] s = Screens(player);
+			Assert.Contains("Stargate\n      LblStarsRequired \"12\"", MiddleSeason(s[0]));
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=EpisodeSelect_StargateUnlock", s[2]);
+			Assert.Contains("TitleLabel \"UI_EpisodeSelectMenu_StargateUnlockTitle\"", s[1]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=PurchaseFinished", s[3]);
+			Assert.Contains("TitleLabel \"UI_PurchaseFailed_Title\"", s[2]);
+			Assert.DoesNotContain("U|", player.SavedFile("PlayerSettings/Progress"));
+
+			// A fourth course's stars reach the 12 the second season asks for.
+			File.AppendAllText(Path.Combine(player.SaveFolder, "PlayerSettings", "Progress"), "C|S1E2C1|3|30000\n");
+			player.Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen");
+			string middle = MiddleSeason(Screens(player)[0]);
+			Assert.DoesNotContain("Stargate", middle);
+			Assert.Contains("LblStarsRequired \"\"", middle);
+		}
+
+		private static string MiddleSeason(string screen)
+		{
+			int start = screen.IndexOf("    MiddleSeason");
+			return screen.Substring(start, screen.IndexOf("    TopSeason") - start);
+		}
+	}
+}
