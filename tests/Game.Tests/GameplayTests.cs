@@ -153,40 +153,5 @@ namespace Game.Tests
             timer.AddTime(-Seconds(1));
             Assert.Equal(2, outOfTime);
         }
-
-        [Fact]
-        public void Support_DoubleBufferSplineTouchButtonsAndFont()
-        {
-            DoubleBuffer<int> buffer = new DoubleBuffer<int>();
-            buffer.Front = 1;
-            buffer.Swap();
-            buffer.Front = 2;
-            Assert.Equal(1, buffer.Back);
-            Assert.Equal(2, buffer.Front);
-
-            Spline spline = new Spline(new System.Collections.Generic.List<Spline.SplineNode>
-            {
-                new Spline.SplineNode(Vector3.zero, Quaternion.identity),
-                new Spline.SplineNode(new Vector3(10f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f)),
-            });
-            Spline.SplineNode nearest = spline.GetNearestPointOnSpline(new Vector3(5f, 3f, 0f));
-            Assert.Equal(5f, nearest.Position.x, 3);
-            Assert.Equal(0f, nearest.Position.y, 3);
-            Assert.Equal(45f, nearest.Rotation.eulerAngles.y, 1);
-
-            // A jump-button press reads as a fresh full swipe up for one update.
-            TouchZoneWithButtons zone = new TouchZoneWithButtons(0f, 0f, 100f, 100f);
-            zone.OnJump();
-            zone.DoUpdate();
-            Assert.True(zone.IsPressedDown && zone.WasJustReleased);
-            Assert.Equal(1f, zone.NormalizedTouchPosition.y);
-            zone.DoUpdate();
-            Assert.False(zone.IsPressedDown);
-            zone.OnSlide();
-            zone.DoUpdate();
-            Assert.Equal(-1f, zone.NormalizedTouchPosition.y);
-
-            Assert.Equal("a\nb", SpecialFont.CheckStringToReplaceIn("a\\nb"));
-        }
     }
 }

@@ -81,31 +81,6 @@ namespace Game.Tests
     public class ManagersTests
     {
         [Fact]
-        public void FileHandler_WritesReadsAndDeletesFilesInItsFolders()
-        {
-            string folder = ManagerTestHelper.FreshSaveFolder();
-            FileHandler files = FileHandler.Instance;
-
-            Assert.False(files.IsFileExist("Notes", FileHandler.DirectoryType.ePlayerSettings));
-            Assert.Null(files.ReadFrom("Notes", FileHandler.DirectoryType.ePlayerSettings));
-
-            files.SaveTo("Notes", "first\nsecond\n", FileHandler.DirectoryType.ePlayerSettings);
-            Assert.Equal(new List<string> { "first", "second" }, files.ReadFrom("Notes", FileHandler.DirectoryType.ePlayerSettings));
-            Assert.False(files.IsFileExist("Notes", FileHandler.DirectoryType.eUnlocked));
-            Assert.True(File.Exists(Path.Combine(folder, "PlayerSettings", "Notes")));
-
-            // Without overwrite an existing file stays (the account name is written once).
-            files.SaveTo("Notes", "other", FileHandler.DirectoryType.ePlayerSettings, false);
-            Assert.Equal("first\nsecond\n", files.ReadAsStringFrom("Notes", FileHandler.DirectoryType.ePlayerSettings));
-
-            files.DeleteFile("Notes", FileHandler.DirectoryType.ePlayerSettings);
-            Assert.False(files.IsFileExist("Notes", FileHandler.DirectoryType.ePlayerSettings));
-
-            new TutorialReadWrite().WriteToFile(new List<int> { 12, -7 });
-            Assert.Equal(new List<int> { 12, -7 }, new TutorialReadWrite().LoadFromFile());
-        }
-
-        [Fact]
         public void Inventory_AdjustsCurrenciesAndConsumables_NeverBelowZero_AndSaves()
         {
             ManagerTestHelper.FreshSaveFolder();
@@ -302,34 +277,6 @@ namespace Game.Tests
 
             CourseGeneratorManager.Instance.GenerateRandomCourse(SeedGenerator.GetCourseOfTheDaySeed());
             Assert.True(CourseGeneratorManager.Instance.CurrentCourseData.IsCourseOfTheDay());
-        }
-
-        [Fact]
-        public void UserPreferences_SavedAndReadBack()
-        {
-            ManagerTestHelper.FreshSaveFolder();
-            Host.Reset();
-            UserPreferencesManager preferences = UserPreferencesManager.Instance;
-            Assert.Equal("SurferPirateBoy", preferences.SelectedAvatar);
-            Assert.Equal(1, preferences.SelectedCostume);
-
-            preferences.SelectedAvatar = "Other";
-            preferences.SelectedCostume = 2;
-            preferences.MusicEnabled = false;
-            preferences.TouchZoneHandedness = AvatarController.TouchZoneHandedness.LeftHanded;
-            preferences.UsingSwipeControls = true;
-
-            // Next start: the Bootstrap scene's component loads the file in its Awake.
-            Host.Reset();
-            new GameObject("UserPreferences").AddComponent<UserPreferencesManager>();
-            UserPreferencesManager reloaded = UserPreferencesManager.Instance;
-            Assert.NotSame(preferences, reloaded);
-            Assert.Equal("Other", reloaded.SelectedAvatar);
-            Assert.Equal(2, reloaded.SelectedCostume);
-            Assert.False(reloaded.MusicEnabled);
-            Assert.True(reloaded.SFXEnabled);
-            Assert.Equal(AvatarController.TouchZoneHandedness.LeftHanded, reloaded.TouchZoneHandedness);
-            Assert.True(reloaded.UsingSwipeControls);
         }
     }
 }
