@@ -5,6 +5,7 @@
  * their Awake must run: GameManager first, CatalogManager before AssetsManager and InAppPurchases.
  */
 using UnityEngine;
+using static MenuScenes;
 
 public static class BootScenes
 {
@@ -25,19 +26,19 @@ public static class BootScenes
 
 		GameObject bootstrap = new GameObject("Bootstrap");
 		bootstrap.AddComponent<Bootstrap>();
-		GameObject gameManagerObject = Child("GameManager", bootstrap);
+		GameObject gameManagerObject = Obj("GameManager", bootstrap);
 		GameManager gameManager = gameManagerObject.AddComponent<GameManager>();
 		gameManagerObject.AddComponent<TimedCallbackService>();
 		gameManager.CheckpointConfetti = Prefab("CheckpointConfetti");
 		gameManager.CheckpointConfettiForest = Prefab("CheckpointConfettiForest");
-		Child("CatalogManager", bootstrap).AddComponent<CatalogManager>();
-		Child("AssetsManager", bootstrap).AddComponent<AssetsManagerGameObject>();
-		Child("InAppPurchases", bootstrap).AddComponent<InAppPurchasesManager>();
-		Child("Demonware", bootstrap).AddComponent<DemonwareManager>();
-		Child("TimeScale", bootstrap).AddComponent<TimeScaleManager>();
-		Child("Obstacles", bootstrap).AddComponent<ObstaclesUpdateManager>();
-		Child("ChartBoost", bootstrap).AddComponent<ChartBoostManager>();
-		Child("UserPreferences", bootstrap).AddComponent<UserPreferencesManager>();
+		Obj("CatalogManager", bootstrap).AddComponent<CatalogManager>();
+		Obj("AssetsManager", bootstrap).AddComponent<AssetsManagerGameObject>();
+		Obj("InAppPurchases", bootstrap).AddComponent<InAppPurchasesManager>();
+		Obj("Demonware", bootstrap).AddComponent<DemonwareManager>();
+		Obj("TimeScale", bootstrap).AddComponent<TimeScaleManager>();
+		Obj("Obstacles", bootstrap).AddComponent<ObstaclesUpdateManager>();
+		Obj("ChartBoost", bootstrap).AddComponent<ChartBoostManager>();
+		Obj("UserPreferences", bootstrap).AddComponent<UserPreferencesManager>();
 
 		new GameObject("ContextSystemObject").AddComponent<ContextSystemObject>();
 
@@ -56,24 +57,17 @@ public static class BootScenes
 		gameCamera.AddComponent<ChunksCamera>();
 		gameCamera.AddComponent<WipeoutCamera>();
 		CameraManager cameraManager = gameCamera.AddComponent<CameraManager>();
-		cameraManager.HammerTween = Child("Hammer", gameCamera).AddComponent<TweenRotation>();
+		cameraManager.HammerTween = Obj("Hammer", gameCamera).AddComponent<TweenRotation>();
 
 		GameObject uiRoot = new GameObject("UI Root");
-		GameObject uiCamera = Child("Camera", uiRoot);
+		GameObject uiCamera = Obj("Camera", uiRoot);
 		uiCamera.AddComponent<Camera>();
 		uiCamera.AddComponent<UICamera>();
-		GameObject splashObject = Child("Splash", uiCamera);
+		GameObject splashObject = Obj("Splash", uiCamera);
 		SplashScreen splash = splashObject.AddComponent<SplashScreen>();
-		splash.DeviceNotSupported = Child("DeviceNotSupported", splashObject);
+		splash.DeviceNotSupported = Obj("DeviceNotSupported", splashObject);
 		splash.DeviceNotSupported.SetActive(false);
-		Child("Version", uiCamera).AddComponent<UILabel>().gameObject.AddComponent<Version>();
-	}
-
-	private static GameObject Child(string name, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
+		Obj("Version", uiCamera).AddComponent<UILabel>().gameObject.AddComponent<Version>();
 	}
 
 	/// <summary>A blank prefab (an asset, in no scene) carrying a particle system.</summary>

@@ -12,8 +12,8 @@
  * end trigger expects ("trigger <trigger> Avatar/joint_Char/Hips").
  */
 using System;
-using System.Reflection;
 using UnityEngine;
+using static MenuScenes;
 
 public static class GameplayScenes
 {
@@ -94,10 +94,10 @@ public static class GameplayScenes
 		ui.OptionsMenu = options;
 
 		// One store object: the store context shows it, and it is what "store open" tests.
-		ui.StorePopup = (GameObject)MenuBuilder("BuildStore", root);
+		ui.StorePopup = BuildStore(root);
 		ui.Store = ui.StorePopup;
-		ui.MenuPopup = (GameObject)MenuBuilder("Popup", root, "MenuPopup");
-		ui.TutorialPopup = (GameObject)MenuBuilder("Popup", root, "TutorialPopup");
+		ui.MenuPopup = Popup(root, "MenuPopup");
+		ui.TutorialPopup = Popup(root, "TutorialPopup");
 		ui.TutorialConsumablePopup = Menu<TutorialConsumablePopup>(root, "TutorialConsumablePopup");
 		ui.EliminatedScreen = Menu<EliminatedScreenMenu>(root, "EliminatedScreen");
 
@@ -131,7 +131,7 @@ public static class GameplayScenes
 		UILabel reward = Add<UILabel>(tally.gameObject, "RewardsStarsSoftCurrency");
 		reward.gameObject.AddComponent<TweenScale>();
 		Set(tally, "RewardsStarsSoftCurrency", reward);
-		Set(tally, "RankingUI", MenuBuilder("Ranking", tally.gameObject));
+		Set(tally, "RankingUI", Ranking(tally.gameObject));
 		GameObject restartPopup = Obj("ConfirmationRestartPopup", tally.gameObject);
 		restartPopup.SetActive(false);
 		Set(tally, "ConfirmationRestartPopup", restartPopup);
@@ -251,16 +251,6 @@ public static class GameplayScenes
 	}
 
 	/// <summary>
-	/// A menu or popup, inactive until its context or the code shows it.
-	/// </summary>
-	private static T Menu<T>(GameObject parent, string name) where T : Component
-	{
-		T menu = Add<T>(parent, name);
-		menu.gameObject.SetActive(false);
-		return menu;
-	}
-
-	/// <summary>
 	/// A prefab (an asset, not in the scene) carrying the given components, for the code to clone.
 	/// </summary>
 	private static GameObject Prefab(string name, params Type[] components)
@@ -273,41 +263,10 @@ public static class GameplayScenes
 		return prefab;
 	}
 
-	/// <summary>
-	/// The menu scene builder's store, rankings and popup builders, shared so the store, rankings and
-	/// popups shown over a course are the same as in the menus.
-	/// </summary>
-	private static object MenuBuilder(string method, params object[] args)
-	{
-		return typeof(MenuScenes).GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
-			.Invoke(null, args);
-	}
-
 	private static GameObject Hidden(GameObject parent, string name)
 	{
 		GameObject go = Obj(name, parent);
 		go.SetActive(false);
 		return go;
-	}
-
-	private static GameObject Obj(string name, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		return go;
-	}
-
-	private static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		return Obj(name, parent).AddComponent<T>();
-	}
-
-	/// <summary>
-	/// Sets a serialized field, public or private, as the scene file would.
-	/// </summary>
-	private static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }

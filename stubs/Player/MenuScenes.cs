@@ -173,7 +173,7 @@ public static class MenuScenes
 	/// A yes/no/alternate popup. Each button label sits on its button (a sprite the component hides
 	/// with the label's parent), and the button's UIButtonMessage calls the popup's handler.
 	/// </summary>
-	private static GameObject Popup(GameObject root, string name)
+	internal static GameObject Popup(GameObject root, string name)
 	{
 		MainMenuPopUp popup = Menu<MainMenuPopUp>(root, name);
 		popup.YesButtonLabel = PopupButton(popup, "BtnYes", "OnYesPressed");
@@ -316,7 +316,7 @@ public static class MenuScenes
 	/// The store with one item prefab per StoreItem.ItemType, in enum order, each carrying its
 	/// UIStoreItem kind and a UIDragScrollView.
 	/// </summary>
-	private static GameObject BuildStore(GameObject root)
+	internal static GameObject BuildStore(GameObject root)
 	{
 		StoreMenu store = Menu<StoreMenu>(root, "Store");
 		Type[] kinds = { typeof(HardCurrency), typeof(Character), typeof(CharacterCostume), typeof(CharacterUpgrade),
@@ -411,7 +411,7 @@ public static class MenuScenes
 	/// <summary>
 	/// A rankings widget with the parts its code reads components from.
 	/// </summary>
-	private static RankingUI Ranking(GameObject parent)
+	internal static RankingUI Ranking(GameObject parent)
 	{
 		RankingUI ranking = Add<RankingUI>(parent, "Rankings");
 		GameObject grid = Obj("_facebookFriendsUIGrid", ranking.gameObject);
@@ -476,7 +476,7 @@ public static class MenuScenes
 	/// <summary>
 	/// A menu object: a child carrying the menu component, inactive until its context shows it.
 	/// </summary>
-	private static T Menu<T>(GameObject parent, string name) where T : Component
+	internal static T Menu<T>(GameObject parent, string name) where T : Component
 	{
 		T menu = Add<T>(parent, name);
 		menu.gameObject.SetActive(false);
@@ -502,7 +502,7 @@ public static class MenuScenes
 		return prefab;
 	}
 
-	private static GameObject Obj(string name, GameObject parent)
+	internal static GameObject Obj(string name, GameObject parent)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
@@ -510,7 +510,7 @@ public static class MenuScenes
 		return go;
 	}
 
-	private static T Add<T>(GameObject parent, string name) where T : Component
+	internal static T Add<T>(GameObject parent, string name) where T : Component
 	{
 		return Obj(name, parent).AddComponent<T>();
 	}
@@ -518,7 +518,7 @@ public static class MenuScenes
 	/// <summary>
 	/// Sets a serialized field, public or private, as the scene file would.
 	/// </summary>
-	private static void Set(object target, string field, object value)
+	internal static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
