@@ -1,41 +1,11 @@
 /*
- * Drives the course editor save popup, found through CourseEditorPopupsManager. The first commit
- * holds no course storage, so Yes and No (or the Android back key) only end the popup group.
+ * The course editor save popup. The first commit holds no course storage, so Yes only ends the
+ * popup.
  */
-using System;
-
-public class CourseEditorSaveComponent : BaseMenuComponent<CourseEditorPopup>
+public class CourseEditorSaveComponent : CourseEditorPopupComponent
 {
-	public CourseEditorSaveComponent()
-	{
-	}
-
-	protected override void BindButtons()
-	{
-		AndroidBack.Instance.Register(OnNoPressed);
-		_menu.YesPressed += OnYesPressed;
-		_menu.NoPressed += OnNoPressed;
-	}
-
-	protected override void UnbindButtons()
-	{
-		AndroidBack.Instance.Unregister(OnNoPressed);
-		_menu.YesPressed -= OnYesPressed;
-		_menu.NoPressed -= OnNoPressed;
-	}
-
 	protected override UnityEngine.GameObject GetWrapperObject()
 	{
 		return CourseEditorPopupsManager.Instance.SavePopup;
-	}
-
-	private void OnYesPressed(object sender, EventArgs e)
-	{
-		UnityService<GameFlowService>.Instance.RequestContextEnd(GameContextSystem.ContextGroupUid.Popup);
-	}
-
-	private void OnNoPressed(object sender, EventArgs e)
-	{
-		UnityService<GameFlowService>.Instance.RequestContextEnd(GameContextSystem.ContextGroupUid.Popup);
 	}
 }
