@@ -1,8 +1,10 @@
 /*
  * Second step of the course editor: with the editor scene loaded, the game switches to editor mode,
  * shows the decor, hides the editor's popups and points the course-creator camera at the course.
- * Leaving the editor hands the game back to course play.
+ * The Android back key asks through the quit popup whether to leave the editor. Leaving the editor
+ * hands the game back to course play.
  */
+using System;
 using GameFlowSystem;
 using UnityEngine;
 
@@ -28,16 +30,23 @@ public class CourseEditorComponent : ContextComponent
         }
         CameraManager.Instance.ShowEnvironmentBackground(true);
         CameraManager.Instance.TransitionTo(CameraManager.CameraType.CourseCreatorCamera, 0f, gm.CourseEditorManager.transform.position, true);
+        AndroidBack.Instance.Register(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
     protected override TaskHandle Leave(uint aActionTaskUid)
     {
+        AndroidBack.Instance.Unregister(OnBackPressed);
         GameManager gm = GameManager.Instance;
         if (gm != null && gm.CurrentMode == GameManager.GameMode.CourseEditor)
         {
             gm.CurrentMode = GameManager.GameMode.Gameplay;
         }
         return Domain.DoneTaskHandle;
+    }
+
+    private void OnBackPressed(object sender, EventArgs e)
+    {
+        UnityService<GameFlowService>.Instance.RequestPopupTransition(PopupContextGroup.ContextUid.CourseEditorQuit);
     }
 }

@@ -10,8 +10,6 @@ public class CourseEditorReadyComponent : CourseEditorPopupComponent
 
 	protected override void OnYes()
 	{
-		GameManager.Instance.CurrentMode = GameManager.GameMode.CourseEditorTry;
-		GameManager.Instance.CourseInProgress = true;
-		UnityService<GameFlowService>.Instance.RequestMainTransition(MainContextGroup.ContextUid.Gameplay);
+		CourseMenuComponent.TryCreatedCourse();
 	}
 }

@@ -4,8 +4,10 @@
  * uses the chunk ids of its layout code (CoursesManager's course asset); a campaign course
  * without a code and the course of the day are generated from a seed (the course numbers, or the
  * course-of-the-day seed): a start zone, RoundDifficulty.CourseLength random obstacle chunks (5
- * to 8 for the course of the day) with a checkpoint halfway, and an end zone. The same seed gives
- * the same course. Chunks follow one another along +x, CHUNK_LENGTH units each, which answers the
+ * to 8 for the course of the day) with a checkpoint halfway, and an end zone. The course being
+ * created in the course editor (0-0-1) is laid out the same way from the theme and length chosen
+ * there (the seed), with as many obstacle chunks as the length says. The same seed gives the same
+ * course. Chunks follow one another along +x, CHUNK_LENGTH units each, which answers the
  * position queries. Star times are SECONDS_PER_CHUNK per chunk scaled by the round's time ratio;
  * two and one star allow 25% and 50% more.
  */
@@ -20,10 +22,10 @@ public class CourseGeneratorManager
     private const int COURSE_OF_THE_DAY_MIN_OBSTACLES = 5;
     private const int COURSE_OF_THE_DAY_MAX_OBSTACLES = 8;
 
-    /// <summary>Course lengths offered by the course editor.</summary>
+    /// <summary>Course lengths offered by the course editor; the value is the number of obstacle chunks.</summary>
     public enum CourseLength
     {
-        Length05
+        Length05 = 5
     }
 
     /// <summary>Decor themes of a course.</summary>
@@ -36,8 +38,11 @@ public class CourseGeneratorManager
     private int _courseOfTheDaySeed;
     private List<ChunkData> _layout;
 
+    private static readonly CourseData CreatedCourse = new CourseData(0, 0, 1);
+
     private CourseGeneratorManager()
     {
+        SelectedLength = CourseLength.Length05;
     }
 
     private static CourseGeneratorManager _instance = new CourseGeneratorManager();
@@ -50,8 +55,11 @@ public class CourseGeneratorManager
         }
     }
 
-    /// <summary>The decor theme of the current course.</summary>
+    /// <summary>The decor theme of the current course, as chosen in the course editor.</summary>
     public Theme SelectedTheme { get; set; }
+
+    /// <summary>The length chosen in the course editor for the course being created.</summary>
+    public CourseLength SelectedLength { get; set; }
 
     /// <summary>The course being played; setting it drops the previous layout.</summary>
     public CourseData CurrentCourseData
@@ -69,6 +77,15 @@ public class CourseGeneratorManager
     {
         _courseOfTheDaySeed = seed;
         CurrentCourseData = new CourseData(0, 0, 0);
+    }
+
+    /// <summary>
+    /// Makes the course being created in the course editor, laid out from SelectedTheme and
+    /// SelectedLength, the current course.
+    /// </summary>
+    public void GenerateCreatedCourse()
+    {
+        CurrentCourseData = CreatedCourse;
     }
 
     /// <summary>Moves to the campaign course after the current one (course 3 goes to the next episode, episode 3 to the next season).</summary>
@@ -127,10 +144,10 @@ public class CourseGeneratorManager
         return new Vector3(Mathf.Max(0, GetLayout().Count - 1) * CHUNK_LENGTH, 0f, 0f);
     }
 
-    /// <summary>The campaign round's difficulty; the course of the day has a ratio of 1.</summary>
+    /// <summary>The campaign round's difficulty; the course of the day and the created course have a ratio of 1.</summary>
     public RoundDifficulty GetCurrentRoundDifficulty()
     {
-        if (_currentCourseData == null || _currentCourseData.IsCourseOfTheDay())
+        if (_currentCourseData == null || _currentCourseData.IsCourseOfTheDay() || _currentCourseData.Equals(CreatedCourse))
         {
             RoundDifficulty difficulty = new RoundDifficulty();
             difficulty.CourseLength = Mathf.Max(0, GetLayout().Count - 2);
@@ -188,6 +205,11 @@ public class CourseGeneratorManager
         {
             UnityEngine.Random.seed = _courseOfTheDaySeed;
             GenerateLayout(layout, UnityEngine.Random.Range(COURSE_OF_THE_DAY_MIN_OBSTACLES, COURSE_OF_THE_DAY_MAX_OBSTACLES + 1));
+        }
+        else if (course.Equals(CreatedCourse))
+        {
+            UnityEngine.Random.seed = (int)SelectedTheme * 100 + (int)SelectedLength;
+            GenerateLayout(layout, (int)SelectedLength);
         }
         else
         {

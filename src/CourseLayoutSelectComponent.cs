@@ -1,18 +1,13 @@
 /*
  * Drives the course length choice. A layout button's LayoutButtonComponent gives the length, which
- * is kept in SelectedLength, and the course editor opens in editor mode; back (button or Android
- * key) returns to the theme choice.
+ * is kept on CourseGeneratorManager, and the course editor opens in editor mode; back (button or
+ * Android key) returns to the theme choice.
  */
 using System;
 using UnityEngine;
 
 public class CourseLayoutSelectComponent : BaseMenuComponent<CourseLayoutSelectMenu>
 {
-    /// <summary>
-    /// Length of the course being created, read when the editor builds it.
-    /// </summary>
-    public static CourseGeneratorManager.CourseLength SelectedLength = CourseGeneratorManager.CourseLength.Length05;
-
     public CourseLayoutSelectComponent()
     {
     }
@@ -53,7 +48,7 @@ public class CourseLayoutSelectComponent : BaseMenuComponent<CourseLayoutSelectM
         if (layout == null)
             return;
 
-        SelectedLength = layout.CourseLength;
+        CourseGeneratorManager.Instance.SelectedLength = layout.CourseLength;
         GameManager.Instance.CurrentMode = GameManager.GameMode.CourseEditor;
         UnityService<GameFlowService>.Instance.RequestMainTransition(MainContextGroup.ContextUid.CourseEditor);
     }

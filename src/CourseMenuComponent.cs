@@ -1,8 +1,8 @@
 /*
  * Drives the menu of one created course. Edit starts the creation steps (theme, then layout, then
- * the editor), play tries the course in gameplay, delete asks for confirmation and back (button or
- * Android key) returns to the course creator. The first commit holds no sharing service, so share
- * only reports a missing social connection.
+ * the editor), play tries the course in gameplay until its end or a quit, delete asks for
+ * confirmation and back (button or Android key) returns to the course creator. The game holds no
+ * sharing service, so share only reports a missing social connection.
  */
 using System;
 using UnityEngine;
@@ -38,11 +38,31 @@ public class CourseMenuComponent : BaseMenuComponent<CourseMenu>
         return MenuManager.Instance.CourseMenu;
     }
 
-    private void OnPlayPressed(object sender, EventArgs e)
+    /// <summary>
+    /// Tries the course being created: gameplay in CourseEditorTry mode on the course laid out from
+    /// the theme and length chosen in the editor.
+    /// </summary>
+    public static void TryCreatedCourse()
     {
         GameManager.Instance.CurrentMode = GameManager.GameMode.CourseEditorTry;
         GameManager.Instance.CourseInProgress = true;
+        CourseGeneratorManager.Instance.GenerateCreatedCourse();
         UnityService<GameFlowService>.Instance.RequestMainTransition(MainContextGroup.ContextUid.Gameplay);
+    }
+
+    /// <summary>
+    /// Ends a try, at the course's end or on quit: the course menu comes back, and the campaign
+    /// map picks its course afresh.
+    /// </summary>
+    public static void EndTry()
+    {
+        CourseGeneratorManager.Instance.CurrentCourseData = null;
+        UnityService<GameFlowService>.Instance.RequestMainTransition(MainContextGroup.ContextUid.CourseMenu);
+    }
+
+    private void OnPlayPressed(object sender, EventArgs e)
+    {
+        TryCreatedCourse();
     }
 
     private void OnEditPressed(object sender, EventArgs e)

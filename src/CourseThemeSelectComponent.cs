@@ -1,18 +1,13 @@
 /*
  * Drives the course theme choice. A theme button's ThemeButtonComponent gives the theme, which is
- * kept in SelectedTheme for the course editor, and the layout choice follows; back (button or
- * Android key) returns to the course menu.
+ * kept on CourseGeneratorManager for the course being created, and the layout choice follows; back
+ * (button or Android key) returns to the course menu.
  */
 using System;
 using UnityEngine;
 
 public class CourseThemeSelectComponent : BaseMenuComponent<CourseThemeSelectMenu>
 {
-    /// <summary>
-    /// Theme of the course being created, read when the editor builds it.
-    /// </summary>
-    public static CourseGeneratorManager.Theme SelectedTheme;
-
     public CourseThemeSelectComponent()
     {
     }
@@ -53,7 +48,7 @@ public class CourseThemeSelectComponent : BaseMenuComponent<CourseThemeSelectMen
         if (theme == null)
             return;
 
-        SelectedTheme = theme.Theme;
+        CourseGeneratorManager.Instance.SelectedTheme = theme.Theme;
         UnityService<GameFlowService>.Instance.RequestMainTransition(MainContextGroup.ContextUid.CourseLayoutSelect);
     }
 }

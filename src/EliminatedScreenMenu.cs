@@ -150,13 +150,18 @@ public class EliminatedScreenMenu : MonoBehaviour
     {
         SetVisible(false);
 
-        // Leaving course of the day clears the current course data before returning to its menu.
+        // Leaving course of the day clears the current course data before returning to its menu;
+        // a try of a created course returns to the course menu.
         // Other modes go to the main menu until CheckIfPlayed(1, 1, 1) is true, and to episode
         // select after that.
         if (_gm.CurrentMode == GameManager.GameMode.CourseOfTheDay)
         {
             CourseGeneratorManager.Instance.CurrentCourseData = null;
             UnityService<GameFlowService>.Instance.RequestCourseOfTheDayTransition(CourseOfTheDayContextGroup.ContextUid.CourseOfTheDay);
+        }
+        else if (_gm.CurrentMode == GameManager.GameMode.CourseEditorTry)
+        {
+            CourseMenuComponent.EndTry();
         }
         else
         {

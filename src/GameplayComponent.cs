@@ -2,7 +2,8 @@
  * Last step of a course: the run itself. Enter puts the course on screen, follows the avatar with
  * the side camera, shows the HUD and the "ready" label (the clock waits for it), sets the ghost
  * opponent off on the course, counts a course-of-the-day play, and listens for the end of the
- * course, which brings up the tally screen. While a popup or the store covers the course the context is unfocused; when focus comes
+ * course, which brings up the tally screen (the course menu after a try of a created course).
+ * While a popup or the store covers the course the context is unfocused; when focus comes
  * back a game paused for the pause popup resumes. Leave stops listening and ends the run.
  */
 using GameFlowSystem;
@@ -73,13 +74,17 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
     }
 
     /// <summary>
-    /// The avatar has been centred on the end trigger: the tally screen takes over.
+    /// The avatar has been centred on the end trigger: the tally screen takes over, or, for a try of
+    /// a created course, the course menu.
     /// </summary>
     public void EndCourseTriggered()
     {
         GameManager gm = GameManager.Instance;
         gm.RemoveCourseEndedListener(this);
-        gm.UIManager.ShowTally();
+        if (gm.CurrentMode == GameManager.GameMode.CourseEditorTry)
+            CourseMenuComponent.EndTry();
+        else
+            gm.UIManager.ShowTally();
     }
 
     /// <summary>

@@ -319,8 +319,9 @@ public class PauseMenuComponent : ContextComponent
     /// <summary>
     /// Turns off input and removes pending timed callbacks before closing the popup, so nothing
     /// scheduled during play runs during the transition. Course of the Day clears CurrentCourseData
-    /// and returns to its own menu. Other modes go to the main menu when CheckIfPlayed(1, 1, 1) is
-    /// false, and to episode select otherwise.
+    /// and returns to its own menu; a try of a created course returns to the course menu. Other
+    /// modes go to the main menu when CheckIfPlayed(1, 1, 1) is false, and to episode select
+    /// otherwise.
     /// </summary>
     void ProceedQuit()
     {
@@ -337,6 +338,8 @@ public class PauseMenuComponent : ContextComponent
             CourseGeneratorManager.Instance.CurrentCourseData = null;
             UnityService<GameFlowService>.Instance.RequestCourseOfTheDayTransition(CourseOfTheDayContextGroup.ContextUid.CourseOfTheDay);
         }
+        else if (GameManager.Instance.CurrentMode == GameManager.GameMode.CourseEditorTry)
+            CourseMenuComponent.EndTry();
 		else
 		{
             if (!GameProgressManager.Instance.CheckIfPlayed(1, 1, 1))

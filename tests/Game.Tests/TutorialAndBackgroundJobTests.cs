@@ -70,22 +70,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J39_CourseCreatorCourseDeleteAndEditToTheEditor()
+		public void J39_CourseCreatorDeleteCreateTryToTheEndAndLeaveTheEditorThroughTheQuitPopup()
 		{
 			const string creator = "MenuManager/CourseCreatorMenu/", course = "MenuManager/CourseMenu/", delete = "MenuManager/CourseDeletePopup/";
-			var player = new PlayerRunner().Run("frames 150", "click " + Main + "BtnCourseCreator", "frames 10", "click " + creator + "BtnCourse",
+			string[] create = { "click " + course + "BtnEdit", "frames 10", "click MenuManager/CourseThemeSelectMenu/ThemeForest", "frames 10",
+				"click MenuManager/CourseLayoutSelectMenu/LayoutLength05", "frames 60" };
+			const string quit = "CourseEditorPopupsManager/QuitPopup/";
+			var player = new PlayerRunner().Run(new[] { "frames 150", "click " + Main + "BtnCourseCreator", "frames 10", "click " + creator + "BtnCourse",
 				"frames 10", "click " + course + "BtnDelete", "frames 10", "screen", "click " + delete + "BtnNo", "frames 10", "screen",
 				"click " + course + "BtnDelete", "frames 10", "click " + delete + "BtnYes", "frames 10", "screen",
-				"click " + creator + "BtnCourse", "frames 10", "click " + course + "BtnEdit", "frames 10",
-				"click MenuManager/CourseThemeSelectMenu/ThemeForest", "frames 10", "screen",
-				"click MenuManager/CourseLayoutSelectMenu/LayoutLength05", "frames 60", "screen");
+				"click " + creator + "BtnCourse", "frames 10" }.Concat(create).Concat(new[] { "screen", "back", "frames 10",
+				"click " + quit + "BtnYes", "frames 60", "click " + course + "BtnPlay", "frames 200", "screen",
+				"press UIGameplay/TutorialConsumablePopup OnNextPressed", "frames 100", "axis Horizontal 1", "frames 1350",
+				"trigger EndZone01(Clone) Avatar/joint_Char/Hips", "frames 300", "screen" }).Concat(create).Concat(new[] { "back", "frames 10",
+				"screen", "click " + quit + "BtnNo", "frames 10", "screen", "back", "frames 10", "click " + quit + "BtnYes", "frames 60", "screen" }).ToArray());
 			string[] screens = Screens(player);
 			Assert.StartsWith(" Main=CourseMenu Store=- CourseOfDay=- Popup=CourseDelete", screens[1]);
 			Assert.StartsWith(" Main=CourseMenu Store=- CourseOfDay=- Popup=-", screens[2]);
 			Assert.StartsWith(" Main=CourseCreatorMenu Store=- CourseOfDay=- Popup=-", screens[3]);
-			Assert.StartsWith(" Main=CourseLayoutSelect", screens[4]);
-			Assert.StartsWith(" Main=CourseEditor Store=- CourseOfDay=- Popup=-", screens[5]);
-			Assert.Contains("\nCourseEditorPopupsManager\nCourseEditor\n", screens[4]);
+			Assert.StartsWith(" Main=CourseEditor Store=- CourseOfDay=- Popup=-", screens[4]);
+			Assert.Contains("\nCourseEditorPopupsManager\nCourseEditor\n", screens[3]);
+			// The try: a start zone, five obstacles, a checkpoint and an end zone, 10 s each.
+			Assert.StartsWith(" Main=Gameplay", screens[5]);
+			Assert.Contains("TimeLabel \"1:20\"", screens[4]);
+			Assert.StartsWith(" Main=CourseMenu Store=- CourseOfDay=- Popup=-", screens[6]);
+			Assert.StartsWith(" Main=CourseEditor Store=- CourseOfDay=- Popup=CourseEditorQuit", screens[7]);
+			Assert.StartsWith(" Main=CourseEditor Store=- CourseOfDay=- Popup=-", screens[8]);
+			Assert.StartsWith(" Main=CourseMenu Store=- CourseOfDay=- Popup=-", screens[9]);
 			Assert.DoesNotContain("[Exception]", player.Log);
 		}
 
