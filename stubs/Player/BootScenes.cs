@@ -1,8 +1,9 @@
 /*
  * Not part of the game: the scene builders for the start of the game, standing in for the first
- * scene (the expansion-file check) and the Bootstrap scene (the persistent managers, the context
- * system, the game camera and the splash). The managers are children of Bootstrap in the order
- * their Awake must run: GameManager first, CatalogManager before AssetsManager and InAppPurchases.
+ * scene (the expansion-file check) and the Bootstrap scene (the persistent managers, the crash
+ * reporter, the frame-rate counter, the context system, the game camera and the splash). The
+ * managers are children of Bootstrap in the order their Awake must run: GameManager first,
+ * CatalogManager before AssetsManager and InAppPurchases.
  */
 using UnityEngine;
 using static MenuScenes;
@@ -39,6 +40,9 @@ public static class BootScenes
 		Obj("Obstacles", bootstrap).AddComponent<ObstaclesUpdateManager>();
 		Obj("ChartBoost", bootstrap).AddComponent<ChartBoostManager>();
 		Obj("UserPreferences", bootstrap).AddComponent<UserPreferencesManager>();
+		Obj("Crittercism", bootstrap).AddComponent<Crittercism>();
+		// The frame-rate counter shows on its own label and sends its average during every scene.
+		Obj("FPS", bootstrap).AddComponent<UILabel>().gameObject.AddComponent<FPS>();
 
 		new GameObject("ContextSystemObject").AddComponent<ContextSystemObject>();
 

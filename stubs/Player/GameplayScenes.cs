@@ -88,10 +88,7 @@ public static class GameplayScenes
 		PauseMenu pause = Menu<PauseMenu>(root, "PauseMenu");
 		pause.ConfirmPopup = Menu<PauseMenuConfirmationPopupData>(pause.gameObject, "ConfirmPopup");
 		ui.PauseMenu = pause;
-		OptionsMenu options = Menu<OptionsMenu>(root, "OptionsMenu");
-		options.RestoreConfirmationPopup = Add<RestorePurchaseConfirm>(options.gameObject, "RestoreConfirmationPopup").gameObject;
-		options.RestoreResultPopup = Add<RestoreNotify>(options.gameObject, "RestoreResultPopup").gameObject;
-		ui.OptionsMenu = options;
+		ui.OptionsMenu = Options(root);
 
 		// One store object: the store context shows it, and it is what "store open" tests.
 		ui.StorePopup = BuildStore(root);

@@ -38,9 +38,7 @@ public static class MenuScenes
 		mm.MainMenuPopUp = Popup(root, "MainMenuPopUp");
 		mm.TutorialPopup = Popup(root, "TutorialPopup");
 
-		OptionsMenu options = Menu<OptionsMenu>(root, "OptionsMenu");
-		options.RestoreConfirmationPopup = Add<RestorePurchaseConfirm>(options.gameObject, "RestoreConfirmationPopup").gameObject;
-		options.RestoreResultPopup = Add<RestoreNotify>(options.gameObject, "RestoreResultPopup").gameObject;
+		OptionsMenu options = Options(root);
 		options.BtnSFX = Button<UISprite>(options.gameObject, "BtnSFX", "OnSFXToggled").gameObject;
 		options.BtnMusic = Button<UISprite>(options.gameObject, "BtnMusic", "OnMusicToggled").gameObject;
 		Button<UISprite>(options.gameObject, "BtnControls", "OnControlsChanged");
@@ -52,6 +50,8 @@ public static class MenuScenes
 		InformationMenu information = Menu<InformationMenu>(root, "InformationMenu");
 		foreach (string button in new[] { "Back", "ReplayTutorial", "SocialPlatform", "Trophies", "Credits", "Legal" })
 			Button<UISprite>(information.gameObject, "Btn" + button, "On" + button + "Pressed");
+		// The link button: its address is the Localization value of its key.
+		Set(Button<UrlButtonComponent>(information.gameObject, "BtnWebsite", "OnUrlPressed"), "_resourceName", "UI_InformationMenu_Website_Url");
 		information.CreditsMenu = BuildCredits(information.gameObject);
 		mm.InformationMenu = information.gameObject;
 		LegalMenu legal = Menu<LegalMenu>(root, "LegalMenu");
@@ -126,6 +126,39 @@ public static class MenuScenes
 			Button<LayoutButtonComponent>(layouts, "Layout" + length, "OnLayoutPressed").CourseLength = length;
 		mm.CourseLayoutSelectMenu = layouts;
 		mm.CourseDeletePopup = Buttons(Menu<CourseDeletePopup>(root, "CourseDeletePopup"), "Yes", "No");
+	}
+
+	/// <summary>
+	/// The options menu, inactive until its context shows it, with its restore flow and its no-connection popup
+	/// (whose Back hides it), both closed until the code opens them.
+	/// </summary>
+	internal static OptionsMenu Options(GameObject root)
+	{
+		OptionsMenu options = Menu<OptionsMenu>(root, "OptionsMenu");
+		Restore(options, "ShowConfirmationPurchasePopup", "RestoreConfirmationPopup", "RestoreResultPopup");
+		options.NoConnectionPopup = Obj("NoConnectionPopup", options.gameObject);
+		Button<UISprite>(options.NoConnectionPopup, "BtnBack", "HideNoConnectionPopup").GetComponent<UIButtonMessage>().target = options.gameObject;
+		options.NoConnectionPopup.SetActive(false);
+		return options;
+	}
+
+	/// <summary>
+	/// A menu's restore button calling its handler, and the two restore popups, closed until opened, set on the menu's
+	/// fields of those names: the confirmation, whose Yes calls the menu's OnRetrieveCompletedTransactionsClicked and
+	/// No closes it, and the result, whose Back closes it.
+	/// </summary>
+	private static void Restore(Component menu, string handler, string confirmField, string resultField)
+	{
+		Button<UISprite>(menu.gameObject, "BtnRestore", handler);
+		GameObject confirm = Add<RestorePurchaseConfirm>(menu.gameObject, confirmField).gameObject;
+		Button<UISprite>(confirm, "BtnYes", "OnRetrieveCompletedTransactionsClicked").GetComponent<UIButtonMessage>().target = menu.gameObject;
+		Button<UISprite>(confirm, "BtnNo", "OnNoPressed");
+		GameObject result = Add<RestoreNotify>(menu.gameObject, resultField).gameObject;
+		Button<UISprite>(result, "BtnBack", "OnBackPressed");
+		confirm.SetActive(false);
+		result.SetActive(false);
+		Set(menu, confirmField, confirm);
+		Set(menu, resultField, result);
 	}
 
 	/// <summary>
@@ -245,6 +278,13 @@ public static class MenuScenes
 		es.AvatarEnergy = Energy(es.gameObject, "AvatarEnergy");
 		TutorialButton(es.AvatarEnergy.gameObject, "BtnRefill", es.AvatarEnergy.gameObject, "OnRefillClicked", "refill_energy");
 		es.Rankings = Ranking(es.gameObject);
+		// The starter-pack button opens its popup, closed until then: the pack's store entry, which its handler
+		// fills, and a close button.
+		es.StarterPackBtn = Button<UISprite>(es.gameObject, "BtnStarterPack", "OnStarterPackPressed").gameObject;
+		es.StarterPackPopup = Obj("StarterPackPopup", es.gameObject);
+		es.StarterPackPopup.AddComponent<StarterPackPopupHandler>().StarterPackObject = Prices(Add<UIStoreItem>(es.StarterPackPopup, "StarterPack"));
+		Button<UISprite>(es.StarterPackPopup, "BtnClose", "OnCloseStarterPackPopup").GetComponent<UIButtonMessage>().target = es.gameObject;
+		es.StarterPackPopup.SetActive(false);
 		es.PlayerLevelSelectEntryPrefab = Filled(Prefab("PlayerLevelSelectEntry", typeof(PlayerLevelSelectEntry)));
 		return es.gameObject;
 	}
@@ -338,17 +378,11 @@ public static class MenuScenes
 		foreach (string tab in new[] { "Consumables", "SpecialItems", "Characters", "SoftCurrency", "HardCurrency" })
 			Set(store, "Btn" + tab, Button<UISprite>(store.gameObject, "Btn" + tab, "On" + tab + "Pressed").gameObject);
 		Button<UISprite>(store.gameObject, "BtnBack", "OnBackPressed");
-		Button<UISprite>(store.gameObject, "BtnRestore", "SetRestoreConfirmActive");
-		store.RestoreConfirm = Add<RestorePurchaseConfirm>(store.gameObject, "RestoreConfirm").gameObject;
-		Button<UISprite>(store.RestoreConfirm, "BtnYes", "OnRetrieveCompletedTransactionsClicked").GetComponent<UIButtonMessage>().target = store.gameObject;
-		Button<UISprite>(store.RestoreConfirm, "BtnNo", "OnNoPressed");
-		store.RestoreResult = Add<RestoreNotify>(store.gameObject, "RestoreResult").gameObject;
-		Button<UISprite>(store.RestoreResult, "BtnBack", "OnBackPressed");
+		Restore(store, "SetRestoreConfirmActive", "RestoreConfirm", "RestoreResult");
 		store.UltimatePackPopup = Add<UltimatePackPopup>(store.gameObject, "UltimatePackPopup").gameObject;
 		Button<UISprite>(store.UltimatePackPopup, "BtnBuy", "Buy");
 		Button<UISprite>(store.UltimatePackPopup, "BtnClose", "ClosePopup");
-		foreach (GameObject popup in new[] { store.RestoreConfirm, store.RestoreResult, store.UltimatePackPopup })
-			popup.SetActive(false);
+		store.UltimatePackPopup.SetActive(false);
 		store.ScrollView = ScrollView(store.gameObject, "ScrollView");
 		store.HardCurrencyLabel = Add<CurrencyLabel>(store.gameObject, "HardCurrencyLabel");
 		store.HardCurrencyLabel.IsHardCurrency = true;

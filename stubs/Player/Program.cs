@@ -12,6 +12,8 @@
  *   axis NAME VALUE     an input axis set until changed
  *   trigger PATH OTHER  OnTriggerEnter(OTHER's collider) on PATH's components
  *   offline / online    network reachability
+ *   background          the app goes to the background: OnApplicationPause(true), then OnApplicationFocus(false)
+ *   foreground          the app comes back: OnApplicationFocus(true), then OnApplicationPause(false)
  *   quit                OnApplicationQuit on every object, then exit
  * PATH is a path of active objects from a root, e.g. "UI Root/Camera/Splash". Lines starting with # are ignored.
  * Errors are printed as "error: ..." lines; the engine's log goes to standard error.
@@ -95,6 +97,8 @@ public static class Program
 			case "trigger": Trigger(rest); break;
 			case "offline": Host.Reachable = false; break;
 			case "online": Host.Reachable = true; break;
+			case "background": Broadcast("OnApplicationPause", true); Broadcast("OnApplicationFocus", false); break;
+			case "foreground": Broadcast("OnApplicationFocus", true); Broadcast("OnApplicationPause", false); break;
 			case "quit": Host.QuitRequested = true; break;
 			default: Console.WriteLine("error: unknown command '" + w[0] + "'"); break;
 		}
@@ -211,8 +215,14 @@ public static class Program
 
 	private static void Quit()
 	{
-		foreach (GameObject root in Host.Roots)
-			root.BroadcastMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+		Broadcast("OnApplicationQuit", null);
 		Console.WriteLine("quit");
+	}
+
+	/// <summary>An application message, as the engine sends it, to every behaviour of every active object.</summary>
+	private static void Broadcast(string message, object value)
+	{
+		foreach (GameObject root in Host.Roots)
+			root.BroadcastMessage(message, value, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -30,6 +30,7 @@ public static partial class Scenes
 	/// <summary>The current context of each context group, e.g. "Main=MainMenu Popup=-", for "screen".</summary>
 	private static string ReportContexts()
 	{
+		if (!UnityService<GameFlowService>.IsInstantiated()) return null;
 		var system = (ContextSystem)typeof(GameFlowService).GetField("_contextSystem", BindingFlags.Instance | BindingFlags.NonPublic)
 			.GetValue(UnityService<GameFlowService>.Instance);
 		if (system == null) return null;

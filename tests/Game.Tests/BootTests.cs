@@ -13,13 +13,15 @@ namespace Game.Tests
 		{
 			var player = new PlayerRunner().Run("frames 5", "screen", "frames 25", "screen", "frames 150", "screen");
 			string[] screens = player.Output.Split("contexts:");
-			Assert.StartsWith("FirstSceneLoader\n", screens[0]);
+			// The first screen, before Bootstrap, starts no service: Bootstrap's objects come first on the next one.
+			Assert.StartsWith("FirstSceneLoader\nBootstrap\n", screens[0]);
 			Assert.Contains("Splash", screens[0]);
 			Assert.StartsWith(" Main=SplashScreen", screens[1]);
 			Assert.Contains("MenuManager\n  MainMenu\n    BtnPlay", screens[1]);
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=-", screens[2]);
 			Assert.DoesNotContain("[Exception]", player.Log);
 			Assert.DoesNotContain("[Error]", player.Log);
+			Assert.Contains("Java: com.crittercism.app.Crittercism.initialize", player.Log);
 		}
 
 		[Fact]

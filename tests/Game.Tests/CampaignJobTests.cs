@@ -84,6 +84,7 @@ namespace Game.Tests
 			Assert.StartsWith(" Main=Gameplay", s[1]);
 			Assert.Contains("LoadingScreen\nUI Root\n  Camera\n    Tip \"Loading_Tip_", s[0]);
 			Assert.Contains("StartZone01(Clone)\nObstacle01(Clone)\n  Ring1", s[1]);
+			Assert.Contains("Analytics: FrameRateAverage fps=", _first.Player.Log);
 			Assert.Contains("SelectedAvatar=SurferPirateBoy", _first.Player.SavedFile("PlayerSettings/UserPreferences"));
 			Assert.Contains("SelectedCostume=1", _first.Player.SavedFile("PlayerSettings/UserPreferences"));
 		}
@@ -123,6 +124,14 @@ namespace Game.Tests
 			Assert.Contains("NbCourses \"2\"", s[0]);
 			Assert.Contains("LblTotalStars \"3\"", s[0]);
 			Assert.Contains("SoftCurrency=112", player.SavedFile("PlayerSettings/Inventory"));
+
+			// With the map's tutorials done, its starter-pack button opens the popup, closed until then, with the pack's
+			// price; offline, the popup's handler asks for the no-connection popup.
+			s = Screens(SocialJobTests.PlayedSave().Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen",
+				"click MenuManager/EpisodeSelectMenu/BtnStarterPack", "frames 3", "screen", "offline", "frames 3", "screen"));
+			Assert.DoesNotContain("StarterPackPopup", s[0]);
+			Assert.Contains("StarterPackPopup\n      StarterPack\n        BtnRealCurrency <>\n          Label \"1.99\"", s[1]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=NoConnection", s[3]);
 		}
 
 		[Fact]
@@ -165,7 +174,8 @@ namespace Game.Tests
 		{
 			string restart = "press " + Pause + " OnRestartPressed";
 			string yes = "press " + Pause + " OnConfirmYesPressed";
-			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "press UIGameplay Pause", "frames 30", "screen",
+			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "background", "frames 90", "screen", "foreground", "frames 90", "screen",
+				"press UIGameplay Pause", "frames 30", "screen",
 				"press " + Pause + " OnResumePressed", "frames 30", "screen",
 				"press UIGameplay Pause", "frames 30", "press " + Pause + " OnOptionsPressed", "frames 30", "screen",
 				"press UIGameplay/OptionsMenu OnBackPressed", "frames 30", "screen",
@@ -175,21 +185,25 @@ namespace Game.Tests
 				"press " + Pause + " OnConfirmNoPressed", "frames 10", "press " + Pause + " OnQuitPressed", "frames 10", yes,
 				"frames 100", "screen" }).ToArray());
 			string[] s = Screens(player);
-			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[1]);
-			Assert.Contains("BtnRestart", s[0]);
-			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[2]);
-			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenuOptions", s[3]);
-			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[4]);
-			Assert.StartsWith(" Main=Gameplay Store=Store CourseOfDay=- Popup=-", s[5]);
+			// In the background the clock stands still; back in front it runs on.
+			Assert.Contains("TimeLabel \"0:46\"", s[0]);
+			Assert.Contains("TimeLabel \"0:43\"", s[1]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[3]);
+			Assert.Contains("BtnRestart", s[2]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[4]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenuOptions", s[5]);
+			Assert.DoesNotContain("RestoreConfirmationPopup", s[4]);
 			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[6]);
+			Assert.StartsWith(" Main=Gameplay Store=Store CourseOfDay=- Popup=-", s[7]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[8]);
 			// Restarted: a new run on a running clock.
-			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[7]);
-			Assert.DoesNotContain("EliminatedScreen", s[6]);
+			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[9]);
+			Assert.DoesNotContain("EliminatedScreen", s[8]);
 			// Two restarts at 5 each after Continue (15 - 5 - 5 - 5): the last pause has no restart button.
 			Assert.Contains("Energy:0", player.SavedFile("PlayerSettings/SurferPirateBoy"));
-			Assert.Contains("TitleLabel \"UI_PauseMenu_QuitText_Title\"", s[7]);
-			Assert.DoesNotContain("BtnRestart", s[7]);
-			Assert.StartsWith(" Main=EpisodeSelectMenu", s[9]);
+			Assert.Contains("TitleLabel \"UI_PauseMenu_QuitText_Title\"", s[9]);
+			Assert.DoesNotContain("BtnRestart", s[9]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu", s[11]);
 		}
 
 		/// <summary>The run of course 1-1-2 (4 chunks after the start zone) at full speed to the end zone, then the tally.</summary>

@@ -55,12 +55,25 @@ namespace Game.Tests
 			string menu = "MenuManager/OptionsMenu/";
 			var player = new PlayerRunner().Run("frames 150", "click " + Menu + "BtnOptions", "frames 5", "screen",
 				"click " + menu + "BtnSFX", "click " + menu + "BtnMusic", "click " + menu + "BtnControls",
-				"click " + menu + "BtnControlScheme", "screen", "click " + menu + "BtnBack", "frames 5", "screen");
+				"click " + menu + "BtnControlScheme", "screen", "click " + menu + "BtnRestore", "screen",
+				"click " + menu + "RestoreConfirmationPopup/BtnYes", "frames 3", "screen", "click " + menu + "RestoreResultPopup/BtnBack",
+				"offline", "frames 3", "click " + menu + "BtnRestore", "screen", "click " + menu + "NoConnectionPopup/BtnBack",
+				"click " + menu + "BtnBack", "frames 5", "screen");
 			string[] s = Screens(player);
 			Assert.Contains("SFXCheck <>\n    MusicCheck <>\n    ControlsCheck <>\n    ControlSchemeCheck <> (off)", s[0]);
 			string changed = "SFXCheck <> (off)\n    MusicCheck <> (off)\n    ControlsCheck <> (off)\n    ControlSchemeCheck <>\n";
 			Assert.Contains(changed, s[1]);
-			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=- ", s[3]);
+			// The restore popups and the no-connection popup are closed until the code opens them: restore asks first,
+			// then shows the result; offline it shows no connection.
+			foreach (string popup in new[] { "RestoreConfirmationPopup", "RestoreResultPopup", "NoConnectionPopup" })
+				Assert.DoesNotContain(popup, s[0] + s[1]);
+			Assert.Contains("RestoreConfirmationPopup\n      BtnYes <>\n      BtnNo <>\n      confirmText \"UI_Confirm_Restore_Purchase\"", s[2]);
+			Assert.DoesNotContain("RestoreResultPopup", s[2]);
+			Assert.Contains("RestoreResultPopup\n      BtnBack <>\n      descriptionLbl \"UI_Restore_Successful\"", s[3]);
+			Assert.DoesNotContain("RestoreConfirmationPopup", s[3]);
+			Assert.Contains("    NoConnectionPopup\n", s[4]);
+			Assert.DoesNotContain("RestoreConfirmationPopup", s[4]);
+			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=- ", s[6]);
 
 			player.Run("frames 150", "click " + Menu + "BtnOptions", "frames 5", "screen");
 			Assert.Contains(changed, Screens(player)[0]);
@@ -71,7 +84,7 @@ namespace Game.Tests
 		{
 			string info = "MenuManager/InformationMenu/", legal = "MenuManager/LegalMenu/";
 			var player = new PlayerRunner().Run("frames 150", "click " + Menu + "BtnInformation", "frames 5",
-				"click " + info + "BtnCredits", "frames 1200", "screen", "click " + info + "CreditsMenu/BtnBack", "screen",
+				"click " + info + "BtnWebsite", "click " + info + "BtnCredits", "frames 1200", "screen", "click " + info + "CreditsMenu/BtnBack", "screen",
 				"click " + info + "BtnTrophies", "click " + info + "BtnLegal", "frames 5", "screen",
 				"click " + legal + "BtnNext", "screen", "click " + legal + "BtnPrevious", "screen",
 				"click " + legal + "BtnBack", "frames 5", "screen");
@@ -81,6 +94,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("CreditsMenu", s[1]);
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=InformationMenu", s[2]);
 			Assert.Contains("Google Play Games achievements", player.Log);
+			Assert.Contains("OpenURL: website-url-placeholder", player.Log);
 			Assert.Contains("Page1 \"\"", s[2]);
 			Assert.Contains("PageNumber \"( 1/3 )\"", s[2]);
 			Assert.StartsWith(" Main=LegalTextMenu Store=- CourseOfDay=- Popup=-", s[3]);

@@ -63,7 +63,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>A save past course 1-1-1 with every tutorial step done (the hashes the tutorial manager keeps).</summary>
-		private static PlayerRunner PlayedSave()
+		internal static PlayerRunner PlayedSave()
 		{
 			var player = new PlayerRunner();
 			Write(player, "PlayerSettings/Progress", "C|S1E1C1|3|30000\nL|S1E1C1\n");

@@ -88,6 +88,12 @@ namespace Game.Tests
 			Assert.Contains("  PauseMenu\n", s[1]);
 			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=PauseMenu", s[2]);
 			Assert.DoesNotContain("[Exception]", run.Log);
+
+			// Started offline, the billing query gives up; back online, the real-money packs are priced once the app has
+			// been in the background and back.
+			s = new PlayerRunner().Run(new[] { "offline", "frames 150", "online", "frames 30", "background", "foreground", "frames 5" }
+				.Concat(ToStore.Skip(1)).Append("click " + Store + "BtnSpecialItems").Append("screen").ToArray()).Output.Split("contexts:");
+			Assert.Contains("3_StoreItemStarterPack(Clone)\n        BtnRealCurrency <>\n          Label \"1.99\"", s[0]);
 		}
 
 		[Fact]
