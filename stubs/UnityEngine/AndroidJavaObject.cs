@@ -17,14 +17,10 @@ namespace UnityEngine
 
         private static T Result<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default(T); }
 
-        public void Call(string methodName, params object[] args) { Trace(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Result<T>(); }
         public void CallStatic(string methodName, params object[] args) { Trace(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return Result<T>(); }
-        public T Get<T>(string fieldName) { return Result<T>(); }
         public T GetStatic<T>(string fieldName) { return Result<T>(); }
-        public void Set<T>(string fieldName, T val) { }
-        public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
 
         private void Trace(string methodName, object[] args)

@@ -1,8 +1,8 @@
 /*
  * Stands in for the Unity engine's Animator: no clips are played. It keeps the parameters set on
  * it (bools, floats, ints, triggers, read back by name or hash) and the state last asked for with
- * Play, which GetCurrentAnimatorStateInfo reports. There is one layer, "Base"; state names
- * without a layer are taken as in it. GetBoneTransform finds the descendant named after the bone.
+ * Play, which GetCurrentAnimatorStateInfo reports. There is one layer, "Base". GetBoneTransform
+ * finds the descendant named after the bone.
  */
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,6 @@ namespace UnityEngine
 
         /// <summary>Playback speed multiplier; kept.</summary>
         [field: SerializeField] public float speed { get; set; } = 1f;
-        [field: SerializeField] public bool applyRootMotion { get; set; }
         /// <summary>The stand-in's single layer.</summary>
         public int layerCount { get { return 1; } }
 
@@ -52,16 +51,10 @@ namespace UnityEngine
         public void ResetTrigger(string name) { _params[StringToHash(name)] = false; }
         public void ResetTrigger(int id) { _params[id] = false; }
 
-        /// <summary>Makes the named state ("Run" or "Base.Run") the current one.</summary>
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            string full = stateName.Contains(".") ? stateName : "Base." + stateName;
-            Play(StringToHash(full), layer, normalizedTime);
-        }
-        /// <summary>Makes the state with that full-path hash the current one, from normalizedTime (0 when not given).</summary>
+        /// <summary>Makes the state with that full-path hash the current one.</summary>
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            _state = new AnimatorStateInfo(stateNameHash, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
+            _state = new AnimatorStateInfo(stateNameHash);
         }
         /// <summary>The state last played (a blank one before any Play).</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return _state; }
@@ -92,14 +85,11 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         private readonly int _nameHash;
-        private readonly float _normalizedTime;
 
-        internal AnimatorStateInfo(int nameHash, float normalizedTime) { _nameHash = nameHash; _normalizedTime = normalizedTime; }
+        internal AnimatorStateInfo(int nameHash) { _nameHash = nameHash; }
 
         /// <summary>Hash of the state's full name ("Base.Run").</summary>
         public int nameHash { get { return _nameHash; } }
-        public float normalizedTime { get { return _normalizedTime; } }
-        public float length { get { return 0f; } }
         /// <summary>True when name (e.g. "Base.Run") is this state's full name.</summary>
         public bool IsName(string name) { return Animator.StringToHash(name) == _nameHash; }
     }
@@ -107,8 +97,7 @@ namespace UnityEngine
     /// <summary>Stands in for the engine's HumanBodyBones: the humanoid bones.</summary>
     public enum HumanBodyBones
     {
-        Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
-        LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand,
-        LeftToes, RightToes, LeftEye, RightEye, Jaw, LastBone = 54
+        Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Head,
+        LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm
     }
 }

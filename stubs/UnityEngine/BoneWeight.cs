@@ -1,5 +1,5 @@
 /*
- * Stands in for the Unity engine's BoneWeight: up to four bone influences of one skinned vertex.
+ * Stands in for the Unity engine's BoneWeight: up to two bone influences of one skinned vertex.
  */
 using System;
 
@@ -10,11 +10,7 @@ namespace UnityEngine
     {
         public int boneIndex0 { get; set; }
         public int boneIndex1 { get; set; }
-        public int boneIndex2 { get; set; }
-        public int boneIndex3 { get; set; }
         public float weight0 { get; set; }
         public float weight1 { get; set; }
-        public float weight2 { get; set; }
-        public float weight3 { get; set; }
     }
 }

@@ -15,29 +15,14 @@ namespace UnityEngine
 
         public Vector3 center { get { return _center; } set { _center = value; } }
         public Vector3 extents { get { return _extents; } set { _extents = value; } }
-        public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
         public Vector3 min { get { return _center - _extents; } set { SetMinMax(value, max); } }
         public Vector3 max { get { return _center + _extents; } set { SetMinMax(min, value); } }
 
         public void SetMinMax(Vector3 min, Vector3 max) { _extents = (max - min) * 0.5f; _center = min + _extents; }
         /// <summary>Grows the box to hold the point.</summary>
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-        public void Expand(float amount) { _extents += new Vector3(amount, amount, amount) * 0.5f; }
-        public void Expand(Vector3 amount) { _extents += amount * 0.5f; }
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
-        public bool Intersects(Bounds b)
-        {
-            Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-            return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-        }
         /// <summary>The point of the box nearest to point (point itself when inside).</summary>
         public Vector3 ClosestPoint(Vector3 point) { return Vector3.Max(min, Vector3.Min(max, point)); }
-        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
 
         public static bool operator ==(Bounds a, Bounds b) { return a._center == b._center && a._extents == b._extents; }
         public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }

@@ -4,20 +4,10 @@
  * over the Screen size. Camera space looks down -Z as in the engine; viewport z and screen z are
  * the distance in front of the camera.
  */
-using System.Linq;
-
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        /// <summary>The first enabled camera tagged "MainCamera" on an active object, or null.</summary>
-        public static Camera main
-        {
-            get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
-        }
-        /// <summary>Every enabled camera on an active object.</summary>
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
-
         private float? _aspect;
 
         [field: SerializeField] public float fieldOfView { get; set; } = 60f;
@@ -25,11 +15,8 @@ namespace UnityEngine
         [field: SerializeField] public float farClipPlane { get; set; } = 1000f;
         [field: SerializeField] public bool orthographic { get; set; }
         [field: SerializeField] public float orthographicSize { get; set; } = 5f;
-        [field: SerializeField] public float depth { get; set; }
         /// <summary>Bit mask of the layers the camera would draw.</summary>
         [field: SerializeField] public int cullingMask { get; set; } = -1;
-        [field: SerializeField] public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        [field: SerializeField] public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         /// <summary>The part of the screen the camera covers, in 0..1 units.</summary>
         [field: SerializeField] public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public Rect pixelRect
@@ -40,7 +27,6 @@ namespace UnityEngine
         public float pixelHeight { get { return pixelRect.height; } }
         /// <summary>Width over height of the pixel rectangle unless set.</summary>
         public float aspect { get { return _aspect ?? (pixelHeight > 0f ? pixelWidth / pixelHeight : 1f); } set { _aspect = value; } }
-        public void ResetAspect() { _aspect = null; }
 
         public Matrix4x4 worldToCameraMatrix
         {
@@ -76,29 +62,11 @@ namespace UnityEngine
             halfW = halfH * aspect;
             return cameraToWorldMatrix.MultiplyPoint3x4(new Vector3(nx * halfW, ny * halfH, -position.z));
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Vector3 ViewportToScreenPoint(Vector3 v)
         {
             Rect r = pixelRect;
             return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 s)
-        {
-            Rect r = pixelRect;
-            return new Vector3(r.width != 0f ? (s.x - r.x) / r.width : 0f, r.height != 0f ? (s.y - r.y) / r.height : 0f, s.z);
-        }
-
-        /// <summary>The ray from the near plane through the viewport point (parallel rays when orthographic).</summary>
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 dir = orthographic ? transform.forward : near - transform.position;
-            return new Ray(near, dir);
-        }
-        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
     }
-
-    /// <summary>Stands in for the engine's CameraClearFlags.</summary>
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 }

@@ -1,6 +1,6 @@
 /*
- * Stands in for the Unity engine's Collider: there is no physics, so nothing collides and ray
- * tests miss; the collider keeps its switches and gives its shape's world box (bounds). Trigger
+ * Stands in for the Unity engine's Collider: there is no physics, so nothing collides; the
+ * collider keeps its switches and gives its shape's world box (bounds). Trigger
  * messages reach the code only through the player's trigger command.
  */
 using System;
@@ -11,9 +11,6 @@ namespace UnityEngine
     {
         [field: SerializeField] public bool enabled { get; set; } = true;
         [field: SerializeField] public bool isTrigger { get; set; }
-
-        /// <summary>The Rigidbody on this object or its nearest ancestor that has one, else null.</summary>
-        public Rigidbody attachedRigidbody { get { return gameObject != null ? GetComponentInParent<Rigidbody>() : null; } }
 
         /// <summary>The shape as a local center and half size; the base collider is a point.</summary>
         internal virtual void LocalBox(out Vector3 center, out Vector3 extents) { center = Vector3.zero; extents = Vector3.zero; }
@@ -30,9 +27,6 @@ namespace UnityEngine
 
         /// <summary>The point of the bounds nearest to position.</summary>
         public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        /// <summary>Always misses: there is no physics.</summary>
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
 
         /// <summary>The world box around a local box placed by the transform (rotation and scale included).</summary>
         internal static Bounds WorldBox(Transform t, Vector3 center, Vector3 extents)

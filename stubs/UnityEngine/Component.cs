@@ -2,8 +2,6 @@
  * Stands in for the Unity engine's Component: a part attached to one game object. Forwards the lookups to the
  * game object and offers the engine's old shortcuts (rigidbody, collider, camera, renderer).
  */
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -34,28 +32,10 @@ namespace UnityEngine
 
 		public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type type) { return _gameObject.GetComponentInParent(type); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return _gameObject.GetComponentsInParent<T>(includeInactive); }
-
-		/// <summary>Calls the method named <paramref name="methodName"/> on every component of the game object.</summary>
-		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
-		/// <summary>Sends the message to the game object and every ancestor.</summary>
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.SendMessageUpwards(methodName, value, options); }
-		/// <summary>Sends the message to the game object and every descendant.</summary>
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	/// <summary>Stands in for the engine's Behaviour: a component that can be switched on and off.</summary>
@@ -75,8 +55,5 @@ namespace UnityEngine
 				Host.BehaviourEnabledChanged(this);
 			}
 		}
-
-		/// <summary>Enabled and on an active game object.</summary>
-		public bool isActiveAndEnabled { get { return _enabled && _gameObject != null && _gameObject.activeInHierarchy; } }
 	}
 }

@@ -14,19 +14,15 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour _owner;
-		internal readonly IEnumerator _root;
-		internal readonly string _methodName;
 		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal object _wait;
 		internal int _waitFrame;
 		internal float _resumeAt;
 		internal bool _done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			_owner = owner;
-			_root = root;
-			_methodName = methodName;
 			_stack.Push(root);
 		}
 	}
@@ -50,11 +46,5 @@ namespace UnityEngine
 		internal bool _isDone;
 		/// <summary>Whether the operation has finished.</summary>
 		public bool isDone { get { return _isDone; } }
-		/// <summary>0 until done, then 1.</summary>
-		public float progress { get { return _isDone ? 1f : 0f; } }
-		/// <summary>Kept; loads always activate.</summary>
-		public bool allowSceneActivation { get; set; } = true;
-		/// <summary>Kept, not used.</summary>
-		public int priority { get; set; }
 	}
 }

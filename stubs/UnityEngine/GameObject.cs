@@ -19,17 +19,8 @@ namespace UnityEngine
 		private readonly Transform _transform;
 		private string _tag = "Untagged";
 
-		/// <summary>Makes an active game object named "New Game Object" at the scene root.</summary>
-		public GameObject() : this("New Game Object") { }
-
 		/// <summary>Makes an active game object with that name at the scene root.</summary>
 		public GameObject(string name) : this(name, false) { }
-
-		/// <summary>Makes an active game object with that name carrying components of the given types.</summary>
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, bool isAsset)
 		{
@@ -52,8 +43,6 @@ namespace UnityEngine
 		public string tag { get { return _tag; } set { _tag = value ?? "Untagged"; } }
 		/// <summary>The layer number (0..31).</summary>
 		public int layer { get; set; }
-		/// <summary>Unity 3 name of activeSelf/SetActive.</summary>
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		internal bool ActiveChain
 		{
@@ -64,14 +53,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The Rigidbody component, or null.</summary>
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		/// <summary>The Collider component, or null.</summary>
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		/// <summary>The Camera component, or null.</summary>
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		/// <summary>The Renderer component, or null.</summary>
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		/// <summary>Switches the game object on or off; components get OnEnable/OnDisable (and Awake on first activation).</summary>
 		public void SetActive(bool value)
@@ -96,35 +79,25 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+				if (r.m_Type0 != null && !r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			var c = (Component)Host.Construct(componentType, this);
 			_components.Add(c);
 			Host.ComponentAdded(c);
 			return c;
 		}
 
-		/// <summary>Adds a component by type name.</summary>
-		public Component AddComponent(string className) { Type t = Host.FindType(className); return t == null ? null : AddComponent(t); }
-
 		public T GetComponent<T>() { foreach (Component c in _components) if (c is T t && Alive(c)) return t; return default; }
 		public Component GetComponent(Type type) { foreach (Component c in _components) if (type.IsInstanceOfType(c) && Alive(c)) return c; return null; }
 		/// <summary>The first component whose type has that name.</summary>
 		public Component GetComponent(string type) { return _components.FirstOrDefault(c => Alive(c) && (c.GetType().Name == type || c.GetType().FullName == type)); }
 		public T[] GetComponents<T>() { return _components.Where(Alive).OfType<T>().ToArray(); }
-		public Component[] GetComponents(Type type) { return _components.Where(c => Alive(c) && type.IsInstanceOfType(c)).ToArray(); }
 
 		/// <summary>The first T on this object or a descendant (active ones only unless includeInactive), depth first.</summary>
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
-		public Component GetComponentInChildren(Type type, bool includeInactive) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Descendants(includeInactive).SelectMany(g => g._components).Where(Alive).OfType<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Descendants(includeInactive).SelectMany(g => g._components).Where(c => Alive(c) && type.IsInstanceOfType(c)).ToArray(); }
 
 		/// <summary>The first T on this object or an ancestor (active ones only unless includeInactive).</summary>
 		public T GetComponentInParent<T>() { return GetComponentsInParent<T>(false).FirstOrDefault(); }
-		public Component GetComponentInParent(Type type) { return Ancestors(false).SelectMany(g => g._components).FirstOrDefault(c => Alive(c) && type.IsInstanceOfType(c)); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Ancestors(includeInactive).SelectMany(g => g._components).Where(Alive).OfType<T>().ToArray(); }
 
 		private static bool Alive(Component c) { return !c._destroyed; }
@@ -144,19 +117,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls every method named <paramref name="methodName"/> (public or not, no or one parameter) on this object's components.</summary>
-		public void SendMessage(string methodName) { Host.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Host.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Host.SendMessage(this, methodName, null, false, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Host.SendMessage(this, methodName, value, true, options); }
-
-		/// <summary>Sends the message to this object and each ancestor.</summary>
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = _transform; t != null; t = t.parent)
-				any |= Host.SendMessage(t.gameObject, methodName, value, value != null, SendMessageOptions.DontRequireReceiver);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
 
 		/// <summary>Sends the message to this object and each active descendant.</summary>
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

@@ -1,7 +1,7 @@
 /*
  * Not part of the Unity engine: the host that does the engine's part for the console player and the tests.
  * It keeps the scene (every game object, every behaviour), registers scene builders, loads scenes, runs frames
- * (Start, FixedUpdate and the rigidbodies' step, Update, coroutines, Invoke timers, LateUpdate, end-of-frame
+ * (Start, FixedUpdate and the rigidbodies' step, Update, coroutines, LateUpdate, end-of-frame
  * coroutines, destroys, then pending scene loads), calls the messages by name on public or private methods, feeds
  * Input and network reachability, and fills the serialized references of the objects a scene builder makes.
  * Exceptions thrown by game code inside a message are logged (Debug.LogException), as the engine does.
@@ -22,7 +22,6 @@ namespace UnityEngine
 		private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		private static readonly List<KeyValuePair<string, Action>> _scenes = new List<KeyValuePair<string, Action>>();
 		private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-		private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
 		private static readonly List<Object> _pendingDestroys = new List<Object>();
 		private static readonly List<KeyValuePair<Object, float>> _timedDestroys = new List<KeyValuePair<Object, float>>();
 		private static readonly List<PendingLoad> _pendingLoads = new List<PendingLoad>();
@@ -42,7 +41,6 @@ namespace UnityEngine
 			CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 		}
 
-		private sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Due, Repeat; }
 		private sealed class PendingLoad { public string Name; public bool Additive; public AsyncOperation Op; }
 
 		// ------------------------------------------------------------------ public API
@@ -92,7 +90,6 @@ namespace UnityEngine
 				ResumeCoroutines(Phase.Fixed);
 				RunMessage("Update");
 				ResumeCoroutines(Phase.Normal);
-				RunInvokes();
 				RunMessage("LateUpdate");
 				ResumeCoroutines(Phase.EndOfFrame);
 				RunDestroys();
@@ -112,7 +109,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject root in Roots) DestroyNow(root);
 			foreach (GameObject go in _objects.ToList()) DestroyNow(go);
-			_objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear();
+			_objects.Clear(); _behaviours.Clear(); _coroutines.Clear();
 			_pendingDestroys.Clear(); _timedDestroys.Clear(); _pendingLoads.Clear(); _deferred.Clear(); _dirty.Clear();
 			_deferDepth = _loadDepth = 0;
 			QuitRequested = false;
@@ -137,8 +134,6 @@ namespace UnityEngine
 		// ------------------------------------------------------------------ scenes
 
 		internal static int SceneIndex(string name) { return _scenes.FindIndex(s => s.Key == name); }
-		internal static string SceneName(int index) { return index >= 0 && index < _scenes.Count ? _scenes[index].Key : null; }
-		internal static int SceneCount { get { return _scenes.Count; } }
 		internal static bool IsLoading { get { return _pendingLoads.Count > 0 || _loadDepth > 0; } }
 
 		internal static AsyncOperation QueueLoad(string name, bool additive)
@@ -184,8 +179,6 @@ namespace UnityEngine
 				finally { EndDefer(); }
 				if (!additive)
 				{
-					Application._loadedLevelName = name;
-					Application._loadedLevel = index;
 					Time._timeSinceLevelLoad = 0f;
 					foreach (GameObject root in Roots) root.BroadcastMessage("OnLevelWasLoaded", index, SendMessageOptions.DontRequireReceiver);
 				}
@@ -359,7 +352,6 @@ namespace UnityEngine
 		private static void ForgetBehaviour(MonoBehaviour mb)
 		{
 			StopCoroutines(mb, co => true);
-			_invokes.RemoveAll(i => i.Owner == (object)mb);
 		}
 
 		// ------------------------------------------------------------------ frame passes
@@ -387,40 +379,11 @@ namespace UnityEngine
 			}
 		}
 
-		private static void RunInvokes()
-		{
-			foreach (InvokeEntry e in _invokes.ToList())
-			{
-				if (!_invokes.Contains(e)) continue;
-				if (e.Owner._destroyed) { _invokes.Remove(e); continue; }
-				if (Time.time < e.Due) continue;
-				if (e.Repeat > 0f) e.Due += e.Repeat; else _invokes.Remove(e);
-				MethodInfo m = Methods(e.Owner.GetType(), e.Method).FirstOrDefault(x => x.GetParameters().Length == 0);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Method + " couldn't be called.");
-				else Call(e.Owner, m, null);
-			}
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			_invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.time + time, Repeat = repeat });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
-		{
-			_invokes.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return _invokes.Any(i => i.Owner == (object)owner && (method == null || i.Method == method));
-		}
-
 		// ------------------------------------------------------------------ coroutines
 
 		private enum Phase { Fixed, Normal, EndOfFrame }
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) { Debug.LogError("StartCoroutine: the routine is null"); return null; }
 			if (!owner.gameObject.activeInHierarchy)
@@ -428,7 +391,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine(owner, routine, methodName);
+			var co = new Coroutine(owner, routine);
 			_coroutines.Add(co);
 			Step(co);
 			return co;
@@ -530,7 +493,7 @@ namespace UnityEngine
 			try
 			{
 				object r = m.Invoke(target, args);
-				if (r is IEnumerator e && target is MonoBehaviour mb && !mb._destroyed) StartCoroutine(mb, e, m.Name);
+				if (r is IEnumerator e && target is MonoBehaviour mb && !mb._destroyed) StartCoroutine(mb, e);
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException, target); }
 			catch (ArgumentException e) { Debug.LogException(e, target); }

@@ -13,31 +13,16 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> _pendingDown = new HashSet<KeyCode>(), _pendingUp = new HashSet<KeyCode>();
 		private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
 
-		/// <summary>Whether the key is held.</summary>
-		public static bool GetKey(KeyCode key) { return _held.Contains(key); }
 		/// <summary>Whether the key went down this frame.</summary>
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
 		/// <summary>Whether the key went up this frame.</summary>
 		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
 		/// <summary>The axis value the host set (0 when never set).</summary>
 		public static float GetAxis(string axisName) { return _axes.TryGetValue(axisName, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-		/// <summary>A virtual button is held while its axis is non-zero.</summary>
-		public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-		/// <summary>Whether any key is held.</summary>
-		public static bool anyKey { get { return _held.Count > 0; } }
-		/// <summary>Whether any key went down this frame.</summary>
-		public static bool anyKeyDown { get { return _down.Count > 0; } }
 		/// <summary>No mouse: never pressed.</summary>
 		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
 		/// <summary>No mouse: the origin.</summary>
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		/// <summary>No touch screen: no touches.</summary>
-		public static int touchCount { get { return 0; } }
-		/// <summary>Kept, not used.</summary>
-		public static bool multiTouchEnabled { get; set; } = true;
 
 		internal static void SetKey(KeyCode key, bool down)
 		{
@@ -65,9 +50,7 @@ namespace UnityEngine
 	/// <summary>Stands in for the engine's KeyCode (the keys the game reads, with the engine's numbers).</summary>
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, PageUp = 280, PageDown = 281,
-		RightControl = 305, LeftControl = 306, Mouse0 = 323,
-		JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333, JoystickButton4 = 334, JoystickButton5 = 335
+		Escape = 27, Space = 32, DownArrow = 274, PageUp = 280, PageDown = 281, RightControl = 305,
+		JoystickButton0 = 330, JoystickButton2 = 332, JoystickButton3 = 333, JoystickButton4 = 334, JoystickButton5 = 335
 	}
 }

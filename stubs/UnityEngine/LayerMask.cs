@@ -25,15 +25,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(layerName)) return -1;
             return Array.IndexOf(_names, layerName);
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < _names.Length ? _names[layer] : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
 
-        public static implicit operator int(LayerMask mask) { return mask._mask; }
         public static implicit operator LayerMask(int mask) { return new LayerMask { _mask = mask }; }
     }
 }

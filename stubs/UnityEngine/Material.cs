@@ -1,6 +1,6 @@
 /*
- * Stands in for the Unity engine's Material: a shader plus named properties (colours, floats,
- * textures, vectors) that are kept and read back. color is "_Color", mainTexture is "_MainTex".
+ * Stands in for the Unity engine's Material: a shader plus named properties (textures and the
+ * main texture's offset) that are kept and read back. mainTexture is "_MainTex".
  */
 using System.Collections.Generic;
 
@@ -23,27 +23,14 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         /// <summary>The main texture's offset (a UV scroll), kept.</summary>
         public Vector2 mainTextureOffset { get { return Get("_MainTex.offset", Vector2.zero); } set { Put("_MainTex.offset", value); } }
-        public Vector2 mainTextureScale { get { return Get("_MainTex.scale", Vector2.one); } set { Put("_MainTex.scale", value); } }
 
         /// <summary>Copy on write, so a copied material (Instantiate) never shares its properties.</summary>
         private void Put(string key, object value) { _props = new Dictionary<string, object>(_props) { [key] = value }; }
         private T Get<T>(string key, T fallback) { return _props.TryGetValue(key, out var v) && v is T t ? t : fallback; }
 
-        /// <summary>True when the property has been set on this material.</summary>
-        public bool HasProperty(string propertyName) { return _props.ContainsKey(propertyName); }
-        public void SetColor(string propertyName, Color c) { Put(propertyName, c); }
-        /// <summary>The colour set under that name, else white.</summary>
-        public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
-        public void SetFloat(string propertyName, float v) { Put(propertyName, v); }
-        public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-        public void SetInt(string propertyName, int v) { Put(propertyName, (float)v); }
-        public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-        public void SetVector(string propertyName, Vector4 v) { Put(propertyName, v); }
-        public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
         public void SetTexture(string propertyName, Texture t) { Put(propertyName, t); }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 

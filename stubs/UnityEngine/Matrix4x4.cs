@@ -44,7 +44,6 @@ namespace UnityEngine
         public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
         public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
         public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-        public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
         /// <summary>Translation, then rotation, then scale, applied right to left (scale first).</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -74,10 +73,6 @@ namespace UnityEngine
             return m;
         }
 
-        public Matrix4x4 transpose
-        {
-            get { var t = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) t[r, c] = this[c, r]; return t; }
-        }
         /// <summary>The inverse by Gauss-Jordan elimination; zero when singular.</summary>
         public Matrix4x4 inverse
         {
@@ -106,13 +101,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Transforms a point with the projective divide.</summary>
-        public Vector3 MultiplyPoint(Vector3 v)
-        {
-            Vector4 r = this * new Vector4(v.x, v.y, v.z, 1f);
-            float w = r.w == 0f ? 1f : r.w;
-            return new Vector3(r.x / w, r.y / w, r.z / w);
-        }
         public Vector3 MultiplyPoint3x4(Vector3 v)
         {
             return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
@@ -135,8 +123,6 @@ namespace UnityEngine
             return new Vector4(a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w, a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
                                a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w, a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
         }
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { return a.Equals(b); }
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !a.Equals(b); }
         public bool Equals(Matrix4x4 o) { for (int i = 0; i < 16; i++) if (!this[i].Equals(o[i])) return false; return true; }
         public override bool Equals(object o) { return o is Matrix4x4 m && Equals(m); }
         public override int GetHashCode() { return HashCode.Combine(GetColumn(0), GetColumn(1), GetColumn(2), GetColumn(3)); }

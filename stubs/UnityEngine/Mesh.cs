@@ -1,9 +1,8 @@
 /*
  * Stands in for the Unity engine's Mesh: vertex data (positions, normals, UVs, colours, bone
- * weights), submesh triangle lists and bind poses, kept as set. CombineMeshes concatenates meshes
- * for real; RecalculateBounds boxes the vertices.
+ * weights), submesh triangle lists and bind poses; the UVs, bone weights and bind poses are kept as
+ * set. CombineMeshes concatenates meshes for real; RecalculateBounds boxes the vertices.
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -20,41 +19,13 @@ namespace UnityEngine
         private List<int[]> _subMeshes = new List<int[]> { new int[0] };
 
         /// <summary>Arrays handed in and out are copies, as with the engine.</summary>
-        public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = Copy(value); } }
-        public Vector3[] normals { get { return (Vector3[])_normals.Clone(); } set { _normals = Copy(value); } }
         public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = Copy(value); } }
-        public Color[] colors { get { return (Color[])_colors.Clone(); } set { _colors = Copy(value); } }
         public BoneWeight[] boneWeights { get { return (BoneWeight[])_boneWeights.Clone(); } set { _boneWeights = Copy(value); } }
         public Matrix4x4[] bindposes { get { return (Matrix4x4[])_bindposes.Clone(); } set { _bindposes = Copy(value); } }
         public int vertexCount { get { return _vertices.Length; } }
         public Bounds bounds { get; set; }
 
         private static T[] Copy<T>(T[] a) { return a != null ? (T[])a.Clone() : new T[0]; }
-
-        /// <summary>Every submesh's triangles, one after another.</summary>
-        public int[] triangles { get { return _subMeshes.SelectMany(t => t).ToArray(); } set { _subMeshes = new List<int[]> { Copy(value) }; } }
-        public int subMeshCount
-        {
-            get { return _subMeshes.Count; }
-            set
-            {
-                var subs = new List<int[]>(_subMeshes.Take(Math.Max(0, value)));
-                while (subs.Count < value) subs.Add(new int[0]);
-                _subMeshes = subs;
-            }
-        }
-        public int[] GetTriangles(int submesh) { return (int[])_subMeshes[submesh].Clone(); }
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            subMeshCount = Math.Max(subMeshCount, submesh + 1);   // a new list, so a copied mesh (Instantiate) shares nothing
-            _subMeshes[submesh] = Copy(triangles);
-        }
-
-        public void Clear()
-        {
-            _vertices = new Vector3[0]; _normals = new Vector3[0]; _uv = new Vector2[0]; _colors = new Color[0];
-            _boneWeights = new BoneWeight[0]; _subMeshes = new List<int[]> { new int[0] }; bounds = new Bounds();
-        }
 
         /// <summary>Sets bounds to the box around the vertices.</summary>
         public void RecalculateBounds()
@@ -66,7 +37,6 @@ namespace UnityEngine
         }
         /// <summary>Kept as is: there is no renderer to optimise for.</summary>
         public void Optimize() { }
-        public void RecalculateNormals() { }
 
         /// <summary>
         /// Replaces this mesh with the given meshes one after another: every vertex of each mesh, and

@@ -19,12 +19,6 @@ namespace UnityEngine
 		/// <summary>The object's name (a component shares its game object's name).</summary>
 		public virtual string name { get { return _name; } set { _name = value ?? ""; } }
 
-		/// <summary>What the engine may do with this object; kept, not used.</summary>
-		public HideFlags hideFlags { get; set; }
-
-		/// <summary>A number unique to this object.</summary>
-		public int GetInstanceID() { return _instanceId; }
-
 		internal static bool IsAlive(Object o) { return !ReferenceEquals(o, null) && !o._destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -59,7 +53,6 @@ namespace UnityEngine
 
 		/// <summary>Destroys the object at once.</summary>
 		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
 
 		/// <summary>Keeps the object's whole root when another scene is loaded.</summary>
 		public static void DontDestroyOnLoad(Object target)
@@ -87,10 +80,6 @@ namespace UnityEngine
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 	}
-
-	/// <summary>Stands in for the engine's HideFlags.</summary>
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 
 	/// <summary>Stands in for the engine's SendMessageOptions.</summary>
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

@@ -2,8 +2,8 @@
  * Stands in for the Unity engine's ParticleSystem: emits nothing, but keeps whether it is playing,
  * paused or stopped. A system plays until stopped; before any call it is playing when it plays on
  * awake and its object is active. Play, Pause and Stop reach the particle systems of the children
- * too unless told otherwise; Clear has nothing to clear. Every particle system carries a
- * ParticleSystemRenderer, as with the engine.
+ * too unless told otherwise. Every particle system carries a ParticleSystemRenderer, as with the
+ * engine.
  */
 namespace UnityEngine
 {
@@ -22,7 +22,6 @@ namespace UnityEngine
         public bool isPaused { get { return _state == State.Paused; } }
         public bool isStopped { get { return _state == State.Stopped; } }
         [field: SerializeField] public bool playOnAwake { get; set; } = true;
-        [field: SerializeField] public float emissionRate { get; set; } = 10f;
 
         private void Apply(bool withChildren, System.Action<ParticleSystem> act)
         {
@@ -32,6 +31,5 @@ namespace UnityEngine
         public void Play(bool withChildren = true) { Apply(withChildren, ps => ps._state = State.Playing); }
         public void Pause(bool withChildren = true) { Apply(withChildren, ps => ps._state = State.Paused); }
         public void Stop(bool withChildren = true) { Apply(withChildren, ps => ps._state = State.Stopped); }
-        public void Clear(bool withChildren = true) { }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Stands in for the Unity engine's PlayerPrefs: typed key/value settings kept in PlayerPrefs.json under
- * Application.persistentDataPath, written on every Set, DeleteKey, DeleteAll and Save, read again whenever that
+ * Application.persistentDataPath, written on every Set and Save, read again whenever that
  * folder changes (each test has its own).
  */
 using System.Collections.Generic;
@@ -39,17 +39,11 @@ namespace UnityEngine
 
 		/// <summary>The int stored under the key, else <paramref name="defaultValue"/>.</summary>
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "int"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
-		/// <summary>The float stored under the key, else <paramref name="defaultValue"/>.</summary>
-		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "float"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
 		/// <summary>The string stored under the key, else <paramref name="defaultValue"/>.</summary>
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "string") ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "string", value ?? ""); }
-		/// <summary>Whether anything is stored under the key.</summary>
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 
 		/// <summary>Writes the settings to the file.</summary>
 		public static void Save()

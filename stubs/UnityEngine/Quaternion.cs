@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
-
         /// <summary>The rotation as Euler angles in degrees (0..360); setting it rebuilds the rotation.</summary>
         public Vector3 eulerAngles
         {
@@ -143,7 +141,6 @@ namespace UnityEngine
             float m = (float)Math.Sqrt(Dot(q, q));
             return m < 1e-6f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
-        public void Normalize() { this = Normalize(this); }
 
         /// <summary>Normalized linear interpolation along the shorter arc, t clamped to 0..1.</summary>
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public Rect(float x, float y, float width, float height) { _x = x; _y = y; _width = width; _height = height; }
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-
         public float x { get { return _x; } set { _x = value; } }
         public float y { get { return _y; } set { _y = value; } }
         public float width { get { return _width; } set { _width = value; } }
@@ -24,16 +22,9 @@ namespace UnityEngine
         public float yMin { get { return _y; } set { float m = yMax; _y = value; _height = m - _y; } }
         public float xMax { get { return _x + _width; } set { _width = value - _x; } }
         public float yMax { get { return _y + _height; } set { _height = value - _y; } }
-        public Vector2 center { get { return new Vector2(_x + _width / 2f, _y + _height / 2f); } }
-        public Vector2 position { get { return new Vector2(_x, _y); } set { _x = value.x; _y = value.y; } }
-        public Vector2 size { get { return new Vector2(_width, _height); } set { _width = value.x; _height = value.y; } }
 
         public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-        public bool Contains(Vector3 p) { return Contains((Vector2)p); }
-        public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
         public bool Equals(Rect o) { return _x.Equals(o._x) && _y.Equals(o._y) && _width.Equals(o._width) && _height.Equals(o._height); }
         public override bool Equals(object o) { return o is Rect r && Equals(r); }
         public override int GetHashCode() { return HashCode.Combine(_x, _y, _width, _height); }

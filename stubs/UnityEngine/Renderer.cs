@@ -1,5 +1,5 @@
 /*
- * Stands in for the Unity engine's Renderer (and its plain kinds MeshRenderer and
+ * Stands in for the Unity engine's Renderer (and its plain kind
  * ParticleSystemRenderer): nothing is drawn; the switches and materials set on it are kept.
  * bounds is the world box of the renderer's mesh, or an empty box at its position.
  */
@@ -16,9 +16,6 @@ namespace UnityEngine
         [field: SerializeField] public bool enabled { get; set; } = true;
         [field: SerializeField] public bool castShadows { get; set; } = true;
         [field: SerializeField] public bool receiveShadows { get; set; } = true;
-        /// <summary>True while enabled on an active object (there is no view test).</summary>
-        public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
-        [field: SerializeField] public int sortingOrder { get; set; }
 
         /// <summary>The materials as assigned (shared with other renderers).</summary>
         public Material[] sharedMaterials
@@ -67,9 +64,6 @@ namespace UnityEngine
             }
         }
     }
-
-    /// <summary>Stands in for the engine's MeshRenderer.</summary>
-    public class MeshRenderer : Renderer { }
 
     /// <summary>Stands in for the engine's ParticleSystemRenderer, the renderer every ParticleSystem carries.</summary>
     public class ParticleSystemRenderer : Renderer { }

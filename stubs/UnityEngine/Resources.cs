@@ -65,9 +65,6 @@ namespace UnityEngine
 			return result;
 		}
 
-		/// <summary>Does nothing (nothing to unload).</summary>
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { _isDone = true }; }
-
 		/// <summary>A blank prefab (a game object in no scene) with that name.</summary>
 		internal static GameObject Placeholder(string name) { return new GameObject(name, true); }
 

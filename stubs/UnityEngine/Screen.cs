@@ -9,18 +9,14 @@ namespace UnityEngine
 		public static int width { get { return 1280; } }
 		/// <summary>Screen height in pixels (720).</summary>
 		public static int height { get { return 720; } }
-		/// <summary>Dots per inch of the stand-in screen.</summary>
-		public static float dpi { get { return 160f; } }
 		/// <summary>The orientation asked for; kept.</summary>
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
-		/// <summary>Kept, not used.</summary>
-		public static int sleepTimeout { get; set; }
 	}
 
 	/// <summary>Stands in for the engine's ScreenOrientation.</summary>
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+	public enum ScreenOrientation { LandscapeLeft = 3, AutoRotation = 5 }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         [field: SerializeField] public Mesh sharedMesh { get; set; }
         /// <summary>The bone transforms, indexed by the mesh's bone weights (never null).</summary>
         public Transform[] bones { get { return _bones; } set { _bones = value ?? new Transform[0]; } }
-        [field: SerializeField] public Transform rootBone { get; set; }
         [field: SerializeField] public bool updateWhenOffscreen { get; set; }
 
         internal override Bounds? LocalBounds { get { return sharedMesh != null ? sharedMesh.bounds : (Bounds?)null; } }

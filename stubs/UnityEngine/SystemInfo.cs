@@ -3,7 +3,6 @@
  * a hex SHA-1 of the machine and user names, so it stays the same on one machine.
  */
 using System;
-using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -26,10 +25,5 @@ namespace UnityEngine
                 return _id;
             }
         }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceModel { get { return RuntimeInformation.OSArchitecture + " PC"; } }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-        /// <summary>Memory available to the process, in megabytes.</summary>
-        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
     }
 }

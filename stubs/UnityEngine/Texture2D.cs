@@ -1,6 +1,6 @@
 /*
- * Stands in for the Unity engine's Texture2D: an image with no pixels drawn. It keeps its size and
- * the encoded bytes given to LoadImage (whose PNG or JPEG header sets the size), and PackTextures
+ * Stands in for the Unity engine's Texture2D: an image with no pixels drawn. It keeps its size (the
+ * PNG or JPEG header of the bytes given to LoadImage sets it), and PackTextures
  * lays textures out in an atlas for real (rows of power-of-two size) and returns their rectangles.
  */
 using System;
@@ -10,20 +10,15 @@ namespace UnityEngine
 {
     public class Texture2D : Texture
     {
-        private byte[] _encoded;
-
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
         /// <summary>Takes a PNG or JPEG file's bytes; false (texture unchanged) when they are neither.</summary>
         public bool LoadImage(byte[] data)
         {
             if (data == null || !ReadSize(data, out int w, out int h)) return false;
-            _encoded = (byte[])data.Clone();
             width = w; height = h;
             return true;
         }
-        /// <summary>The file bytes last loaded by LoadImage, or null.</summary>
-        internal byte[] EncodedData { get { return _encoded; } }
 
         private static bool ReadSize(byte[] d, out int w, out int h)
         {

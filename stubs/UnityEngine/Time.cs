@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		private static float _deltaTime, _unscaledDeltaTime, _time, _unscaledTime, _realtime;
+		private static float _deltaTime, _unscaledDeltaTime, _time, _realtime;
 		internal static float _timeSinceLevelLoad;
 		private static int _frameCount;
 
@@ -16,8 +16,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
 		/// <summary>Game time since start (scaled).</summary>
 		public static float time { get { return _time; } }
-		/// <summary>Time since start, whatever the timeScale.</summary>
-		public static float unscaledTime { get { return _unscaledTime; } }
 		/// <summary>Real seconds since start (advances by the unscaled frame delta).</summary>
 		public static float realtimeSinceStartup { get { return _realtime; } }
 		/// <summary>Game time since the last scene load (scaled).</summary>
@@ -28,8 +26,6 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		/// <summary>The physics step; kept (FixedUpdate runs once per frame here).</summary>
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		/// <summary>The longest frame delta; kept.</summary>
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
 		internal static void Advance(float dt)
 		{
@@ -37,14 +33,13 @@ namespace UnityEngine
 			_unscaledDeltaTime = dt;
 			_deltaTime = dt * timeScale;
 			_time += _deltaTime;
-			_unscaledTime += dt;
 			_realtime += dt;
 			_timeSinceLevelLoad += _deltaTime;
 		}
 
 		internal static void ResetState()
 		{
-			_deltaTime = _unscaledDeltaTime = _time = _unscaledTime = _realtime = _timeSinceLevelLoad = 0f;
+			_deltaTime = _unscaledDeltaTime = _time = _realtime = _timeSinceLevelLoad = 0f;
 			_frameCount = 0;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;

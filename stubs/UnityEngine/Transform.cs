@@ -23,9 +23,6 @@ namespace UnityEngine
 		/// <summary>The number of children.</summary>
 		public int childCount { get { return _children.Count; } }
 
-		/// <summary>Moves this transform under <paramref name="p"/> (null: to the scene root).</summary>
-		public void SetParent(Transform p) { SetParent(p, true); }
-
 		/// <summary>Moves this transform under <paramref name="p"/>, keeping the world position, rotation and scale when <paramref name="worldPositionStays"/>.</summary>
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -53,18 +50,6 @@ namespace UnityEngine
 
 		/// <summary>The child at that index.</summary>
 		public Transform GetChild(int index) { return _children[index]; }
-		/// <summary>This transform's index among its siblings.</summary>
-		public int GetSiblingIndex() { return _parent != null ? _parent._children.IndexOf(this) : 0; }
-		public void SetSiblingIndex(int index)
-		{
-			if (_parent == null) return;
-			_parent._children.Remove(this);
-			_parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		/// <summary>Moves every child to the scene root.</summary>
-		public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.SetParent(null, true); }
 		/// <summary>Whether this transform is <paramref name="p"/> or below it.</summary>
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
@@ -79,14 +64,12 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string name) { return Find(name); }
 
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
 		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
 		/// <summary>The world position.</summary>
 		public Vector3 position
@@ -105,7 +88,6 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return _parent != null ? Vector3.Scale(_parent.lossyScale, _localScale) : _localScale; } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		/// <summary>A local point to world space.</summary>
@@ -114,7 +96,6 @@ namespace UnityEngine
 			Vector3 v = _localRotation * Vector3.Scale(_localScale, p) + _localPosition;
 			return _parent != null ? _parent.TransformPoint(v) : v;
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		/// <summary>A world point to local space.</summary>
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
@@ -123,14 +104,12 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		/// <summary>Moves by <paramref name="translation"/>, in local axes (Space.Self) or world axes.</summary>
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
 
 		/// <summary>Rotates by Euler angles about the local axes (Space.Self) or the world axes.</summary>
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
@@ -139,24 +118,6 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) _localRotation = _localRotation * q;
 			else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		/// <summary>Rotates about a world axis through a world point.</summary>
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		/// <summary>Turns the forward axis toward the target.</summary>
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { Vector3 d = worldPosition - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 	}
 
 	/// <summary>Stands in for the engine's Space: local or world axes.</summary>

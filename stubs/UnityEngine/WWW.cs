@@ -5,14 +5,11 @@
  */
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		private readonly byte[] _bytes;
-
 		/// <summary>Fetches <paramref name="url"/>.</summary>
 		public WWW(string url)
 		{
@@ -22,7 +19,7 @@ namespace UnityEngine
 			if (path == null) error = "no network";
 			else
 			{
-				try { _bytes = File.ReadAllBytes(path); }
+				try { File.ReadAllBytes(path); }
 				catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { error = e.Message; }
 			}
 		}
@@ -34,14 +31,8 @@ namespace UnityEngine
 		public string url { get; private set; }
 		/// <summary>Always true: the request finishes at once.</summary>
 		public bool isDone { get { return true; } }
-		/// <summary>1 (done).</summary>
-		public float progress { get { return 1f; } }
 		/// <summary>Null on success, else what went wrong.</summary>
 		public string error { get; private set; }
-		/// <summary>The content read (empty on error).</summary>
-		public byte[] bytes { get { return _bytes ?? new byte[0]; } }
-		/// <summary>The content as UTF-8 text.</summary>
-		public string text { get { return _bytes == null ? "" : Encoding.UTF8.GetString(_bytes); } }
 
 		public void Dispose() { }
 	}

@@ -1,9 +1,8 @@
 /*
  * Stands in for the audio toolkit's AudioController: plays audio items by id. Nothing is heard here; it keeps which
- * audio objects are playing until they are stopped (there are no clips, so nothing ends by itself) and each
- * category's volume. Only one music plays at a time: a new PlayMusic stops the previous one. The toolkit's category
- * setup is not here: music is in "Music", and a sound's category is the prefix of its id before the first '_'
- * ("SFX_UI_Timer" is in "SFX").
+ * audio objects are playing until they are stopped (there are no clips, so nothing ends by itself). Only one music
+ * plays at a time: a new PlayMusic stops the previous one. The toolkit's category setup is not here: music is in
+ * "Music", and a sound's category is the prefix of its id before the first '_' ("SFX_UI_Timer" is in "SFX").
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,7 +11,6 @@ public static class AudioController
 {
 	private static readonly List<AudioObject> _playing = new List<AudioObject>();
 	private static AudioObject _music;
-	private static readonly Dictionary<string, float> _volumes = new Dictionary<string, float>();
 
 	/// <summary>Plays the sound <paramref name="audioID"/>; returns its audio object.</summary>
 	public static AudioObject Play(string audioID)
@@ -44,17 +42,10 @@ public static class AudioController
 		return _playing.FindAll(o => o.category == category);
 	}
 
-	/// <summary>Sets the volume (0 = muted, 1 = full) of every sound of <paramref name="category"/>.</summary>
+	/// <summary>Sets the volume (0 = muted, 1 = full) of every sound of <paramref name="category"/>: nothing is heard
+	/// here, so there is nothing to change.</summary>
 	public static void SetCategoryVolume(string category, float volume)
 	{
-		_volumes[category ?? ""] = volume;
-	}
-
-	/// <summary>The volume of <paramref name="category"/>; 1 unless set.</summary>
-	internal static float CategoryVolume(string category)
-	{
-		float v;
-		return _volumes.TryGetValue(category ?? "", out v) ? v : 1f;
 	}
 
 	internal static void Forget(AudioObject obj)

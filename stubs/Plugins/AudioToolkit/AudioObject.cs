@@ -11,9 +11,6 @@ public class AudioObject
 	/// <summary>Whether it was started by PlayMusic.</summary>
 	public bool isMusic { get; private set; }
 
-	/// <summary>The volume it plays at: its category's volume.</summary>
-	public float volume { get { return AudioController.CategoryVolume(category); } }
-
 	private bool _playing = true;
 
 	internal AudioObject(string audioID, string category, bool isMusic)

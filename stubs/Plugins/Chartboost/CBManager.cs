@@ -9,7 +9,7 @@ namespace Chartboost
 	public static class CBManager
 	{
 		/// <summary>Why an ad could not be loaded or shown.</summary>
-		public enum CBImpressionError { Internal, InternetUnavailable, NetworkFailure, NoAdFound, SessionNotStarted }
+		public enum CBImpressionError { InternetUnavailable, NoAdFound, SessionNotStarted }
 
 		public static event Action<string, CBImpressionError> didFailToLoadInterstitialEvent;
 		public static event Action<string> didCacheInterstitialEvent;

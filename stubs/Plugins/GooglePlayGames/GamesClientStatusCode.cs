@@ -8,6 +8,5 @@ public static class GamesClientStatusCode
 	{
 		public const int SUCCESS = 0;
 		public const int SIGN_IN_REQUIRED = 4;
-		public const int NETWORK_ERROR = 7;
 	}
 }

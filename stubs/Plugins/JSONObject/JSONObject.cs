@@ -1,8 +1,8 @@
 /*
  * Stands in for the JSONObject helpers the game calls: JSON text decoded through System.Text.Json into the shapes
  * the game reads (objects as IDictionary with string keys, arrays as ArrayList, numbers as long or double, strings,
- * bools, null), encoding back to text, and typed reads of one key of a decoded object with a default when the key
- * is missing or its value does not convert.
+ * bools, null), and typed reads of one key of a decoded object with a default when the key is missing or its value
+ * does not convert.
  */
 using System;
 using System.Collections;
@@ -21,12 +21,6 @@ public static class JSONObject
 				return Convert(doc.RootElement);
 		}
 		catch (JsonException) { return null; }
-	}
-
-	/// <summary>Encodes a decoded value (IDictionary, IList, string, number, bool, null) as JSON text.</summary>
-	public static string Encode(object value)
-	{
-		return JsonSerializer.Serialize(value);
 	}
 
 	/// <summary>The value at <paramref name="key"/> as <typeparamref name="T"/>, or <paramref name="defaultValue"/>

@@ -1,7 +1,7 @@
 /*
  * Stands in for NGUI's UIButton: a clickable button. A click (the "OnClick" message, which the console player's
- * `click` sends) runs the onClick delegates while the button is enabled. The normal and disabled sprite names are
- * shown on the target object's UISprite as the state changes.
+ * `click` sends) runs the onClick delegates while the button is enabled. The normal sprite name is shown on the
+ * target object's UISprite as the state changes.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,20 +12,12 @@ public class UIButton : UIButtonColor
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	[SerializeField] private string _normalSprite;
-	[SerializeField] private string _disabledSprite;
 
 	/// <summary>Sprite shown in the normal state; when empty, the sprite the target shows at first is used.</summary>
 	public string normalSprite
 	{
 		get { return _normalSprite; }
 		set { _normalSprite = value; if (state == State.Normal) SetSprite(value); }
-	}
-
-	/// <summary>Sprite shown while disabled; when empty, the normal sprite stays.</summary>
-	public string disabledSprite
-	{
-		get { return _disabledSprite; }
-		set { _disabledSprite = value; if (state == State.Disabled) SetSprite(value); }
 	}
 
 	/// <summary>Whether clicks are taken: the component is enabled and its collider, when it has one, is
@@ -57,8 +49,7 @@ public class UIButton : UIButtonColor
 	public override void SetState(State newState, bool instant)
 	{
 		base.SetState(newState, instant);
-		if (newState == State.Disabled && !string.IsNullOrEmpty(_disabledSprite)) SetSprite(_disabledSprite);
-		else if (newState == State.Normal || newState == State.Disabled) SetSprite(_normalSprite);
+		SetSprite(_normalSprite);
 	}
 
 	private void SetSprite(string spriteName)

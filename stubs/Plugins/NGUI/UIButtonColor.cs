@@ -1,13 +1,13 @@
 /*
  * Stands in for NGUI's UIButtonColor: the base of buttons, which keeps the button's visual state (normal,
- * hover, pressed, disabled) and shows it on a target object (the button itself unless set).
+ * disabled) and shows it on a target object (the button itself unless set).
  */
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
 {
 	/// <summary>The visual states of a button.</summary>
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled }
 
 	/// <summary>The object whose look follows the state; the button's own object when null.</summary>
 	public GameObject tweenTarget;

@@ -7,10 +7,10 @@ using UnityEngine;
 public class UISprite : UIWidget
 {
 	/// <summary>How the sprite is drawn (NGUI's UIBasicSprite.Type).</summary>
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+	public enum Type { Simple, Filled }
 
 	/// <summary>The direction a Filled sprite fills in (NGUI's UIBasicSprite.FillDirection).</summary>
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+	public enum FillDirection { Vertical, Radial360 }
 
 	[SerializeField] private string _spriteName = "";
 	[SerializeField] private Type _type = Type.Simple;

@@ -1,6 +1,6 @@
 /*
  * Stands in for NGUI's UIWidget: the base of every drawn UI element (labels, sprites, textures). Nothing is drawn
- * here; the widget keeps its colour (alpha included) and its size in pixels.
+ * here; the widget keeps its colour (alpha included) and its width in pixels.
  */
 using UnityEngine;
 
@@ -8,7 +8,6 @@ public class UIWidget : UIRect
 {
 	[SerializeField] private Color _color = Color.white;
 	[SerializeField] private int _width = 100;
-	[SerializeField] private int _height = 100;
 
 	/// <summary>The widget's tint, alpha included.</summary>
 	public Color color { get { return _color; } set { _color = value; } }
@@ -18,9 +17,6 @@ public class UIWidget : UIRect
 
 	/// <summary>Width in pixels; never below 2, as in NGUI.</summary>
 	public int width { get { return _width; } set { _width = Mathf.Max(2, value); } }
-
-	/// <summary>Height in pixels; never below 2, as in NGUI.</summary>
-	public int height { get { return _height; } set { _height = Mathf.Max(2, value); } }
 
 	/// <summary>Snaps the widget to whole pixels: its local position is rounded and its scale set back to one
 	/// (keeping the sign). Subclasses that know their natural size also take it.</summary>
