@@ -1,9 +1,9 @@
 /*
  * The game's analytics events. There is no analytics service here, so each event is written to
  * the log as "Analytics: <event> key=value …". The global record (session number and whether the
- * player ever paid real money) is kept through AnalyticReadWrite: the manager is created once per
- * run, and creating it starts a new session (the count is saved at once); the first revenue event
- * marks the player as a purchaser.
+ * player ever paid real money) is kept through AnalyticReadWrite: GameManager starts a new session
+ * as the game starts (the count is saved at once); the first revenue event marks the player as a
+ * purchaser.
  */
 using System;
 using System.Text;
@@ -38,9 +38,6 @@ public class AnalyticManager
     private AnalyticManager()
     {
         _globalData = _readWrite.LoadFromFile();
-        _globalData.SessionNumber++;
-        _readWrite.WriteToFile(_globalData);
-        Send("SessionStart", "purchased_before", _globalData.PurchasedBefore);
     }
 
     private static AnalyticManager _instance;
@@ -55,6 +52,14 @@ public class AnalyticManager
             }
             return _instance;
         }
+    }
+
+    /// <summary>Counts a new session and sends SessionStart; called once, as the game starts.</summary>
+    public void StartSession()
+    {
+        _globalData.SessionNumber++;
+        _readWrite.WriteToFile(_globalData);
+        Send("SessionStart", "purchased_before", _globalData.PurchasedBefore);
     }
 
     public void SendButtonPressedEvent(ButtonEvents button)

@@ -61,7 +61,7 @@ public class EliminatedScreenMenu : MonoBehaviour
 
             // ShowQuitButton checks _isVisible when it fires, so hiding the screen within the
             // three seconds keeps the button hidden.
-            _gm.TimedCallbackService.AddNewTimedCallback(ShowQuitButton, 3f);
+            _gm.TimedCallbackService.AddNewTimedCallback(ShowQuitButton, 3f, false);
 
             // logging event
             CourseData courseData = CourseGeneratorManager.Instance.CurrentCourseData;

@@ -90,8 +90,9 @@ public class EnergySystemManager
 
     /// <summary>
     /// Applies the timed refill: a character below full starts its timer, and each whole interval
-    /// since the timer started adds RefillIncrements; the timer restarts after a refill and stops
-    /// once the character is full.
+    /// since the timer started adds RefillIncrements; after a refill the timer goes on from the last
+    /// whole interval, so the time already run toward the next one counts, and it stops once the
+    /// character is full.
     /// </summary>
     public void UpdateNow()
     {
@@ -118,7 +119,11 @@ public class EnergySystemManager
                 }
                 else
                 {
-                    _timeStamp.DoTimeStampFor(avatarName);
+                    // The stamp (PlayerPrefs "<avatar>EnergyTimeStamp") goes back by the part of
+                    // an interval already run, which counts toward the next step.
+                    int intervalSeconds = GetRefillRateInSeconds() / 60 * 60;
+                    int remainder = _timeStamp.GetHowMuchTimeLeftInSecondsForNextIncrement(avatarName) % intervalSeconds;
+                    PlayerPrefs.SetString(avatarName + "EnergyTimeStamp", DateTime.Now.AddSeconds(-remainder).ToString());
                 }
             }
         }

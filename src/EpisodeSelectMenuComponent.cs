@@ -2,7 +2,8 @@
  * Drives the episode map. Enter makes the current course (the next one to play when none is
  * chosen) the selection, shows the season pages around it, the selected character, its level and
  * energy, and the total stars, then starts the episode-map tutorials; back from a season's last
- * course, finished for the first time, it opens the season-end chests. A course press selects that
+ * course, finished for the first time, it opens the season-end chests, and opens them again when
+ * the store that their buy-currency buttons led to closes. A course press selects that
  * course; Continue plays it when the character has the energy for it (tutorial courses are free)
  * and opens the not-enough-energy popup otherwise. The other buttons lead to character select, the
  * stores' currency tabs, the stargate unlock popup and the starter pack popup; back returns to the
@@ -81,6 +82,7 @@ public class EpisodeSelectMenuComponent : BaseMenuComponent<EpisodeSelectMenu>
         _menu.ContinuePressed += OnContinuePressed;
         _menu.StarterPackPressed += OnStarterPackPressed;
         InAppPurchasesManager.Instance.OnPurchaseSucceeded += OnPurchaseSucceeded;
+        UnityService<GameFlowService>.Instance.OnStoreEndRequested += OnStoreEnded;
 
         // Each call is skipped while another group runs or once the group is complete, so the
         // first visits show the character-change steps first and the next-level steps after them.
@@ -102,6 +104,7 @@ public class EpisodeSelectMenuComponent : BaseMenuComponent<EpisodeSelectMenu>
         _menu.ContinuePressed -= OnContinuePressed;
         _menu.StarterPackPressed -= OnStarterPackPressed;
         InAppPurchasesManager.Instance.OnPurchaseSucceeded -= OnPurchaseSucceeded;
+        UnityService<GameFlowService>.Instance.OnStoreEndRequested -= OnStoreEnded;
     }
 
     protected override GameObject GetWrapperObject()
@@ -243,6 +246,18 @@ public class EpisodeSelectMenuComponent : BaseMenuComponent<EpisodeSelectMenu>
         gameManager.CurrentMode = GameManager.GameMode.Gameplay;
         CoursesManager.Instance.LoadCourse(course.Season, course.Episode, course.CourseNumber);
         UnityService<GameFlowService>.Instance.RequestMainTransition(MainContextGroup.ContextUid.Gameplay);
+    }
+
+    /// <summary>
+    /// The season-end popup sent the player to the store: closing it opens the popup again.
+    /// </summary>
+    private void OnStoreEnded()
+    {
+        if (SeasonCompletedPopupComponent.ShouldReopenSeasonsEnd)
+        {
+            SeasonCompletedPopupComponent.ShouldReopenSeasonsEnd = false;
+            UnityService<GameFlowService>.Instance.RequestTransition((uint)GameContextSystem.ContextGroupUid.SeasonEnd, (uint)EndSeasonContextGroup.ContextUid.SeasonCompleted);
+        }
     }
 
     private void OnStarterPackPressed(object sender, EventArgs e)

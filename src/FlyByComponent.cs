@@ -2,7 +2,8 @@
  * Second step of a course: the fly-by over the course before the run. Enter shows the decor and
  * the fly-by menu, offers a level gift (the fly-by camera then waits for its popup to close) or the
  * power-up buy buttons, and starts the fly-by camera. The step ends when the camera reaches the end
- * of the course or the player skips it; the intro music then gives way to the level music.
+ * of the course or the player skips it; the intro music then gives way to the level music and the
+ * buy buttons go.
  */
 using System;
 using GameFlowSystem;
@@ -126,6 +127,7 @@ public class FlyByComponent : ContextComponent
         gm.StopIntroMusic();
         gm.PlayLevelMusic();
         NGUITools.SetActive(_flyByMenu.gameObject, false);
+        gm.ConsumableUI.ShowBuyButtons(false);
     }
 
     void Unbind()

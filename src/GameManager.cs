@@ -374,6 +374,7 @@ public class GameManager : MonoBehaviour
         // had their own Awake first.
         SelectDefaultAvatar();
         AchievementManager.Instance.Init();
+        AnalyticManager.Instance.StartSession();
         // add listeners
         SecondaryGoalManager.Instance.AddGoalUnlockListener(OnCompletedGoal);
 

@@ -3,8 +3,10 @@
  * the side camera, shows the HUD and the "ready" label (the clock waits for it), sets the ghost
  * opponent off on the course, counts a course-of-the-day play, and listens for the end of the
  * course, which brings up the tally screen. While a popup or the store covers the course the context is unfocused; when focus comes
- * back a game paused for the pause popup resumes. Leave stops listening and ends the run.
+ * back a game paused for the pause popup resumes. Until the course ends, the back key pauses as the
+ * pause button does. Leave stops listening and ends the run.
  */
+using System;
 using GameFlowSystem;
 using UnityEngine;
 
@@ -44,6 +46,7 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
         }
 
         StartGhost(gm);
+        AndroidBack.Instance.Register(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
@@ -54,11 +57,13 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
         {
             gm.RemoveCourseEndedListener(this);
         }
+        AndroidBack.Instance.Unregister(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
     protected override TaskHandle Unfocus(uint aActionTaskUid)
     {
+        AndroidBack.Instance.Unregister(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
@@ -69,6 +74,7 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
         {
             gm.UIManager.ResumeFromMenu();
         }
+        AndroidBack.Instance.Register(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
@@ -79,7 +85,21 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
     {
         GameManager gm = GameManager.Instance;
         gm.RemoveCourseEndedListener(this);
+        AndroidBack.Instance.Unregister(OnBackPressed);
         gm.UIManager.ShowTally();
+    }
+
+    /// <summary>
+    /// Pauses as the pause button does, while the HUD shows: the pause popup hides it, and so does
+    /// running out of time, when the game is already frozen.
+    /// </summary>
+    void OnBackPressed(object sender, EventArgs e)
+    {
+        GameplayUI ui = GameManager.Instance.UIManager;
+        if (ui.HUD.activeSelf)
+        {
+            ui.Pause();
+        }
     }
 
     /// <summary>

@@ -2,7 +2,8 @@
  * The game's front to the audio toolkit. Sound is addressed by event names
  * ("AudioObjectEvent_..."), each played through AudioController as an audio id; the object the
  * toolkit returns is kept per event so the event can be stopped or asked whether it still plays.
- * The "SFX" and "Music" categories are muted or restored from the player's preferences.
+ * The "SFX" and "Music" categories are muted or restored from the player's preferences, at the
+ * start and whenever the options change them.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,7 +14,8 @@ public class SellariaAudioManager
     private readonly Dictionary<string, AudioObject> _playing = new Dictionary<string, AudioObject>();
 
     /// <summary>
-    /// Created on first use with the SFX and music states taken from the preferences.
+    /// Created on first use; UserPreferencesManager applies the SFX and music states through it as
+    /// soon as the preferences are loaded.
     /// </summary>
     public static SellariaAudioManager Instance
     {
@@ -22,8 +24,6 @@ public class SellariaAudioManager
             if (_instance == null)
             {
                 _instance = new SellariaAudioManager();
-                _instance.SetupSfxtEnabledState();
-                _instance.SetupMusicEnabledState();
             }
             return _instance;
         }

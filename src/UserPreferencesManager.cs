@@ -2,10 +2,10 @@
  * Keeps the player's preferences: the selected avatar (SurferPirateBoy by default) and costume
  * (1, the default costume), sound effects and music switches, touch-zone handedness, swipe
  * controls and the last Facebook token. A component of the Bootstrap scene: its Awake makes it the
- * Instance and loads the "UserPreferences" player settings file, so the preferences are there
- * when GameManager.Start picks the avatar; asked for before any scene holds one, Instance makes
- * its own kept object. The whole file is written again on every change, one "Key=Value" line per
- * preference.
+ * Instance, loads the "UserPreferences" player settings file and sets the audio toolkit's sound and
+ * music volumes from it, so the preferences are there when GameManager.Start picks the avatar;
+ * asked for before any scene holds one, Instance makes its own kept object. The whole file is
+ * written again on every change, one "Key=Value" line per preference.
  */
 using System;
 using System.Collections.Generic;
@@ -44,6 +44,9 @@ public class UserPreferencesManager : MonoBehaviour
     {
         _instance = this;
         Load();
+        // Every sound, also those played straight through AudioController, follows the saved switches.
+        SellariaAudioManager.Instance.SetupSfxtEnabledState();
+        SellariaAudioManager.Instance.SetupMusicEnabledState();
     }
 
     /// <summary>Reference name of the avatar the player plays with.</summary>

@@ -18,6 +18,8 @@ namespace Game.Tests
 			Assert.StartsWith(" Main=SplashScreen", screens[1]);
 			Assert.Contains("MenuManager\n  MainMenu\n    BtnPlay", screens[1]);
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=-", screens[2]);
+			// A start that only shows the menu counts as a session.
+			Assert.Contains("Analytics: SessionStart purchased_before=False session=1", player.Log);
 			Assert.DoesNotContain("[Exception]", player.Log);
 			Assert.DoesNotContain("[Error]", player.Log);
 		}

@@ -128,10 +128,18 @@ namespace Game.Tests
 		[Fact]
 		public void BoostsAreUsedOrBoughtOnTheSpotAndTooLittleMoneyShowsThePopup()
 		{
-			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "axis Horizontal 1", "frames 100",
+			// Course 1-1-2's board holds a time of 10 s, which the ghost runs.
+			var player = AfterFirstCourse();
+			File.WriteAllText(Path.Combine(player.SaveFolder, "Demonware.json"), "{\"BestTimes\": {\"10102\": 10}}");
+			player.Run(NextCourse.Concat(new[] { "axis Horizontal 1", "frames 100",
 				"trigger Checkpoint01(Clone) " + Hips, "frames 10", "press " + Boosts + " OnTeleport", "frames 30",
-				"press " + Boosts + " OnRewind", "frames 30", "screen", "press " + Boosts + " OnEnergyDrink", "frames 30", "screen" }).ToArray());
+				"press " + Boosts + " OnRewind", "frames 30", "screen", "press " + Boosts + " OnEnergyDrink", "frames 30", "screen",
+				"press " + Boosts + " OnTakeTwo", "frames 30", "screen" }).ToArray());
 			string[] s = Screens(player);
+			Assert.Contains("Ghost\n  LblBackArrow \"\"\n  LblForwardArrow \"Distance_Mesurement\"\n  ForwardGroup", s[0]);
+			Assert.DoesNotContain("BuyButtons", s[0]);
+			// TakeTwo costs 10 in hard currency, of which the player has 5.
+			Assert.Contains("DescriptionLabel \"UI_NotEnoughMoney_Text 5 Global_HardCurrency\"", s[2]);
 			Assert.Contains("BoostUsed boost=teleport", player.Log);
 			Assert.Contains("soft currency -100 (consumable.rewind, Boost_purchased)", player.Log);
 			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[1]);
@@ -152,7 +160,7 @@ namespace Game.Tests
 				"press UIGameplay/EliminatedScreen OnRetry", "frames 100", "screen", "frames 2700",
 				"press UIGameplay/EliminatedScreen OnQuit", "frames 60", "screen" }).ToArray());
 			string[] s = Screens(player);
-			Assert.Contains("EliminatedScreen\n    TipOfTheDay \"Survival_Tip_1\"", s[0]);
+			Assert.Contains("EliminatedScreen\n    ContinueBtn\n    TipOfTheDay \"Survival_Tip_1\"", s[0]);
 			Assert.Contains("TimeLabel \"0:00\"", s[0]);
 			Assert.DoesNotContain("EliminatedScreen", s[1]);
 			Assert.Contains("TimeLabel \"0:4", s[1]);
@@ -258,15 +266,20 @@ namespace Game.Tests
 			// Course 1-3-3 is made from its seed: 10 chunks, the end zone at 360.
 			var player = WithProgress(done.ToArray()).Run(NextCourse.Concat(new[] { "axis Horizontal 1", "frames 1680",
 				"trigger EndZone01(Clone) " + Hips, "frames 400", "press " + Tally + " OnContinuePressed", "frames 100",
-				"press " + Tally + " OnContinuePressed", "frames 100", "screen", "click MenuManager/SeasonCompletedPopup/Chest2",
+				"press " + Tally + " OnContinuePressed", "frames 100", "screen", "press MenuManager/SeasonCompletedPopup OnBuyMoneyPressed",
+				"frames 30", "screen", "press MenuManager/Store OnBackPressed", "frames 30", "screen", "click MenuManager/SeasonCompletedPopup/Chest2",
 				"frames 30", "screen", "press MenuManager/SeasonCompletedPopup OnOkPressed", "frames 30", "screen" }).ToArray());
 			string[] s = Screens(player);
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=SeasonCompleted", s[1]);
 			Assert.Contains("LblChestsToOpen \"UI_SeasonChest_Pick1\"", s[0]);
+			// Back from the store that its buy-coins button opened, the popup opens again with the chest still to pick.
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=Store_BuySoftCurrency", s[2]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=SeasonCompleted", s[3]);
+			Assert.Contains("LblChestsToOpen \"UI_SeasonChest_Pick1\"", s[2]);
 			Assert.Contains("StoreItemPurchased item=random_items_from_chest quantity=1 currency=Gift source=end_of_season_reward", player.Log);
-			Assert.Contains("Value \"x", s[1]);
-			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=-", s[3]);
-			Assert.Contains("LblEpisodeNumber \"04\"\n    LblCourseNumber \"01\"", s[2]);
+			Assert.Contains("Value \"x", s[3]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=-", s[5]);
+			Assert.Contains("LblEpisodeNumber \"04\"\n    LblCourseNumber \"01\"", s[4]);
 		}
 
 		[Fact]
@@ -279,6 +292,7 @@ namespace Game.Tests
 			Assert.Contains("Stargate\n      LblStarsRequired \"12\"", MiddleSeason(s[0]));
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=EpisodeSelect_StargateUnlock", s[2]);
 			Assert.Contains("TitleLabel \"UI_EpisodeSelectMenu_StargateUnlockTitle\"", s[1]);
+			Assert.Contains("DescriptionLabel \"UI_EpisodeSelectMenu_StargateUnlockText 3\"", s[1]);
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=PurchaseFinished", s[3]);
 			Assert.Contains("TitleLabel \"UI_PurchaseFailed_Title\"", s[2]);
 			Assert.DoesNotContain("U|", player.SavedFile("PlayerSettings/Progress"));

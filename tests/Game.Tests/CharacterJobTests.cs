@@ -202,7 +202,7 @@ namespace Game.Tests
 		[Fact]
 		public void J22_EnergyRefillsByTimeIsSpentByACourseComesBackByStarsAndRefillIsFreeOnceThenPaid()
 		{
-			string stamp = DateTime.Now.AddMinutes(-6).ToString(CultureInfo.InvariantCulture);
+			string stamp = DateTime.Now.AddMinutes(-9).ToString(CultureInfo.InvariantCulture);
 			var player = Save(20, "PlayerSettings/SurferPirateBoy", "1\nEnergy:4\n",
 				"PlayerPrefs.json", "{\"SurferPirateBoyEnergyTimeStamp\": {\"Type\": \"string\", \"Value\": \"" + stamp + "\"}}");
 			const string map = "MenuManager/EpisodeSelectMenu/";
@@ -223,6 +223,8 @@ namespace Game.Tests
 				"click " + map + "AvatarEnergy/BtnRefill", "frames 5", "click MenuManager/MainMenuPopUp/BtnYes", "frames 5", "screen" }).ToArray())
 				.Output.Split("contexts:");
 			Assert.Contains("AvatarEnergy\n      EnergyYellow\n", s[0]);
+			// The 4 minutes past the first step count: the two points to the next course come in under 6 minutes, not 10.
+			Assert.Matches("RemainingTime \"[0-5]:\\d\\d\"", s[0]);
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=NotEnoughEnergyPopup", s[2]);
 			Assert.StartsWith(" Main=CharacterSelectMenu Store=- CourseOfDay=- Popup=-", s[3]);
 			Assert.Contains("NbCourses \"3\"", s[3]);

@@ -99,10 +99,11 @@ namespace Game.Tests
             ManagerTestHelper.FreshSaveFolder();
             Assert.False(new AnalyticReadWrite().AnalyticsFileExists());
 
-            ManagerTestHelper.Renew<AnalyticManager>();
+            ManagerTestHelper.Renew<AnalyticManager>().StartSession();
             Assert.Equal(1, new AnalyticReadWrite().LoadFromFile().SessionNumber);
 
             AnalyticManager second = ManagerTestHelper.Renew<AnalyticManager>();
+            second.StartSession();
             AnalyticManager.GlobalAnalyticData saved = new AnalyticReadWrite().LoadFromFile();
             Assert.Equal(2, saved.SessionNumber);
             Assert.False(saved.PurchasedBefore);
@@ -112,7 +113,7 @@ namespace Game.Tests
             second.SendRevenueEvent(new StoreItem());
             Assert.Contains(Host.Log, line => line.Contains("Analytics: ButtonPressed button=Store"));
 
-            ManagerTestHelper.Renew<AnalyticManager>();
+            ManagerTestHelper.Renew<AnalyticManager>().StartSession();
             saved = new AnalyticReadWrite().LoadFromFile();
             Assert.Equal(3, saved.SessionNumber);
             Assert.True(saved.PurchasedBefore);

@@ -77,9 +77,15 @@ namespace Game.Tests
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=-", s[4]);
 			Assert.StartsWith(" Main=MainMenu Store=Store CourseOfDay=- Popup=NoConnection", s[5]);
 			Assert.Contains("TitleLabel \"UI_No_Connection_Title\"", s[4]);
+			// Started offline, the packs have no price from billing, and no today's-special badge.
+			string offline = new PlayerRunner().Run("offline", "frames 150", "click MenuManager/MainMenu/BtnStore", "frames 30",
+				"click " + Store + "BtnHardCurrency", "screen").Output;
+			Assert.Contains("1_StoreItemHardCurrency(Clone)", offline);
+			Assert.DoesNotContain("SaleBadge", offline);
 
-			// In a run, the pause menu's shop opens the store over the course, and back brings the pause menu again.
-			var run = Save(CourseThreeReady).Run(PlayCourseThree.Concat(new[] { "press UIGameplay Pause", "frames 5",
+			// In a run, back pauses as the pause button does, the pause menu's shop opens the store over the course, and back
+			// brings the pause menu again.
+			var run = Save(CourseThreeReady).Run(PlayCourseThree.Concat(new[] { "back", "frames 5",
 				"press UIGameplay/PauseMenu OnShopPressed", "frames 10", "screen", "back", "frames 10", "screen" }).ToArray());
 			s = run.Output.Split("contexts:");
 			Assert.Contains("  Store\n", s[0]);
