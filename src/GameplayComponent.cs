@@ -4,8 +4,10 @@
  * opponent off on the course, counts a course-of-the-day play, and listens for the end of the
  * course, which brings up the tally screen (the course menu after a try of a created course).
  * While a popup or the store covers the course the context is unfocused; when focus comes
- * back a game paused for the pause popup resumes. Leave stops listening and ends the run.
+ * back a game paused for the pause popup resumes. Until the course ends, the back key pauses as the
+ * pause button does. Leave stops listening and ends the run.
  */
+using System;
 using GameFlowSystem;
 using UnityEngine;
 
@@ -45,6 +47,7 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
         }
 
         StartGhost(gm);
+        AndroidBack.Instance.Register(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
@@ -55,11 +58,13 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
         {
             gm.RemoveCourseEndedListener(this);
         }
+        AndroidBack.Instance.Unregister(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
     protected override TaskHandle Unfocus(uint aActionTaskUid)
     {
+        AndroidBack.Instance.Unregister(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
@@ -70,6 +75,7 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
         {
             gm.UIManager.ResumeFromMenu();
         }
+        AndroidBack.Instance.Register(OnBackPressed);
         return Domain.DoneTaskHandle;
     }
 
@@ -81,10 +87,24 @@ public class GameplayComponent : ContextComponent, IOnEndCourse
     {
         GameManager gm = GameManager.Instance;
         gm.RemoveCourseEndedListener(this);
+        AndroidBack.Instance.Unregister(OnBackPressed);
         if (gm.CurrentMode == GameManager.GameMode.CourseEditorTry)
             CourseMenuComponent.EndTry();
         else
             gm.UIManager.ShowTally();
+    }
+
+    /// <summary>
+    /// Pauses as the pause button does, while the HUD shows: the pause popup hides it, and so does
+    /// running out of time, when the game is already frozen.
+    /// </summary>
+    void OnBackPressed(object sender, EventArgs e)
+    {
+        GameplayUI ui = GameManager.Instance.UIManager;
+        if (ui.HUD.activeSelf)
+        {
+            ui.Pause();
+        }
     }
 
     /// <summary>
