@@ -1,7 +1,8 @@
 /*
  * The trail that flies from the wiped-out avatar back to the rewind checkpoint. Start places the
  * particle trail where it is and sends it to the target over the duration; ConsumableUI calls
- * UpdatePosition every frame, which moves the trail on and stops it on arrival.
+ * UpdatePosition every frame, which moves the trail on and, on arrival, stops it and has the avatar
+ * reappear there.
  */
 using UnityEngine;
 
@@ -32,7 +33,8 @@ public class RewindTrailVFX
     }
 
     /// <summary>
-    /// Moves a running trail one frame along its path; at the target it stops and hides.
+    /// Moves a running trail one frame along its path; at the target it stops and hides, and the
+    /// avatar reappears.
     /// </summary>
     public void UpdatePosition()
     {
@@ -48,6 +50,7 @@ public class RewindTrailVFX
             _trail.Stop();
             _trail.gameObject.SetActive(false);
             _trail = null;
+            GameManager.Instance.ConsumableUI.PlayRewindSpawnVFX();
         }
     }
 }

@@ -1,7 +1,7 @@
 /*
  * The full-screen white flash the camera rig plays when the avatar cannot respawn. FadeToWhite
- * plays the object's tweens forward and, when they finish (at once when there are none), tells
- * CameraManager through OnWhiteScreenTweenEnd so the next flash may start.
+ * lets the wiped-out avatar respawn under the flash and plays the object's tweens forward; when
+ * they finish it tells CameraManager through OnWhiteScreenTweenEnd so the next flash may start.
  */
 using UnityEngine;
 
@@ -10,17 +10,13 @@ public class WhiteScreenFade : MonoBehaviour
     private UITweener[] _tweens;
 
     /// <summary>
-    /// Shows the white screen and plays its fade.
+    /// Shows the white screen, lets the avatar respawn and plays the fade.
     /// </summary>
     public void FadeToWhite()
     {
         gameObject.SetActive(true);
+        GameManager.Instance.AvatarController.AllowRespawn = true;
         _tweens = GetComponents<UITweener>();
-        if (_tweens.Length == 0)
-        {
-            OnFadeDone();
-            return;
-        }
         _tweens[0].SetOnFinished(OnFadeDone);
         foreach (UITweener tween in _tweens)
         {

@@ -57,7 +57,15 @@ public static class BootScenes
 		gameCamera.AddComponent<ChunksCamera>();
 		gameCamera.AddComponent<WipeoutCamera>();
 		CameraManager cameraManager = gameCamera.AddComponent<CameraManager>();
-		cameraManager.HammerTween = Obj("Hammer", gameCamera).AddComponent<TweenRotation>();
+		cameraManager.HammerTween = GameplayScenes.Tween<TweenRotation>(gameCamera, "Hammer", cameraManager.HammerTweenDone);
+		// The white flash over a respawn: a white sprite, hidden until shown, fading out.
+		TweenAlpha flash = Add<TweenAlpha>(gameCamera, "WhiteScreen");
+		flash.enabled = false;
+		flash.from = 1f;
+		flash.to = 0f;
+		flash.gameObject.AddComponent<UISprite>();
+		flash.gameObject.SetActive(false);
+		cameraManager.WhiteScreenTween = flash.gameObject.AddComponent<WhiteScreenFade>();
 
 		GameObject uiRoot = new GameObject("UI Root");
 		GameObject uiCamera = Obj("Camera", uiRoot);

@@ -12,6 +12,7 @@
  * end trigger expects ("trigger <trigger> Avatar/joint_Char/Hips").
  */
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using static MenuScenes;
 
@@ -113,8 +114,8 @@ public static class GameplayScenes
 	}
 
 	/// <summary>
-	/// The tally screen: three stars and the bonus labels carry the tweens it plays, and its
-	/// rankings are built like the menus' ones.
+	/// The tally screen: three stars and the bonus labels carry the tweens it plays (each star's and
+	/// the level-up row's tell the tally when they end), and its rankings are built like the menus' ones.
 	/// </summary>
 	private static TallyScreenMenu BuildTally(GameObject root)
 	{
@@ -122,7 +123,7 @@ public static class GameplayScenes
 		GameObject stars = Obj("StarGroup", tally.gameObject);
 		UITweener[] resultStars = new UITweener[3];
 		for (int i = 0; i < 3; i++)
-			resultStars[i] = Add<TweenScale>(stars, "Star" + (i + 1));
+			resultStars[i] = Tween<TweenScale>(stars, "Star" + (i + 1), tally.ResultStarAnimationDone);
 		Set(tally, "StarGroup", stars);
 		Set(tally, "EndResultStars", resultStars);
 		GameObject beat = Obj("BeatOpponentContainer", tally.gameObject);
@@ -132,6 +133,11 @@ public static class GameplayScenes
 		reward.gameObject.AddComponent<TweenScale>();
 		Set(tally, "RewardsStarsSoftCurrency", reward);
 		Set(tally, "RankingUI", Ranking(tally.gameObject));
+		// The level-up row slides in with the level and skill it shows, and back out.
+		UITweener levelUp = Tween<TweenPosition>(tally.gameObject, "LevelUpRow", tally.LevelUpTweenPositionAnimationDone);
+		Set(tally, "LevelLabel", Add<UILabel>(levelUp.gameObject, "LevelLabel"));
+		Set(tally, "SkillDescriptionLabel", Add<UILabel>(levelUp.gameObject, "SkillDescriptionLabel"));
+		Set(tally, "LevelUpPositionAnimations", new List<UITweener> { levelUp });
 		GameObject restartPopup = Obj("ConfirmationRestartPopup", tally.gameObject);
 		restartPopup.SetActive(false);
 		Set(tally, "ConfirmationRestartPopup", restartPopup);
@@ -155,7 +161,16 @@ public static class GameplayScenes
 		consumables.TrailRewindVFX = Prefab("TrailRewindVFX", typeof(ParticleSystem));
 		consumables.GiveBackTimeTakeTwoVFX = Prefab("GiveBackTimeTakeTwoVFX", typeof(ParticleSystem));
 		consumables.ReappearTeleportVFX = Prefab("ReappearTeleportVFX", typeof(ParticleSystem));
-		consumables.GiftItemPopup = Menu<GiftItemPopup>(consumables.gameObject, "GiftItemPopup");
+		// The boosts' tuning is the catalog's: the items the store sells (src/Data/CatalogDataContainer.json).
+		consumables.EnergyDrinkItemTemplate = CatalogItem<PurchasedItemEnergyDrink>("consumable.energydrink");
+		consumables.RewindItemTemplate = CatalogItem<PurchasedItemRewind>("consumable.rewind");
+		consumables.TeleportItemTemplate = CatalogItem<PurchasedItemTeleport>("consumable.Teleport");
+		consumables.TakeTwoItemTemplate = CatalogItem<PurchasedItemTakeTwo>("consumable.taketwo");
+		GiftItemPopup gift = Menu<GiftItemPopup>(consumables.gameObject, "GiftItemPopup");
+		gift.Item1 = GiftSlot(gift, "Item1");
+		gift.Item2 = GiftSlot(gift, "Item2");
+		gift.Item3 = GiftSlot(gift, "Item3");
+		consumables.GiftItemPopup = gift;
 		consumables.ReadyLabel = Obj("ReadyLabel", consumables.gameObject);
 		consumables.ReadyLabel.SetActive(false);
 		// Rewind and teleport wait for a wipeout, TakeTwo and its label for the clock to run out.
@@ -163,6 +178,24 @@ public static class GameplayScenes
 		consumables.TeleportButton = Hidden(consumables.gameObject, "TeleportButton");
 		consumables.TakeTwoButton = Hidden(consumables.gameObject, "TakeTwoButton");
 		consumables.OutOfTimeLabel = Hidden(consumables.gameObject, "OutOfTimeLabel");
+	}
+
+	/// <summary>
+	/// A slot of the gift popup, whose claimed look stays hidden until it is tapped.
+	/// </summary>
+	private static GiftItemUI GiftSlot(GiftItemPopup popup, string name)
+	{
+		GiftItemUI slot = Add<GiftItemUI>(popup.gameObject, name);
+		slot.ClaimedGift = Hidden(slot.gameObject, "ClaimedGift");
+		return slot;
+	}
+
+	/// <summary>
+	/// The purchased item of an in-game catalog entry, which carries its tuning.
+	/// </summary>
+	private static T CatalogItem<T>(string itemId) where T : PurchasedItem
+	{
+		return CatalogManager.Instance.GetInGameMoneyItem(itemId).PackItems[0].Item.GetComponent<T>();
 	}
 
 	/// <summary>
@@ -248,6 +281,18 @@ public static class GameplayScenes
 		button.AddComponent<UIButton>();
 		button.AddComponent<BoxCollider>();
 		return button;
+	}
+
+	/// <summary>
+	/// A tween that waits to be played (switched off, as the prefab keeps it) and calls back when it
+	/// reaches its end.
+	/// </summary>
+	internal static T Tween<T>(GameObject parent, string name, EventDelegate.Callback onFinished) where T : UITweener
+	{
+		T tween = Add<T>(parent, name);
+		tween.enabled = false;
+		tween.AddOnFinished(onFinished);
+		return tween;
 	}
 
 	/// <summary>

@@ -79,7 +79,10 @@ public static class MenuScenes
 		season.Chests = new List<ChestButtonComponent>();
 		for (int i = 0; i < 3; i++)
 		{
-			season.Chests.Add(Button<ChestButtonComponent>(season.gameObject, "Chest" + (i + 1), "OnChestPressed"));
+			// The tap is the chest's open button, which the chest switches off once chosen or revealed.
+			season.Chests.Add(Add<ChestButtonComponent>(season.gameObject, "Chest" + (i + 1)));
+			season.Chests[i].OpenButton = Button<UISprite>(season.Chests[i].gameObject, "OpenButton", "OnChestPressed").gameObject;
+			season.Chests[i].OpenButton.GetComponent<UIButtonMessage>().target = season.gameObject;
 			season.Chests[i].ChestID = i;
 			// The three reward groups a chest shows: costume, currency and consumable.
 			season.Chests[i].SingleRewardItem = new ChestButtonComponent.SingleReward[3];

@@ -24,8 +24,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Course 1-1-1 played by a new player: Play, the free teleport of the tutorial popup, the fly-by to its end, a run
-		/// to the end zone (6 units a second over 4 chunks of 40) with two rings and the checkpoint, the tally and
-		/// Continue twice.
+		/// to the end zone (6 units a second over 4 chunks of 40) with two rings and the checkpoint, the tally with
+		/// its stars played out, and Continue twice.
 		/// </summary>
 		public sealed class FirstCourse
 		{
@@ -33,7 +33,7 @@ namespace Game.Tests
 				"frames 3", "screen", "frames 57", "screen", "press UIGameplay/TutorialConsumablePopup OnBoost3Pressed", "frames 400",
 				"axis Horizontal 1", "frames 60", "trigger Obstacle01(Clone)/Ring1 Avatar", "trigger Obstacle01(Clone)/Ring2 Avatar",
 				"frames 30", "trigger Checkpoint01(Clone) " + Hips, "frames 600", "trigger EndZone01(Clone) " + Hips,
-				"frames 300", "screen", "press " + Tally + " OnContinuePressed", "frames 60", "screen",
+				"frames 450", "screen", "press " + Tally + " OnContinuePressed", "frames 60", "screen",
 				"press " + Tally + " OnContinuePressed", "frames 100", "screen");
 		}
 
@@ -93,7 +93,9 @@ namespace Game.Tests
 		{
 			string[] s = Screens(_first.Player);
 			Assert.Contains("RingsLabel \"2/10\"", s[2]);
-			Assert.Contains("  TallyScreen\n    StarGroup\n      Star1\n      Star2\n      Star3", s[2]);
+			// Each star adds its coins as it lands (10, 20, 30), then the beaten opponent's 50.
+			Assert.Contains("  TallyScreen\n    StarGroup\n      Star1\n      Star2\n      Star3\n    BeatOpponentContainer\n"
+				+ "    RewardsStarsSoftCurrency \"110\"", s[2]);
 			Assert.Contains("TryAgainButton", s[3]);
 			Assert.StartsWith(" Main=EpisodeSelectMenu", s[5]);
 			Assert.Contains("StarsSprite <EpSelect_icon_stars03>", s[4]);
@@ -143,6 +145,35 @@ namespace Game.Tests
 			// The teleport moved the respawn point on to the next subcheckpoint, whose state (no teleport left) the
 			// rewind then went back to.
 			Assert.Contains("Rewind=0\nTeleport=0\n", inventory);
+
+			// A wipeout shows the hammer and the rewind offer (teleport waits for the third at one checkpoint), then the
+			// avatar comes back; a rewind after a second one; the drink at twice the speed up to the end zone, where the
+			// avatar stops at the centre (a walk back wider than the centre's margin steps round it) and the tally comes.
+			player = AfterFirstCourseWith("Rewind", "EnergyDrink").Run(NextCourse.Concat(new[] { "axis Horizontal 1", "frames 100",
+				"trigger Checkpoint01(Clone) " + Hips, "frames 10", "press Avatar OnWipeout", "frames 20", "screen", "frames 150",
+				"screen", "press Avatar OnWipeout", "frames 20", "press " + Boosts + " OnRewind", "frames 150", "screen", "frames 244",
+				"press " + Boosts + " OnEnergyDrink", "frames 30", "trigger EndZone01(Clone) " + Hips, "frames 150", "screen" }).ToArray());
+			s = Screens(player);
+			Assert.Contains("GameCamera\n  Hammer\n", s[0]);
+			Assert.Contains("RewindButton", s[0]);
+			Assert.DoesNotContain("TeleportButton", s[0]);
+			Assert.DoesNotContain("\n  Body\n", s[0]);
+			Assert.Contains("\n  Body\n", s[1]);
+			Assert.DoesNotContain("RewindButton", s[1]);
+			Assert.Contains("BoostUsed boost=rewind", player.Log);
+			Assert.Contains("\n  Body\n", s[2]);
+			Assert.Contains("BoostUsed boost=energy_drink", player.Log);
+			Assert.Contains("  TallyScreen\n", s[3]);
+		}
+
+		/// <summary>A runner after the first course that also owns one of each of these boosts ("Rewind", ...).</summary>
+		private PlayerRunner AfterFirstCourseWith(params string[] boosts)
+		{
+			PlayerRunner player = AfterFirstCourse();
+			string inventory = Path.Combine(player.SaveFolder, "PlayerSettings", "Inventory");
+			foreach (string boost in boosts)
+				File.WriteAllText(inventory, File.ReadAllText(inventory).Replace(boost + "=0", boost + "=1"));
+			return player;
 		}
 
 		[Fact]
@@ -158,6 +189,11 @@ namespace Game.Tests
 			Assert.Contains("TimeLabel \"0:4", s[1]);
 			Assert.StartsWith(" Main=EpisodeSelectMenu", s[3]);
 			Assert.Contains("LevelFinished level=S1E1C2 reason=out_of_time", player.Log);
+
+			// An owned TakeTwo, used when the clock runs out, gives a minute and a half-second more.
+			player = AfterFirstCourseWith("TakeTwo").Run(NextCourse.Concat(new[] { "frames 2250",
+				"press " + Boosts + " OnTakeTwo", "frames 30", "screen" }).ToArray());
+			Assert.Contains("TimeLabel \"1:00\"", Screens(player)[0]);
 		}
 
 		[Fact]
@@ -223,12 +259,14 @@ namespace Game.Tests
 			var rings = Enumerable.Range(1, 5).SelectMany(i => new[] { "trigger Obstacle02(Clone)/Ring" + i + " Avatar",
 				"trigger Obstacle01(Clone)/Ring" + i + " Avatar" });
 			var player = AfterFirstCourse().Run(NextCourse.Concat(rings).Concat(FastRun)
-				.Concat(new[] { "press " + Tally + " OnContinuePressed", "frames 100", "screen" }).ToArray());
+				.Concat(new[] { "frames 120", "screen", "press " + Tally + " OnContinuePressed", "frames 100", "screen" }).ToArray());
 			string[] s = Screens(player);
+			// The level-up row shows each new level in turn, the second once the first one's slide in and out is over.
+			Assert.Contains("LevelUpRow\n      LevelLabel \"3\"\n      SkillDescriptionLabel \"SkillName_Sliding +1\"", s[1]);
 			Assert.Equal(2, player.Log.Split('\n').Count(l => l.Contains("soft currency +50 (, secondary_goal_completed)")));
 			Assert.StartsWith("3\n", player.SavedFile("PlayerSettings/SurferPirateBoy"));
 			Assert.Contains("CollectXRingInSameLevel1 : 1", player.SavedFile("PlayerSettings/SurferPirateBoy"));
-			Assert.Contains("LblCharacterLevel \"3\"", s[1]);
+			Assert.Contains("LblCharacterLevel \"3\"", s[2]);
 			// 112 + 10 rings + 2 x 50 + 140 for three new stars.
 			Assert.Contains("SoftCurrency=362", player.SavedFile("PlayerSettings/Inventory"));
 		}
@@ -243,6 +281,7 @@ namespace Game.Tests
 			string[] s = Screens(player);
 			Assert.Contains("GiftItemPopup\n      Item3\n        Name \"Title_consumable.energydrink\"", s[0]);
 			Assert.Contains("Count \"2\"", s[0]);
+			Assert.DoesNotContain("ClaimedGift", s[0]);
 			Assert.DoesNotContain("GiftItemPopup", s[1]);
 			Assert.Contains("EnergyDrink=2", player.SavedFile("PlayerSettings/Inventory"));
 			Assert.Equal("1-1-3", player.SavedFile("PlayerSettings/GiftItem").Trim());
@@ -258,12 +297,15 @@ namespace Game.Tests
 			// Course 1-3-3 is made from its seed: 10 chunks, the end zone at 360.
 			var player = WithProgress(done.ToArray()).Run(NextCourse.Concat(new[] { "axis Horizontal 1", "frames 1680",
 				"trigger EndZone01(Clone) " + Hips, "frames 400", "press " + Tally + " OnContinuePressed", "frames 100",
-				"press " + Tally + " OnContinuePressed", "frames 100", "screen", "click MenuManager/SeasonCompletedPopup/Chest2",
-				"frames 30", "screen", "press MenuManager/SeasonCompletedPopup OnOkPressed", "frames 30", "screen" }).ToArray());
+				"press " + Tally + " OnContinuePressed", "frames 100", "screen", "click MenuManager/SeasonCompletedPopup/Chest2/OpenButton",
+				"frames 30", "screen", "click MenuManager/SeasonCompletedPopup/Chest1/OpenButton",
+				"press MenuManager/SeasonCompletedPopup OnOkPressed", "frames 30", "screen" }).ToArray());
 			string[] s = Screens(player);
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=SeasonCompleted", s[1]);
 			Assert.Contains("LblChestsToOpen \"UI_SeasonChest_Pick1\"", s[0]);
-			Assert.Contains("StoreItemPurchased item=random_items_from_chest quantity=1 currency=Gift source=end_of_season_reward", player.Log);
+			// The picked chest is granted once; the revealed ones take no tap.
+			Assert.Single(player.Log.Split('\n'),
+				l => l.Contains("StoreItemPurchased item=random_items_from_chest quantity=1 currency=Gift source=end_of_season_reward"));
 			Assert.Contains("Value \"x", s[1]);
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=-", s[3]);
 			Assert.Contains("LblEpisodeNumber \"04\"\n    LblCourseNumber \"01\"", s[2]);
