@@ -39,6 +39,8 @@ namespace UnityEngine
 
 		/// <summary>The int stored under the key, else <paramref name="defaultValue"/>.</summary>
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "int"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
+		/// <summary>The float stored under the key, else <paramref name="defaultValue"/>.</summary>
+		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "float"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
 		/// <summary>The string stored under the key, else <paramref name="defaultValue"/>.</summary>
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "string") ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
