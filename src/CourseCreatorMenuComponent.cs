@@ -1,6 +1,6 @@
 /*
  * Drives the course creator screen: a course slot opens that course's menu and back (button or
- * Android key) returns to the main menu. The game holds no source of friends' courses, so
+ * Android key) returns to the main menu. There is no source of friends' courses, so
  * play-a-friend's-level only reports a missing social connection.
  */
 using System;

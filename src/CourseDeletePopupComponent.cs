@@ -1,5 +1,5 @@
 /*
- * Drives the course delete popup of the course menu. The game holds no course storage, so
+ * Drives the course delete popup of the course menu. There is no course storage, so
  * Yes ends the popup and returns to the course creator (the course is gone); No (or the Android
  * back key) only ends the popup.
  */

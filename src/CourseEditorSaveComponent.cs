@@ -1,5 +1,5 @@
 /*
- * The course editor save popup. The game holds no course storage, so Yes only ends the
+ * The course editor save popup. There is no course storage, so Yes only ends the
  * popup.
  */
 public class CourseEditorSaveComponent : CourseEditorPopupComponent

@@ -1,5 +1,5 @@
 /*
- * The course editor share popup. The game holds no sharing service, so Yes only ends the
+ * The course editor share popup. There is no sharing service, so Yes only ends the
  * popup.
  */
 public class CourseEditorShareComponent : CourseEditorPopupComponent

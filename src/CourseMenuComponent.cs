@@ -1,7 +1,7 @@
 /*
  * Drives the menu of one created course. Edit starts the creation steps (theme, then layout, then
  * the editor), play tries the course in gameplay until its end or a quit, delete asks for
- * confirmation and back (button or Android key) returns to the course creator. The game holds no
+ * confirmation and back (button or Android key) returns to the course creator. There is no
  * sharing service, so share only reports a missing social connection.
  */
 using System;

@@ -4,14 +4,13 @@
  * DynamicContent.json in Application.persistentDataPath: DownloadNewFile reads and parses it
  * (synchronously, so IsDownloading is false again when it returns) and hands the result to
  * CatalogManager, SeasonsManager and ChartBoostManager. A missing or unreadable file downloads
- * nothing and the previous content stays. JSON objects become Hashtables, arrays ArrayLists,
- * whole numbers longs and other numbers doubles.
+ * nothing and the previous content stays. The text is decoded by JSONObject: objects become
+ * dictionaries, arrays ArrayLists, whole numbers longs and other numbers doubles.
  */
 using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
-using System.Text.Json;
 using UnityEngine;
 
 public class DynamicContentManager
@@ -49,11 +48,7 @@ public class DynamicContentManager
                 return;
             }
 
-            IDictionary json;
-            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
-            {
-                json = Convert(document.RootElement) as IDictionary;
-            }
+            IDictionary json = JSONObject.Decode(File.ReadAllText(path)) as IDictionary;
             if (json == null)
             {
                 Logger.LogError("DynamicContentManager: the content is not a JSON object");
@@ -93,37 +88,5 @@ public class DynamicContentManager
     public IDictionary GetJSON()
     {
         return _json;
-    }
-
-    private static object Convert(JsonElement element)
-    {
-        switch (element.ValueKind)
-        {
-            case JsonValueKind.Object:
-                Hashtable table = new Hashtable();
-                foreach (JsonProperty property in element.EnumerateObject())
-                {
-                    table[property.Name] = Convert(property.Value);
-                }
-                return table;
-            case JsonValueKind.Array:
-                ArrayList list = new ArrayList();
-                foreach (JsonElement item in element.EnumerateArray())
-                {
-                    list.Add(Convert(item));
-                }
-                return list;
-            case JsonValueKind.String:
-                return element.GetString();
-            case JsonValueKind.Number:
-                long whole;
-                return element.TryGetInt64(out whole) ? (object)whole : element.GetDouble();
-            case JsonValueKind.True:
-                return true;
-            case JsonValueKind.False:
-                return false;
-            default:
-                return null;
-        }
     }
 }

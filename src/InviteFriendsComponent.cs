@@ -1,7 +1,7 @@
 /*
- * Invite-friends screen of the compete menu. The first commit holds no invite screen or invite
- * call, so on its first active frame it only opens the no-connection popup when there is no social
- * connection, and returns to the compete menu.
+ * Invite-friends screen of the compete menu. There is no invite screen or invite service, so on
+ * its first active frame it only opens the no-connection popup when there is no social connection,
+ * and returns to the compete menu.
  */
 using GameFlowSystem;
 

@@ -1,7 +1,7 @@
 /*
- * Rate-this-app popup, built by the popup group for its RateThisApp uid. The first commit holds no
- * text, store link or trigger for it, so it shows the base popup's Yes/No buttons, and both only
- * end the popup group.
+ * Rate-this-app popup, built by the popup group for its RateThisApp uid. There is no text, store
+ * link or trigger for it, so it shows the base popup's Yes/No buttons, and both only end the popup
+ * group.
  */
 using System;
 

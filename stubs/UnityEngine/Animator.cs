@@ -1,6 +1,6 @@
 /*
  * Stands in for the Unity engine's Animator: no clips are played. It keeps the parameters set on
- * it (bools, floats, ints, triggers, read back by name or hash) and the state last asked for with
+ * it (bools, floats and triggers, read back by name) and the state last asked for with
  * Play, which GetCurrentAnimatorStateInfo reports. There is one layer, "Base". GetBoneTransform
  * finds the descendant named after the bone.
  */
@@ -14,8 +14,6 @@ namespace UnityEngine
         private readonly Dictionary<int, object> _params = new Dictionary<int, object>();
         private AnimatorStateInfo _state;
 
-        /// <summary>Playback speed multiplier; kept.</summary>
-        [field: SerializeField] public float speed { get; set; } = 1f;
         /// <summary>The stand-in's single layer.</summary>
         public int layerCount { get { return 1; } }
 
@@ -36,20 +34,12 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { _params[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { _params[id] = value; }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-        public bool GetBool(int id) { return Get<bool>(id); }
         public void SetFloat(string name, float value) { _params[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { _params[id] = value; }
         public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
-        public float GetFloat(int id) { return Get<float>(id); }
-        public void SetInteger(string name, int value) { _params[StringToHash(name)] = value; }
-        public void SetInteger(int id, int value) { _params[id] = value; }
-        public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
-        public int GetInteger(int id) { return Get<int>(id); }
-        /// <summary>Sets the trigger; it stays set (read with GetBool) until ResetTrigger, as no transition consumes it.</summary>
+        /// <summary>Sets the trigger; it stays set (read with GetBool), as no transition consumes it.</summary>
         public void SetTrigger(string name) { _params[StringToHash(name)] = true; }
         public void SetTrigger(int id) { _params[id] = true; }
-        public void ResetTrigger(string name) { _params[StringToHash(name)] = false; }
-        public void ResetTrigger(int id) { _params[id] = false; }
 
         /// <summary>Makes the state with that full-path hash the current one.</summary>
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)

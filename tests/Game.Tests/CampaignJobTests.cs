@@ -64,14 +64,6 @@ namespace Game.Tests
 			return player;
 		}
 
-		/// <summary>The output split at the context lines: piece k starts with screen k's contexts (1-based) and holds the
-		/// objects of screen k + 1.</summary>
-		private static string[] Screens(PlayerRunner player)
-		{
-			Assert.DoesNotContain("[Exception]", player.Log);
-			return player.Output.Split("contexts:");
-		}
-
 		private static string Line(string file, string start)
 		{
 			return file.Split('\n').FirstOrDefault(l => l.StartsWith(start));
@@ -80,7 +72,7 @@ namespace Game.Tests
 		[Fact]
 		public void FirstPlayGoesStraightIntoCourse111WithSurferPirateBoy()
 		{
-			string[] s = Screens(_first.Player);
+			string[] s = _first.Player.Screens();
 			Assert.StartsWith(" Main=Gameplay", s[1]);
 			Assert.Contains("LoadingScreen\nUI Root\n  Camera\n    Tip \"Loading_Tip_", s[0]);
 			Assert.Contains("StartZone01(Clone)\nObstacle01(Clone)\n  Ring1", s[1]);
@@ -92,7 +84,7 @@ namespace Game.Tests
 		[Fact]
 		public void RunCountsRingsAndTheEndZoneBringsTheTallyThenTheMapWithTheNextCourse()
 		{
-			string[] s = Screens(_first.Player);
+			string[] s = _first.Player.Screens();
 			Assert.Contains("RingsLabel \"2/10\"", s[2]);
 			// Each star adds its coins as it lands (10, 20, 30), then the beaten opponent's 50.
 			Assert.Contains("  TallyScreen\n    StarGroup\n      Star1\n      Star2\n      Star3\n    BeatOpponentContainer\n"
@@ -112,7 +104,7 @@ namespace Game.Tests
 			var player = AfterFirstCourse().Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen",
 				"click MenuManager/TutorialPopup/BtnYes", "frames 30", "press MenuManager/EpisodeSelectMenu OnContinuePressed",
 				"frames 60", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.StartsWith(" Main=EpisodeSelectMenu", s[1]);
 			Assert.Contains("Course1\n          BallSprite <EpSelect_btn_rounds_idle>\n          StarsSprite <EpSelect_icon_stars03>", s[0]);
 			Assert.Contains("Course3\n          BallSprite <EpSelect_btn_rounds_disable>", s[0]);
@@ -122,15 +114,15 @@ namespace Game.Tests
 			Assert.Contains("Energy:10", player.SavedFile("PlayerSettings/SurferPirateBoy"));
 
 			player.Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen");
-			s = Screens(player);
+			s = player.Screens();
 			Assert.Contains("NbCourses \"2\"", s[0]);
 			Assert.Contains("LblTotalStars \"3\"", s[0]);
 			Assert.Contains("SoftCurrency=112", player.SavedFile("PlayerSettings/Inventory"));
 
 			// With the map's tutorials done, its starter-pack button opens the popup, closed until then, with the pack's
 			// price; offline, the popup's handler asks for the no-connection popup.
-			s = Screens(SocialJobTests.PlayedSave().Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen",
-				"click MenuManager/EpisodeSelectMenu/BtnStarterPack", "frames 3", "screen", "offline", "frames 3", "screen"));
+			s = SocialJobTests.PlayedSave().Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen",
+				"click MenuManager/EpisodeSelectMenu/BtnStarterPack", "frames 3", "screen", "offline", "frames 3", "screen").Screens();
 			Assert.DoesNotContain("StarterPackPopup", s[0]);
 			Assert.Contains("StarterPackPopup\n      StarterPack\n        BtnRealCurrency <>\n          Label \"1.99\"", s[1]);
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=NoConnection", s[3]);
@@ -146,7 +138,7 @@ namespace Game.Tests
 				"trigger Checkpoint01(Clone) " + Hips, "frames 10", "press " + Boosts + " OnTeleport", "frames 30",
 				"press " + Boosts + " OnRewind", "frames 30", "screen", "press " + Boosts + " OnEnergyDrink", "frames 30", "screen",
 				"press " + Boosts + " OnTakeTwo", "frames 30", "screen" }).ToArray());
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("Ghost\n  LblBackArrow \"\"\n  LblForwardArrow \"Distance_Mesurement\"\n  ForwardGroup", s[0]);
 			Assert.DoesNotContain("BuyButtons", s[0]);
 			// TakeTwo costs 10 in hard currency, of which the player has 5.
@@ -170,7 +162,7 @@ namespace Game.Tests
 				"trigger Checkpoint01(Clone) " + Hips, "frames 10", "press Avatar OnWipeout", "frames 20", "screen", "frames 150",
 				"screen", "press Avatar OnWipeout", "frames 20", "press " + Boosts + " OnRewind", "frames 150", "screen", "frames 244",
 				"press " + Boosts + " OnEnergyDrink", "frames 30", "trigger EndZone01(Clone) " + Hips, "frames 150", "screen" }).ToArray());
-			s = Screens(player);
+			s = player.Screens();
 			Assert.Contains("GameCamera\n  Hammer\n", s[0]);
 			Assert.Contains("RewindButton", s[0]);
 			Assert.DoesNotContain("TeleportButton", s[0]);
@@ -199,7 +191,7 @@ namespace Game.Tests
 			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "frames 2400", "screen",
 				"press UIGameplay/EliminatedScreen OnRetry", "frames 100", "screen", "frames 2700",
 				"press UIGameplay/EliminatedScreen OnQuit", "frames 60", "screen" }).ToArray());
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("EliminatedScreen\n    ContinueBtn\n    TipOfTheDay \"Survival_Tip_1\"", s[0]);
 			Assert.Contains("TimeLabel \"0:00\"", s[0]);
 			Assert.DoesNotContain("EliminatedScreen", s[1]);
@@ -210,7 +202,7 @@ namespace Game.Tests
 			// An owned TakeTwo, used when the clock runs out, gives a minute and a half-second more.
 			player = AfterFirstCourseWith("TakeTwo").Run(NextCourse.Concat(new[] { "frames 2250",
 				"press " + Boosts + " OnTakeTwo", "frames 30", "screen" }).ToArray());
-			Assert.Contains("TimeLabel \"1:00\"", Screens(player)[0]);
+			Assert.Contains("TimeLabel \"1:00\"", player.Screens()[0]);
 		}
 
 		[Fact]
@@ -228,7 +220,7 @@ namespace Game.Tests
 				"frames 200", "press UIGameplay Pause", "frames 30", "press " + Pause + " OnQuitPressed", "frames 10", "screen",
 				"press " + Pause + " OnConfirmNoPressed", "frames 10", "press " + Pause + " OnQuitPressed", "frames 10", yes,
 				"frames 100", "screen" }).ToArray());
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			// In the background the clock stands still; back in front it runs on.
 			Assert.Contains("TimeLabel \"0:46\"", s[0]);
 			Assert.Contains("TimeLabel \"0:43\"", s[1]);
@@ -262,7 +254,7 @@ namespace Game.Tests
 				"frames 60", "press UIGameplay/FlyByMenu OnSkipPressed", "frames 90", "axis Horizontal 0", "frames 750",
 				"axis Horizontal 1", "frames 780", "trigger EndZone01(Clone) " + Hips, "frames 900", "screen",
 				"press " + Tally + " OnContinuePressed", "frames 60", "press " + Tally + " OnContinuePressed", "frames 100", "screen" }).ToArray());
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("StarsScore stars=3 level=S1E1C2", player.Log);
 			Assert.Contains("StarsScore stars=2 level=S1E1C2", player.Log);
 			Assert.Single(player.Log.Split('\n'), l => l.Contains("end_of_level_reward"));
@@ -282,7 +274,7 @@ namespace Game.Tests
 				"trigger Obstacle01(Clone)/Ring" + i + " Avatar" });
 			var player = AfterFirstCourse().Run(NextCourse.Concat(rings).Concat(FastRun)
 				.Concat(new[] { "frames 120", "screen", "press " + Tally + " OnContinuePressed", "frames 100", "screen" }).ToArray());
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			// The level-up row shows each new level in turn, the second once the first one's slide in and out is over.
 			Assert.Contains("LevelUpRow\n      LevelLabel \"3\"\n      SkillDescriptionLabel \"SkillName_Sliding +1\"", s[1]);
 			Assert.Equal(2, player.Log.Split('\n').Count(l => l.Contains("soft currency +50 (, secondary_goal_completed)")));
@@ -300,7 +292,7 @@ namespace Game.Tests
 				"frames 30", "press MenuManager/EpisodeSelectMenu OnContinuePressed", "frames 60", "screen" };
 			var player = WithProgress("S1E1C1", "S1E1C2").Run(start.Concat(new[] {
 				"press " + Boosts + "/GiftItemPopup ClaimGiftItem3", "frames 60", "screen" }).ToArray());
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("GiftItemPopup\n      Item3\n        Name \"Title_consumable.energydrink\"", s[0]);
 			Assert.Contains("Count \"2\"", s[0]);
 			Assert.DoesNotContain("ClaimedGift", s[0]);
@@ -309,7 +301,7 @@ namespace Game.Tests
 			Assert.Equal("1-1-3", player.SavedFile("PlayerSettings/GiftItem").Trim());
 
 			player.Run(start);
-			Assert.DoesNotContain("GiftItemPopup", Screens(player)[0]);
+			Assert.DoesNotContain("GiftItemPopup", player.Screens()[0]);
 		}
 
 		[Fact]
@@ -324,7 +316,7 @@ namespace Game.Tests
 				"click MenuManager/SeasonCompletedPopup/Chest2/OpenButton", "frames 30", "screen",
 				"click MenuManager/SeasonCompletedPopup/Chest1/OpenButton", "press MenuManager/SeasonCompletedPopup OnOkPressed",
 				"frames 30", "screen" }).ToArray());
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=- SeasonEnd=SeasonCompleted", s[1]);
 			Assert.Contains("LblChestsToOpen \"UI_SeasonChest_Pick1\"", s[0]);
 			// Back from the store that its buy-coins button opened, the popup is there with the chest still to pick.
@@ -345,7 +337,7 @@ namespace Game.Tests
 			var player = WithProgress("S1E1C1", "S1E1C2", "S1E1C3").Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60",
 				"screen", "click MenuManager/TutorialPopup/BtnYes", "frames 30", "press MenuManager/EpisodeSelectMenu OnEpisodePressed",
 				"frames 30", "screen", "press MenuManager/MainMenuPopUp OnYesPressed", "frames 60", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("Stargate\n      LblStarsRequired \"12\"", MiddleSeason(s[0]));
 			Assert.StartsWith(" Main=EpisodeSelectMenu Store=- CourseOfDay=- Popup=EpisodeSelect_StargateUnlock", s[2]);
 			Assert.Contains("TitleLabel \"UI_EpisodeSelectMenu_StargateUnlockTitle\"", s[1]);
@@ -357,7 +349,7 @@ namespace Game.Tests
 			// A fourth course's stars reach the 12 the second season asks for.
 			File.AppendAllText(Path.Combine(player.SaveFolder, "PlayerSettings", "Progress"), "C|S1E2C1|3|30000\n");
 			player.Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60", "screen");
-			string middle = MiddleSeason(Screens(player)[0]);
+			string middle = MiddleSeason(player.Screens()[0]);
 			Assert.DoesNotContain("Stargate", middle);
 			Assert.Contains("LblStarsRequired \"\"", middle);
 		}

@@ -47,9 +47,7 @@ namespace Game.Tests
 		/// <summary>The screens printed by the last run; screen i ends with the contexts line that starts element i + 1.</summary>
 		private static string[] Screens(PlayerRunner player, params string[] script)
 		{
-			player.Run(ToCharacterSelect.Concat(script).ToArray());
-			Assert.DoesNotContain("[Exception]", player.Log);
-			return player.Output.Split("contexts:");
+			return player.Run(ToCharacterSelect.Concat(script).ToArray()).Screens();
 		}
 
 		private static int HardCurrency(PlayerRunner player)

@@ -34,9 +34,7 @@ namespace Game.Tests
 
 		private static string[] Screens(PlayerRunner player, params string[] script)
 		{
-			player.Run(script);
-			Assert.DoesNotContain("[Exception]", player.Log);
-			return player.Output.Split("contexts:");
+			return player.Run(script).Screens();
 		}
 
 		private static string[] Concat(string[] first, params string[] rest)

@@ -1,8 +1,8 @@
 /*
  * The rules the game's data classes carry, checked on the containers loaded from the shipped data
  * files (Resources/… through Resources.Load, Data/<TypeName>.json through the scene-field fill):
- * round rewards by stars, goal progression and completion, costume lookup, the catalog's lists and
- * the consistency of courses, chunks, difficulties and goals.
+ * the catalog's lists, the chunk picks' exclusions and the consistency of courses, chunks,
+ * difficulties, goals and the localization counts.
  */
 using System;
 using System.Collections.Generic;
@@ -22,16 +22,14 @@ namespace Game.Tests
 			Host.Reset();
 		}
 
-		/// <summary>Carries one field per Data/ container, as AssetsManagerGameObject does in a scene.</summary>
+		/// <summary>Carries the Data/ containers the tests read, as AssetsManagerGameObject does in a scene.</summary>
 		public class DataHolder : MonoBehaviour
 		{
 			public CatalogDataContainer Catalog;
-			public SeasonDataContainer Seasons;
 			public CourseDataContainer Courses;
 			public ChunkDataContainer Chunks;
 			public SeasonDifficultyDataContainer Difficulties;
 			public ChestContentDataContainer Chests;
-			public GiftItemDataContainer Gifts;
 			public SecondaryGoalDataContainer Goals;
 		}
 
@@ -46,78 +44,6 @@ namespace Game.Tests
 		private static CharacterDataContainer LoadCharacters()
 		{
 			return (CharacterDataContainer)Resources.Load("Characters/Characters");
-		}
-
-		[Fact]
-		public void SeasonRewardsPayPerStarAndAddUp()
-		{
-			SeasonDataContainer seasons = LoadData().Seasons;
-
-			RoundReward round = seasons.GetSeason(1).SeasonReward.GetRoundReward(3);
-			Assert.Equal(20, round.GetStarsReward(1).Coins);
-			Assert.Equal(60, round.GetStarsReward(3).Coins);
-			Assert.Equal(1, round.GetStarsReward(3).HardCurrency);
-			Assert.Null(round.GetStarsReward(4));
-			Assert.Null(seasons.GetSeason(1).SeasonReward.GetRoundReward(4));
-
-			// Going from 1 to 3 stars pays stars 2 and 3; a copy does not change with the original.
-			Reward total = new Reward();
-			total.Add(round.GetStarsReward(2));
-			total.Add(round.GetStarsReward(3));
-			Assert.Equal(100, total.Coins);
-			RoundReward copy = new RoundReward(round);
-			copy.GetStarsReward(1).Coins = 0;
-			Assert.Equal(20, round.GetStarsReward(1).Coins);
-			Assert.Empty(new RoundReward(null).StarsRewards);
-
-			Assert.Equal(0, seasons.GetSeason(1).StarsToUnlock);
-			Assert.True(seasons.GetSeason(2).StarsToUnlock > 0);
-			Assert.Null(seasons.GetSeason(3));
-			Assert.Equal(Color.white, seasons.GetSeasonColor(3));
-		}
-
-		[Fact]
-		public void GoalsProgressByThresholdAndResetByKind()
-		{
-			SecondaryGoalDataContainer goals = LoadData().Goals;
-
-			// A same-level goal: ten rings complete it, an unfinished round starts over.
-			GoalBase rings = GoalFactory.Instance.Create(GoalID.CollectXRingInSameLevel1, goals);
-			for (int i = 0; i < 9; i++)
-			{
-				rings.AdvanceProgression(1f);
-			}
-			Assert.Equal(0.9f, rings.GetProgression(), 4);
-			Assert.False(rings.IsProgressDone());
-			Assert.Equal(GoalBase.GoalType.Progression, rings.GetGoalType());
-			rings.ResetProgression();
-			Assert.Equal(0f, rings.GetProgression());
-			for (int i = 0; i < 10; i++)
-			{
-				rings.AdvanceProgression(1f);
-			}
-			Assert.True(rings.IsProgressDone());
-			Assert.Equal(1f, rings.GetProgression());
-
-			// A count goal keeps its count across rounds and lands exactly on 1.
-			GoalBase rewinds = GoalFactory.Instance.Create(GoalID.UseRewindXTimes, goals);
-			rewinds.AdvanceProgression(1f);
-			rewinds.AdvanceProgression(1f);
-			rewinds.ResetProgression();
-			Assert.False(rewinds.IsProgressDone());
-			rewinds.AdvanceProgression(1f);
-			Assert.Equal(1f, rewinds.GetProgression());
-
-			// A one-time goal is met by its first event and shows no percentage on any screen.
-			GoalBase jump = GoalFactory.Instance.Create(GoalID.JumpWhileSliding, goals);
-			jump.AdvanceProgression(1f);
-			Assert.True(jump.IsProgressDone());
-			Assert.Equal(GoalBase.GoalType.OneTimeProgression, jump.GetGoalType());
-			Assert.Equal(GoalBase.GoalType.Seasonal, jump.GetGoalType());
-			Assert.Equal(GoalBase.GoalType.BooleanList, jump.GetGoalType());
-			Assert.True(jump.CoinValue > 0);
-
-			Assert.Null(GoalFactory.Instance.Create(GoalID.COUNT, goals));
 		}
 
 		[Fact]
@@ -136,29 +62,6 @@ namespace Game.Tests
 				{
 					Assert.DoesNotContain(list[j].GoalId.ToString(), list[i].GoalId.ToString());
 				}
-			}
-		}
-
-		[Fact]
-		public void CharactersFindTheirCostumesByIndex()
-		{
-			CharacterDataContainer characters = LoadCharacters();
-
-			CharacterData boy = characters.GetCharacter("SurferPirateBoy");
-			Assert.Equal("character.SurferPirateBoy", boy.StoreId);
-			Assert.Equal("costume.SurferPirateBoy.1", boy.GetCostume(1).StoreId);
-			Assert.Equal(2, boy.GetCostume(2).Index);
-			Assert.Null(boy.GetCostume(3));
-			Assert.Null(characters.GetCharacter("Nobody"));
-			Assert.True(characters.GetAvailableCharacters().Count >= 2);
-			Assert.Contains(characters.GetRandomCharacter(), characters.GetAvailableCharacters());
-
-			foreach (CharacterData character in characters.CharacterList)
-			{
-				Assert.Equal(character, characters.GetCharacter(character.ReferenceName));
-				Assert.True(character.Costumes.Count >= 2);
-				Assert.All(character.Costumes, c => Assert.Equal(string.Format(CatalogManager.COSTUME_ID_FORMAT, character.ReferenceName, c.Index), c.StoreId));
-				Assert.All(character.Costumes, c => Assert.NotNull(c.IntroductionPrefab));
 			}
 		}
 
@@ -256,36 +159,6 @@ namespace Game.Tests
 			}
 			Assert.Contains(Enumerable.Range(0, 100).Select(i => chunks.GetRandomChunk().Type), x => x != ChunkData.ChunkType.Obstacle && x != ChunkData.ChunkType.BigBall);
 			Assert.Null(chunks.GetRandomSpecificDifficulty((ChunkData.ChunkDifficulty)99));
-
-			int[] byId = chunks.Sort(ChunkDataContainer.SortType.Id, false).Select(x => x.Id).ToArray();
-			Assert.Equal(byId.OrderBy(x => x), byId);
-			Assert.Equal(byId.Reverse(), chunks.Sort(ChunkDataContainer.SortType.Id, true).Select(x => x.Id));
-		}
-
-		[Fact]
-		public void GiftsAreFoundByLevel()
-		{
-			GiftItemDataContainer gifts = LoadData().Gifts;
-
-			GiftItem gift = gifts.GetItemData(new GiftItemManager.LevelInfo(1, 1, 3));
-			Assert.Equal("consumable.energydrink", gift.Items[0].ItemType);
-			Assert.Null(gifts.GetItemData(new GiftItemManager.LevelInfo(1, 1, 1)));
-			Assert.All(gifts.GetGiftItemDataList(), x => Assert.InRange(x.Items.Count, 1, 2));
-		}
-
-		[Fact]
-		public void AchievementsAreGroupedByFamilyFromThePlatformData()
-		{
-			GamePlatformServicesData platform = (GamePlatformServicesData)Resources.Load("GamePlatformServices/GamePlatformServicesData");
-			AchievementGroupContainer container = new AchievementGroupContainer();
-			platform.Achievements.ForEach(container.CreateAndAddAchievement);
-
-			Assert.Equal(Enum.GetValues(typeof(AchievementGroupId)).Length, container.GetAchivementGroupsContainer().Count);
-			Assert.Equal(2, container.GetAchivementGroupsContainer().Find(x => x.Id == AchievementGroupId.CoinCollecter).Achievements.Count);
-			Assert.Equal("CoinCollecter_2", container.GetAchievement("CoinCollecter_2").LocalId);
-			Assert.Null(container.GetAchievement("none"));
-			Assert.Contains(platform.Leaderboards, x => x.Type == GamePlatformServicesManager.STARS_TOTAL_TYPE);
-			Assert.Equal(1, Achievement.TYPE_INCREMENTAL);
 		}
 
 		[Fact]

@@ -14,14 +14,6 @@ namespace Game.Tests
 	{
 		private const string Menu = "MenuManager/MainMenu/";
 
-		/// <summary>The output split at the context lines: piece k starts with screen k's contexts (1-based) and
-		/// holds the objects of screen k + 1.</summary>
-		private static string[] Screens(PlayerRunner player)
-		{
-			Assert.DoesNotContain("[Exception]", player.Log);
-			return player.Output.Split("contexts:");
-		}
-
 		[Fact]
 		public void EveryHubButtonLeadsToItsScreenAndBackReturns()
 		{
@@ -33,7 +25,7 @@ namespace Game.Tests
 				"back", "frames 20", "click " + Menu + "BtnOptions", "frames 5", "screen", "back", "frames 5",
 				"click " + Menu + "BtnInformation", "frames 5", "screen", "back", "frames 5", "screen",
 				"click " + Menu + "BtnPlay", "frames 20", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("LblMessage \"UI_MainMenu_FacebookNotLoggedIn\"", s[0]);
 			Assert.StartsWith(" Main=CompeteMenu Store=- CourseOfDay=- Popup=-", s[2]);
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=-", s[3]);
@@ -46,7 +38,7 @@ namespace Game.Tests
 			Assert.StartsWith(" Main=Gameplay", s[10]);
 
 			player.Run("offline", "frames 200", "screen");
-			Assert.Contains("LblMessage \"UI_MainMenu_NotConnected\"", Screens(player)[0]);
+			Assert.Contains("LblMessage \"UI_MainMenu_NotConnected\"", player.Screens()[0]);
 		}
 
 		[Fact]
@@ -59,7 +51,7 @@ namespace Game.Tests
 				"click " + menu + "RestoreConfirmationPopup/BtnYes", "frames 3", "screen", "click " + menu + "RestoreResultPopup/BtnBack",
 				"offline", "frames 3", "click " + menu + "BtnRestore", "screen", "click " + menu + "NoConnectionPopup/BtnBack",
 				"click " + menu + "BtnBack", "frames 5", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("SFXCheck <>\n    MusicCheck <>\n    ControlsCheck <>\n    ControlSchemeCheck <> (off)", s[0]);
 			string changed = "SFXCheck <> (off)\n    MusicCheck <> (off)\n    ControlsCheck <> (off)\n    ControlSchemeCheck <>\n";
 			Assert.Contains(changed, s[1]);
@@ -76,7 +68,7 @@ namespace Game.Tests
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=- ", s[6]);
 
 			player.Run("frames 150", "click " + Menu + "BtnOptions", "frames 5", "screen");
-			Assert.Contains(changed, Screens(player)[0]);
+			Assert.Contains(changed, player.Screens()[0]);
 		}
 
 		[Fact]
@@ -88,7 +80,7 @@ namespace Game.Tests
 				"click " + info + "BtnTrophies", "click " + info + "BtnLegal", "frames 5", "screen",
 				"click " + legal + "BtnNext", "screen", "click " + legal + "BtnPrevious", "screen",
 				"click " + legal + "BtnBack", "frames 5", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("CreditsText\n        001_Credits_Company_Title(Clone) \"PRILETIA\"", s[0]);
 			Assert.Contains("_hitchhiker", s[0]);
 			Assert.DoesNotContain("CreditsMenu", s[1]);
@@ -113,7 +105,7 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(player.SaveFolder, "DynamicContent.json"),
 				"{\"Rewards\":[{\"DayStart\":1,\"DayEnd\":4,\"SC\":100},{\"DayStart\":5,\"DayEnd\":5,\"SC\":50,\"HC\":5},{\"CycleDay\":1,\"SC\":200}]}");
 			player.Run("frames 150", "screen", "click " + Menu + "DailyReward/BtnClose", "frames 5", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("CurrentDayLabel \"5\"", s[0]);
 			Assert.Contains("Description \"50\\nGLOBAL_SOFTCURRENCY\"", s[0]);
 			Assert.DoesNotContain("DailyReward", s[1]);
@@ -121,7 +113,7 @@ namespace Game.Tests
 			Assert.Contains("DaysPlayed|5", player.SavedFile("PlayerSettings/RewardData"));
 
 			player.Run("frames 150", "screen");
-			Assert.DoesNotContain("DailyReward", Screens(player)[0]);
+			Assert.DoesNotContain("DailyReward", player.Screens()[0]);
 			Assert.Contains("SoftCurrency=50\nHardCurrency=5\n", player.SavedFile("PlayerSettings/Inventory"));
 		}
 	}

@@ -5,6 +5,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -50,6 +51,14 @@ namespace Game.Tests
 				Log = error.Result;
 			}
 			return this;
+		}
+
+		/// <summary>The output of the last run split at the context lines, once the log shows no exception: piece k
+		/// starts with screen k's contexts (1-based) and holds the objects of screen k + 1.</summary>
+		public string[] Screens()
+		{
+			Assert.DoesNotContain("[Exception]", Log);
+			return Output.Split("contexts:");
 		}
 
 		/// <summary>The text of a file in the save folder, or null.</summary>

@@ -15,12 +15,6 @@ namespace Game.Tests
 	{
 		private const string Main = "MenuManager/MainMenu/";
 
-		private static string[] Screens(PlayerRunner player)
-		{
-			Assert.DoesNotContain("[Exception]", player.Log);
-			return player.Output.Split("contexts:");
-		}
-
 		private static void Write(PlayerRunner player, string path, string text)
 		{
 			string file = Path.Combine(player.SaveFolder, path);
@@ -117,7 +111,7 @@ namespace Game.Tests
 				"press UIGameplay/TutorialConsumablePopup OnNextPressed", "frames 400", "axis Horizontal 1", "frames 90",
 				"trigger Checkpoint01(Clone) " + hips, "frames 600", "trigger EndZone01(Clone) " + hips, "frames 300",
 				"press UIGameplay/TallyScreen OnContinuePressed", "frames 100", "screen", "press UIGameplay/TallyScreen OnContinuePressed", "frames 300");
-			string tally = Screens(player)[0];
+			string tally = player.Screens()[0];
 			using (JsonDocument board = JsonDocument.Parse(player.SavedFile("Demonware.json")))
 			{
 				JsonProperty best = board.RootElement.GetProperty("BestTimes").EnumerateObject().Single();
@@ -130,7 +124,7 @@ namespace Game.Tests
 					"frames 20", "screen", "click MenuManager/CompeteMenu/BtnBack", "frames 20", "screen",
 					"click " + Main + "BtnPlay", "frames 100", "click MenuManager/EpisodeSelectMenu/BottomSeason/Episode1/Course1", "frames 60",
 					"screen", "offline", "frames 5", "click MenuManager/EpisodeSelectMenu/BottomSeason/Episode1/Course1", "frames 30", "screen");
-				string[] s = Screens(player);
+				string[] s = player.Screens();
 				Assert.StartsWith(" Main=CompeteMenu Store=- CourseOfDay=- Popup=-", s[1]);
 				Assert.Matches("Google Play Games leaderboard STARS_TOTAL: [^,\n]+ 3\n", player.Log);
 				Assert.StartsWith(" Main=MainMenu", s[2]);
@@ -145,7 +139,7 @@ namespace Game.Tests
 			var player = new PlayerRunner().Run("frames 300", "click " + Main + "BtnCompete", "frames 20",
 				"click MenuManager/CompeteMenu/BtnInviteFriends", "frames 20", "screen", "offline", "frames 5",
 				"click MenuManager/CompeteMenu/BtnInviteFriends", "frames 20", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.StartsWith(" Main=CompeteMenu Store=- CourseOfDay=- Popup=-", s[1]);
 			Assert.StartsWith(" Main=CompeteMenu Store=- CourseOfDay=- Popup=NoConnection", s[2]);
 		}
@@ -158,7 +152,7 @@ namespace Game.Tests
 				"click " + Main + "BtnPlay", "frames 60", "press " + ranking + " OnTabFriendsPressed", "screen",
 				"press " + ranking + " OnFacebookConnectPressed", "frames 5", "screen", "back", "frames 30",
 				"offline", "frames 5", "click " + Main + "BtnFacebook", "frames 5", "screen");
-			string[] s = Screens(player);
+			string[] s = player.Screens();
 			Assert.Contains("LblMessage \"UI_MainMenu_FacebookNotLoggedIn\"\n    FacebookLoginButton\n", s[0]);
 			Assert.DoesNotContain("LoadingGear", s[0]);
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=-", s[1]);

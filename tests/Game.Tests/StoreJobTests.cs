@@ -54,9 +54,8 @@ namespace Game.Tests
 			ToStore.CopyTo(all, 0);
 			script.CopyTo(all, ToStore.Length);
 			player.Run(all);
-			Assert.DoesNotContain("[Exception]", player.Log);
 			Assert.DoesNotContain("error:", player.Output);
-			return player.Output.Split("contexts:");
+			return player.Screens();
 		}
 
 		[Fact]
@@ -178,6 +177,7 @@ namespace Game.Tests
 			Assert.Contains("SoftCurrency=1500\n", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerSettings", "Inventory")));
 			Assert.True(ChartBoostManager.IsPaid);
 			Assert.Equal(1, PlayerPrefs.GetInt("Paid", 0));
+			Assert.True(new AnalyticReadWrite().LoadFromFile().PurchasedBefore);
 			Assert.Equal("UI_PurchaseSuccessful_Description Title_bulky_coin_pack",
 				GameObject.Find("MenuManager/MainMenuPopUp/DescriptionLabel").GetComponent<UILabel>().text);
 			Assert.Equal("UI_PurchaseSuccessful_Title", GameObject.Find("MenuManager/MainMenuPopUp/TitleLabel").GetComponent<UILabel>().text);

@@ -14,11 +14,6 @@ namespace Game.Tests
 		private const string Main = "MenuManager/MainMenu/";
 		private const string Course2 = "MenuManager/EpisodeSelectMenu/BottomSeason/Episode1/Course2";
 
-		private static string[] Screens(PlayerRunner player)
-		{
-			return player.Output.Split("contexts:");
-		}
-
 		/// <summary>A save whose first course has been played, so that Play opens the episode map.</summary>
 		private static PlayerRunner FirstCoursePlayed()
 		{
@@ -33,7 +28,7 @@ namespace Game.Tests
 		{
 			var player = new PlayerRunner().Run("frames 150", "click " + Main + "BtnPlay", "frames 60", "screen",
 				"press UIGameplay/TutorialConsumablePopup OnBoost3Pressed", "frames 40", "screen");
-			string[] screens = Screens(player);
+			string[] screens = player.Screens();
 			Assert.Contains("TitleTop \"Tutorial_CON_Banner_Title\"", screens[0]);
 			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=TutorialConsumable", screens[1]);
 			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", screens[2]);
@@ -48,7 +43,7 @@ namespace Game.Tests
 				"click MenuManager/TutorialPopup/BtnYes", "frames 10", "click " + Course2, "click MenuManager/EpisodeSelectMenu/BtnCharacter",
 				"frames 30", "screen", "click MenuManager/TutorialPopup/BtnYes", "frames 10",
 				"click MenuManager/CharacterSelectMenu/BtnContinue", "click MenuManager/CharacterSelectMenu/BtnNext", "frames 30", "screen");
-			string[] screens = Screens(player);
+			string[] screens = player.Screens();
 			Assert.Contains("TitleLabel \"Tutorial_Build_Team_Title01\"", screens[0]);
 			Assert.Contains("blocked: " + Course2, player.Output);
 			Assert.Contains("Popup=TutorialPopup", screens[1]);
@@ -84,7 +79,7 @@ namespace Game.Tests
 				"press UIGameplay/TutorialConsumablePopup OnNextPressed", "frames 100", "axis Horizontal 1", "frames 1350",
 				"trigger EndZone01(Clone) Avatar/joint_Char/Hips", "frames 300", "screen" }).Concat(create).Concat(new[] { "back", "frames 10",
 				"screen", "click " + quit + "BtnNo", "frames 10", "screen", "back", "frames 10", "click " + quit + "BtnYes", "frames 60", "screen" }).ToArray());
-			string[] screens = Screens(player);
+			string[] screens = player.Screens();
 			Assert.StartsWith(" Main=CourseMenu Store=- CourseOfDay=- Popup=CourseDelete", screens[1]);
 			Assert.StartsWith(" Main=CourseMenu Store=- CourseOfDay=- Popup=-", screens[2]);
 			Assert.StartsWith(" Main=CourseCreatorMenu Store=- CourseOfDay=- Popup=-", screens[3]);
@@ -107,7 +102,7 @@ namespace Game.Tests
 				"press UIGameplay/TutorialConsumablePopup OnBoost1Pressed", "frames 200", "trigger Obstacle01(Clone)/Ring1 Avatar",
 				"press Bootstrap/GameManager OnEndCourse", "frames 300", "press UIGameplay/TallyScreen OnContinuePressed", "frames 30",
 				"press UIGameplay/TallyScreen OnContinuePressed", "frames 200", "screen");
-			Assert.StartsWith(" Main=EpisodeSelectMenu", Screens(player)[1]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu", player.Screens()[1]);
 			string coins = Regex.Match(player.SavedFile("PlayerSettings/Inventory"), @"SoftCurrency=(\d+)").Groups[1].Value;
 			Assert.NotEqual("0", coins);
 			Assert.Contains("Rewind=1\n", player.SavedFile("PlayerSettings/Inventory"));
@@ -116,10 +111,11 @@ namespace Game.Tests
 			Assert.Contains("\"AchievementGroup.CoinCollecter\": {\n    \"Type\": \"int\",\n    \"Value\": \"1\"", player.SavedFile("PlayerPrefs.json"));
 
 			player.Run("frames 150", "click " + Main + "BtnStore", "frames 20", "screen", "back", "frames 10", "click " + Main + "BtnPlay", "frames 30", "screen");
-			string[] screens = Screens(player);
+			string[] screens = player.Screens();
 			Assert.Contains("SoftCurrencyLabel\n      Label \"" + coins + "\"", screens[0]);
 			Assert.Contains("LblTotalStars \"3\"", screens[1]);
 			Assert.StartsWith(" Main=EpisodeSelectMenu", screens[2]);
+			Assert.Contains("Analytics: SessionStart purchased_before=False session=2", player.Log);
 			Assert.Contains("327687\n", player.SavedFile("PlayerSettings/Tutorial"));
 			Assert.Contains("\"AchievementGroup.CoinCollecter\": {\n    \"Type\": \"int\",\n    \"Value\": \"1\"", player.SavedFile("PlayerPrefs.json"));
 			Assert.DoesNotContain("[Exception]", player.Log);
@@ -132,7 +128,7 @@ namespace Game.Tests
 				"frames 10", "click MenuManager/Store/StoreItemUIGridHardCurrency/1_StoreItemHardCurrency(Clone)/BtnRealCurrency", "frames 30",
 				"back", "frames 10", "back", "frames 10", "click " + Main + "BtnPlay", "frames 60",
 				"press UIGameplay/TutorialConsumablePopup OnNextPressed", "frames 3300", "press UIGameplay/EliminatedScreen OnQuit", "frames 200", "screen");
-			Assert.StartsWith(" Main=MainMenu", Screens(player)[1]);
+			Assert.StartsWith(" Main=MainMenu", player.Screens()[1]);
 			// Each start of the main menu cancels and schedules the course-of-the-day reminder through the Java plugin.
 			Assert.Equal(2, Regex.Matches(player.Log, @"LocalNotificationsController\.cancelNotification\(\S+, 1, ").Count);
 			Assert.Equal(2, Regex.Matches(player.Log, @"LocalNotificationsController\.scheduleNotification\(\S+, 1, Notification_CourseOfTheDay_Title, Notification_CourseOfTheDay_Text, \d+\)").Count);

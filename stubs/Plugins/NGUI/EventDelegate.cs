@@ -82,16 +82,6 @@ public class EventDelegate
 		list.Add(del);
 	}
 
-	/// <summary>Removes the delegate that calls <paramref name="callback"/>; returns whether one was removed.</summary>
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return false;
-		int i = list.FindIndex(d => d != null && d.Equals(callback));
-		if (i < 0) return false;
-		list.RemoveAt(i);
-		return true;
-	}
-
 	/// <summary>Equal to a delegate or a callback that calls the same method on the same object.</summary>
 	public override bool Equals(object obj)
 	{

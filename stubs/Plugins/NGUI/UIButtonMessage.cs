@@ -7,31 +7,15 @@ using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
-	/// <summary>Which input sends the message.</summary>
-	public enum Trigger { OnClick, OnDoubleClick }
-
 	/// <summary>Receives the message; the button's own object when null.</summary>
 	public GameObject target;
 	/// <summary>The method called on the target.</summary>
 	public string functionName;
-	public Trigger trigger = Trigger.OnClick;
-	/// <summary>Also send to every object under the target.</summary>
-	public bool includeChildren;
 
-	private void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
-
-	private void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
-
-	private void Send()
+	private void OnClick()
 	{
-		if (string.IsNullOrEmpty(functionName)) return;
+		if (!enabled || string.IsNullOrEmpty(functionName)) return;
 		GameObject receiver = target != null ? target : gameObject;
-		if (!includeChildren)
-		{
-			receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-			return;
-		}
-		foreach (Transform t in receiver.GetComponentsInChildren<Transform>(true))
-			t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
