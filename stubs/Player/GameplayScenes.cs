@@ -174,6 +174,9 @@ public static class GameplayScenes
 		consumables.RewindButton = Hidden(consumables.gameObject, "RewindButton");
 		consumables.TeleportButton = Hidden(consumables.gameObject, "TeleportButton");
 		consumables.TakeTwoButton = Hidden(consumables.gameObject, "TakeTwoButton");
+		// The group that shows TakeTwo's price when none is owned holds the label the price is written into.
+		consumables.TakeTwoCostGroup = Obj("TakeTwoCostGroup", consumables.TakeTwoButton);
+		consumables.TakeTwoCostLbl = Add<UILabel>(consumables.TakeTwoCostGroup, "TakeTwoCostLbl");
 		consumables.OutOfTimeLabel = Hidden(consumables.gameObject, "OutOfTimeLabel");
 	}
 

@@ -139,7 +139,7 @@ namespace Game.Tests
 				"press " + Boosts + " OnRewind", "frames 30", "screen", "press " + Boosts + " OnEnergyDrink", "frames 30", "screen",
 				"press " + Boosts + " OnTakeTwo", "frames 30", "screen" }).ToArray());
 			string[] s = player.Screens();
-			Assert.Contains("Ghost\n  LblBackArrow \"\"\n  LblForwardArrow \"Distance_Mesurement\"\n  ForwardGroup", s[0]);
+			Assert.Contains("Ghost\n  LblBackArrow \"\"\n  LblForwardArrow \"Distance_Mesurement 66\"\n  ForwardGroup", s[0]);
 			Assert.DoesNotContain("BuyButtons", s[0]);
 			// TakeTwo costs 10 in hard currency, of which the player has 5.
 			Assert.Contains("DescriptionLabel \"UI_NotEnoughMoney_Text 5 Global_HardCurrency\"", s[2]);
@@ -147,7 +147,7 @@ namespace Game.Tests
 			Assert.Contains("soft currency -100 (consumable.rewind, Boost_purchased)", player.Log);
 			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=-", s[1]);
 			Assert.StartsWith(" Main=Gameplay Store=- CourseOfDay=- Popup=NotEnoughMoney", s[2]);
-			Assert.Contains("TitleLabel \"UI_NotEnoughMoney_Title\"", s[1]);
+			Assert.Contains("TitleLabel \"UI_NotEnoughMoney_Title Global_SoftCurrency\"", s[1]);
 			string inventory = player.SavedFile("PlayerSettings/Inventory");
 			Assert.Contains("SoftCurrency=12\n", inventory);
 			Assert.Contains("EnergyDrink=0\n", inventory);
@@ -188,15 +188,17 @@ namespace Game.Tests
 		[Fact]
 		public void OutOfTimeShowsTheEliminatedScreenWhereRetryRestartsAndQuitGoesToTheMap()
 		{
-			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "frames 2400", "screen",
+			var player = AfterFirstCourse().Run(NextCourse.Concat(new[] { "frames 2250", "screen", "frames 150", "screen",
 				"press UIGameplay/EliminatedScreen OnRetry", "frames 100", "screen", "frames 2700",
 				"press UIGameplay/EliminatedScreen OnQuit", "frames 60", "screen" }).ToArray());
 			string[] s = player.Screens();
-			Assert.Contains("EliminatedScreen\n    ContinueBtn\n    TipOfTheDay \"Survival_Tip_1\"", s[0]);
-			Assert.Contains("TimeLabel \"0:00\"", s[0]);
-			Assert.DoesNotContain("EliminatedScreen", s[1]);
-			Assert.Contains("TimeLabel \"0:4", s[1]);
-			Assert.StartsWith(" Main=EpisodeSelectMenu", s[3]);
+			// With no TakeTwo owned, the offer shows its price in hard currency.
+			Assert.Contains("TakeTwoButton\n      TakeTwoCostGroup\n        TakeTwoCostLbl \"10\"", s[0]);
+			Assert.Contains("EliminatedScreen\n    ContinueBtn\n    TipOfTheDay \"Survival_Tip_1\"", s[1]);
+			Assert.Contains("TimeLabel \"0:00\"", s[1]);
+			Assert.DoesNotContain("EliminatedScreen", s[2]);
+			Assert.Contains("TimeLabel \"0:4", s[2]);
+			Assert.StartsWith(" Main=EpisodeSelectMenu", s[4]);
 			Assert.Contains("LevelFinished level=S1E1C2 reason=out_of_time", player.Log);
 
 			// An owned TakeTwo, used when the clock runs out, gives a minute and a half-second more.

@@ -107,6 +107,7 @@ namespace Game.Tests
 			player.Run("frames 150", "screen", "click " + Menu + "DailyReward/BtnClose", "frames 5", "screen");
 			string[] s = player.Screens();
 			Assert.Contains("CurrentDayLabel \"5\"", s[0]);
+			Assert.Contains("DayNumberLabel \"UI_DAILYREWARD_DAY 5\"", s[0]);
 			Assert.Contains("Description \"50\\nGLOBAL_SOFTCURRENCY\"", s[0]);
 			Assert.DoesNotContain("DailyReward", s[1]);
 			Assert.Contains("SoftCurrency=50\nHardCurrency=5\n", player.SavedFile("PlayerSettings/Inventory"));
