@@ -115,6 +115,10 @@ public static class MenuScenes
 		foreach (string button in new[] { "Back", "Continue", "Todays" })
 			Button<UISprite>(result.gameObject, "Btn" + button, "On" + button + "Pressed");
 		result.WorldStarsRanking = Stars(result.gameObject);
+		// The winner's and the two challengers' rows.
+		result.FriendsRank = new PlayerLevelSelectEntry[3];
+		for (int i = 0; i < 3; i++)
+			result.FriendsRank[i] = Add<PlayerLevelSelectEntry>(result.gameObject, "FriendsRank" + (i + 1));
 		mm.CourseOfTheDayResult = result.gameObject;
 
 		mm.CompeteMenu = Buttons(Menu<CompeteMenu>(root, "CompeteMenu"), "InviteFriends", "Leaderboard", "Back");

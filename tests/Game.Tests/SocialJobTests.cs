@@ -1,7 +1,8 @@
 /*
  * The social jobs as the player runs them: the background sign-in of the online services (J02), achievements
- * (J33), leaderboards and rankings (J34), invite friends (J35) and the Facebook login (J04), with the Facebook
- * stand-in never logged in.
+ * (J33), leaderboards and rankings (J34), invite friends (J35) and the Facebook login (J04): without a Facebook
+ * account on this machine it ends not logged in; with one and two friends on the server, yesterday's results
+ * reward the player first among them (J31).
  */
 using System;
 using System.IO;
@@ -159,6 +160,38 @@ namespace Game.Tests
 			Assert.Contains("_titleLabel \"UI_Ranking_FacebookNotConnected_Title\"", s[1]);
 			Assert.Contains("_titleLabel \"UI_Ranking_FacebookConnectionFailed_Title\"", s[2]);
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=- Popup=NoConnection", s[4]);
+		}
+
+		[Fact]
+		public void J31_LoggedInWithTwoFriendsFirstOnYesterdaysBoardOpensTheFirstAmongFriendsPopupWhoseOkRewardsOnce()
+		{
+			CourseOfTheDayManager cotd = CourseOfTheDayManager.Instance;
+			string board = "\"" + cotd.GetPreviousLeaderboardId() + "\":";
+			var player = PlayedSave();
+			// An earlier challenge was played (its end is not today, so no results-are-in alert); the player has the best
+			// time on the one that ended last, and Ann has played today's.
+			Write(player, "PlayerSettings/Progress", "C|S1E1C1|3|30000\nL|S1E1C1\nD|"
+				+ cotd.GetPreviousCourseOfTheDayEndDate().AddDays(-1).Ticks + "|0|0|1|1|2\n");
+			Write(player, "Facebook.json", "{\"Name\":\"Pat\",\"AccessToken\":\"EAAB1234\"}");
+			Write(player, "Demonware.json", "{\"BestTimes\":{" + board + "55},\"Stars\":3,\"Friends\":["
+				+ "{\"Name\":\"Ann\",\"Stars\":12,\"HighestCourse\":2,\"BestTimes\":{" + board + "60,\"" + cotd.GetCurrentLeaderboardId() + "\":50}},"
+				+ "{\"Name\":\"Bob\",\"Stars\":5,\"HighestCourse\":3,\"BestTimes\":{" + board + "70}}]}");
+			string[] s = player.Run("frames 300", "click " + Main + "BtnFacebook", "frames 30", "click " + Main + "BtnCourseOfTheDay",
+				"frames 60", "screen", "click MenuManager/MainMenuPopUp/BtnYes", "frames 30", "screen").Screens();
+			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=CourseOfTheDayResult Popup=CourseOfTheDay_FirstAmongFacebookFriends", s[1]);
+			Assert.Contains("DescriptionLabel \"UI_CourseOfTheDayMenu_FirstPrizeAmongFriendsPopup_Text 2 200\"", s[0]);
+			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=CourseOfTheDayResult Popup=-", s[2]);
+			Assert.Contains("FriendsRank2\n      _positionLabel \"2\"\n      _pictureTexture\n      _nameLabel \"Ann\"", s[1]);
+			Assert.Contains("FriendsRank3\n      _positionLabel \"3\"\n      _pictureTexture\n      _nameLabel \"Bob\"", s[1]);
+			Assert.Equal("200", Inventory(player, "SoftCurrency"));
+			Assert.Equal("1", Pref(player, "AchievementGroup.Competitor"));
+
+			// Restarted, still logged in: the results reopened the same day grant nothing more.
+			s = player.Run("frames 300", "click " + Main + "BtnCourseOfTheDay", "frames 20", "click MenuManager/CourseOfTheDayMenu/BtnYesterday",
+				"frames 60", "screen").Screens();
+			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=CourseOfTheDayResult Popup=-", s[1]);
+			Assert.Contains("FriendsRank3\n      _positionLabel \"3\"\n      _pictureTexture\n      _nameLabel \"Bob\"", s[0]);
+			Assert.Equal("200", Inventory(player, "SoftCurrency"));
 		}
 	}
 }

@@ -1,11 +1,14 @@
 /*
  * Stands in for the native Demonware binding (the game server's client library): static DW_* calls that the game
  * polls. The server here is a local store, Demonware.json under Application.persistentDataPath, holding the local
- * account's best time per leaderboard and its star count. The client is connected once the network was started
- * and the account set, while the network is reachable. Writes made while connected are stored; a leaderboard read
- * is pending (DW_HasLeaderboardData < 0) until the next DW_Update while connected answers it from the store. The
- * only player known is the local one, so a board holds at most that player's row (IsHero 1, friend index 0, rank
- * 1). There is no Facebook here: registration is 0 (not registered) once connected, and there are no friends.
+ * account's best time per leaderboard, its star count and highest course, and the Friends who play (each a Name,
+ * Stars, HighestCourse and BestTimes, written into the store by hand). The client is connected once the network was
+ * started and the account set, while the network is reachable. Writes made while connected are stored; a
+ * leaderboard read is pending (DW_HasLeaderboardData < 0) until the next DW_Update while connected answers it from
+ * the store. A Facebook token registers the account with Facebook (registration 1 once connected, else 0); while
+ * registered, the friend list is the player at index 0 followed by the stored friends, and a board holds the rows
+ * of the player and of those friends that have a time on it, best time first, ranked from 1. While not registered
+ * there are no friends, and a board holds at most the player's row. There are no pictures.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -38,11 +41,22 @@ public static class Demonware
 		public Dictionary<int, float> BestTimes { get; set; } = new Dictionary<int, float>();
 		public int Stars { get; set; }
 		public int HighestCourse { get; set; }
+		public List<Friend> Friends { get; set; } = new List<Friend>();
+	}
+
+	/// <summary>A friend who plays, as the server knows them.</summary>
+	private class Friend
+	{
+		public string Name { get; set; }
+		public int Stars { get; set; }
+		public int HighestCourse { get; set; }
+		public Dictionary<int, float> BestTimes { get; set; } = new Dictionary<int, float>();
 	}
 
 	private static bool _started;
 	private static string _account;
 	private static string _nickname;
+	private static string _facebookToken;
 	private static Store _store;
 	private static string _storePath;
 	private static int[] _request;
@@ -102,23 +116,30 @@ public static class Demonware
 		_log.Clear();
 	}
 
+	private static bool Registered { get { return Connected && !string.IsNullOrEmpty(_facebookToken); } }
+
 	/// <summary>1 = registered with Facebook, 0 = not, negative = not known yet (before connecting).</summary>
-	public static int DW_IsFacebookRegistered() { return Connected ? 0 : -1; }
+	public static int DW_IsFacebookRegistered() { return Connected ? (Registered ? 1 : 0) : -1; }
 
-	/// <summary>Hands a Facebook token over; there is no Facebook service here, so registration stays 0.</summary>
-	public static void DW_SetFacebookToken(string token, int length) { _log.Add("Demonware: no Facebook service, token not used"); }
+	/// <summary>Hands a Facebook token over, which registers the account with Facebook.</summary>
+	public static void DW_SetFacebookToken(string token, int length)
+	{
+		_facebookToken = token;
+		_log.Add("Demonware: Facebook account registered, " + Data.Friends.Count + " friends");
+	}
 
-	public static int DW_GetFriendNumber() { return 0; }
+	/// <summary>While registered, the player and the stored friends; else 0.</summary>
+	public static int DW_GetFriendNumber() { return Registered ? 1 + Data.Friends.Count : 0; }
 
-	public static void DW_GetFriendName(int index, StringBuilder name) { }
+	public static void DW_GetFriendName(int index, StringBuilder name) { name.Append(index == 0 ? _nickname : Data.Friends[index - 1].Name); }
 
-	public static int DW_GetFriendHighestLevel(int index) { return 0; }
+	public static int DW_GetFriendHighestLevel(int index) { return index == 0 ? Data.HighestCourse : Data.Friends[index - 1].HighestCourse; }
 
-	public static int DW_GetFriendTotalStar(int index) { return 0; }
+	public static int DW_GetFriendTotalStar(int index) { return index == 0 ? Data.Stars : Data.Friends[index - 1].Stars; }
 
 	public static void DW_GetFriendPicture(int index) { }
 
-	/// <summary>1 when a requested picture has arrived; never, as there are no friends.</summary>
+	/// <summary>1 when a requested picture has arrived; never, as there are no pictures.</summary>
 	public static int DW_IsPictureReady() { return 0; }
 
 	public static void DW_GetCurrentPicture(sbyte[] buffer) { }
@@ -168,16 +189,31 @@ public static class Demonware
 		Save();
 	}
 
+	/// <summary>The rows of the player and (while registered) the friends with a time on the board, best time first,
+	/// ranked from 1: all of them for a friends read, else those from rank <paramref name="startRank"/> on (0 = from
+	/// the player's own row, none when the player has no time).</summary>
 	private static List<LeaderboardReadBuffer> Answer(int leaderboardId, bool friendsOnly, int startRank)
 	{
 		List<LeaderboardReadBuffer> rows = new List<LeaderboardReadBuffer>();
-		float time;
-		if (!Data.BestTimes.TryGetValue(leaderboardId, out time) || (!friendsOnly && startRank > 1)) return rows;
-		rows.Add(new LeaderboardReadBuffer
+		int friends = Registered ? Data.Friends.Count : 0;
+		for (int i = 0; i <= friends; i++)
 		{
-			FriendIndex = 0, IsHero = 1, Nickname = _nickname, Rank = 1, ScoreTime = time,
-			StarNumber_LeaderboardLength = friendsOnly ? Data.Stars : 1,
-		});
-		return rows;
+			float time;
+			if (!(i == 0 ? Data.BestTimes : Data.Friends[i - 1].BestTimes).TryGetValue(leaderboardId, out time)) continue;
+			rows.Add(new LeaderboardReadBuffer
+			{
+				FriendIndex = i, IsHero = i == 0 ? 1 : 0, Nickname = i == 0 ? _nickname : Data.Friends[i - 1].Name, ScoreTime = time,
+				StarNumber_LeaderboardLength = i == 0 ? Data.Stars : Data.Friends[i - 1].Stars,
+			});
+		}
+		rows.Sort((a, b) => a.ScoreTime.CompareTo(b.ScoreTime));
+		for (int i = 0; i < rows.Count; i++)
+		{
+			rows[i].Rank = i + 1;
+			if (!friendsOnly) rows[i].StarNumber_LeaderboardLength = rows.Count;
+		}
+		if (friendsOnly) return rows;
+		int first = startRank > 0 ? startRank - 1 : rows.FindIndex(row => row.IsHero == 1);
+		return first < 0 || first >= rows.Count ? new List<LeaderboardReadBuffer>() : rows.GetRange(first, rows.Count - first);
 	}
 }
