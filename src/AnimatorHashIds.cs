@@ -49,7 +49,7 @@ public static class AnimatorHashIds
 	public static int Slide = Animator.StringToHash("Base.Slide");
 	public static int SlideOut = Animator.StringToHash("Base.SlideOut");
 
-	public static int HitRight = Animator.StringToHash("Base.HitLeft");
+	public static int HitRight = Animator.StringToHash("Base.HitRight");
 	/// <summary>
 	/// The hit reactions are split by height (high, middle or low) and by side (front or back).
 	/// </summary>
@@ -59,7 +59,7 @@ public static class AnimatorHashIds
 	public static int HitHighBack = Animator.StringToHash("Base.HitHighBack");
 	public static int HitMiddleBack = Animator.StringToHash("Base.HitMiddleBack");
 	public static int HitLowBack = Animator.StringToHash("Base.HitLowBack");
-	public static int HitLeft = Animator.StringToHash("Base.HitRight");
+	public static int HitLeft = Animator.StringToHash("Base.HitLeft");
 	public static int OnWater = Animator.StringToHash("Base.OnWater");
 
 	// Player Params
