@@ -760,7 +760,8 @@ public class AvatarController : MonoBehaviour, IOnEndCourse
 		var gm = GameManager.Instance;
 		if (gm != null)
 		{
-			AddOnWipeoutListener(gm.ConsumableUI.OnWipedOut);
+			if (gm.ConsumableUI != null)
+				AddOnWipeoutListener(gm.ConsumableUI.OnWipedOut);
 			gm.AddCourseEndedListener(this);
 			gm.AddEliminatedListener(OnEliminated);
 			if (gm.CurrentMode == GameManager.GameMode.CourseOfTheDay)
