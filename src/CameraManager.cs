@@ -206,7 +206,10 @@ public class CameraManager : MonoBehaviour
 	{
 		if ( !_isTransitionBreakable )
 		{
-			_lastCamera.enabled = false;
+			if (_lastCamera != null)
+			{
+				_lastCamera.enabled = false;
+			}
 			return _currentCamera;
 		}
 
@@ -410,8 +413,8 @@ public class CameraManager : MonoBehaviour
 				if (_lastCamera != null)
 				{
 					_lastCamera.enabled = false;
-					_isTransitionBreakable = true;
-				}		
+				}
+				_isTransitionBreakable = true;
 			}
 			else
 			{
