@@ -259,7 +259,10 @@ public class ChartBoostManager : MonoBehaviour
 		{
 			if (IsImpressionVisible())
 			{
-				_oldTimeScale = Time.timeScale;
+				if (Time.timeScale != 0)
+				{
+					_oldTimeScale = Time.timeScale;
+				}
 				Time.timeScale = 0;
 			}
 		}
