@@ -61,7 +61,15 @@ public class ChunksManager
         
         if (!sortedChunkData[index].IsAvailableChunk())
         {
-            return GetNextChunkData( sortedChunkData[index], sortType );
+            for (int i = 1; i < sortedChunkData.Length; i++)
+            {
+                index = (index + 1) % sortedChunkData.Length;
+                if (sortedChunkData[index].IsAvailableChunk())
+                {
+                    return sortedChunkData[index];
+                }
+            }
+            return currentChunkData;
         }
         
         return sortedChunkData[index];
@@ -80,7 +88,15 @@ public class ChunksManager
         
         if (!sortedChunkData[index].IsAvailableChunk())
         {
-            return GetPreviousChunkData( sortedChunkData[index], sortType );
+            for (int i = 1; i < sortedChunkData.Length; i++)
+            {
+                index = (index - 1 + sortedChunkData.Length) % sortedChunkData.Length;
+                if (sortedChunkData[index].IsAvailableChunk())
+                {
+                    return sortedChunkData[index];
+                }
+            }
+            return currentChunkData;
         }
         
         return sortedChunkData[index];
