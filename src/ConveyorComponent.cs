@@ -36,7 +36,7 @@ public class ConveyorComponent : ObstacleBase
 			var angle = _cachedTransform.eulerAngles.z;
 			// Belt animation speed is the absolute cosine of the z rotation times ConveyorSpeed.
 			// It is set once in Start, so later rotation or speed changes don't reach it.
-			_animatedScript.Speed = Mathf.Abs(Mathf.Cos(angle) * ConveyorSpeed);
+			_animatedScript.Speed = Mathf.Abs(Mathf.Cos(angle * Mathf.Deg2Rad) * ConveyorSpeed);
 			_animatedScript.Init();
 		}
 	}
@@ -47,8 +47,8 @@ public class ConveyorComponent : ObstacleBase
 		// result is (2,0,0) at the default speed.
 		var perp = -Vector3.Cross(_cachedTransform.forward, _cachedTransform.up);
 		var angle = _cachedTransform.eulerAngles.z;
-		var cosAngle = Mathf.Abs(Mathf.Cos(angle));
-		var sinAngle = Mathf.Abs(Mathf.Sin(angle));
+		var cosAngle = Mathf.Abs(Mathf.Cos(angle * Mathf.Deg2Rad));
+		var sinAngle = Mathf.Abs(Mathf.Sin(angle * Mathf.Deg2Rad));
 		_deplacementSpeed.Set(cosAngle * ConveyorSpeed * perp.x, sinAngle * ConveyorSpeed * perp.y, 0);
 		return _deplacementSpeed;
 	}
