@@ -221,7 +221,8 @@ public class CourseOfTheDayMenuComponent : BaseMenuComponent<CourseOfTheDayMenu>
     private void SetSentiveWidgetActive(bool state)
     {
         SetButtonsActive(state);
-        NGUITools.SetActive(_menu.Rankings.gameObject, state);
+        if (_menu.Rankings != null)
+            NGUITools.SetActive(_menu.Rankings.gameObject, state);
     }
 
     #region Button bindings
