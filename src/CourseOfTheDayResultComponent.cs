@@ -262,14 +262,14 @@ public class CourseOfTheDayResultComponent : BaseMenuComponent<CourseOfTheDayRes
             if (leaderboardEntries != null)
             {
                 // The friend count is handed to the popup before it is requested. Each qualifying
-                // callback also advances the Competitor achievement by one and sets the FirstRank
-                // pref, even when the popup is not shown.
+                // callback also sets the FirstRank pref, even when the popup is not shown; the
+                // Competitor achievement advances by one only when the popup is requested.
                 CourseOfTheDayFirstAmongFacebookFriends.NumberOfFriends = GameManager.Instance.CachedNumberOfFriendsForYesterdayCourseOfTheDay;
-                AchievementManager.Instance.AdvanceAchievementGroup(AchievementGroupId.Competitor, 1);
                 PlayerPrefs.SetInt("FirstRank", 1);
                 String stringDate = PlayerPrefs.GetString("LastFirstRankAmongFriends", null);
                 if (string.IsNullOrEmpty(stringDate))
                 {
+                    AchievementManager.Instance.AdvanceAchievementGroup(AchievementGroupId.Competitor, 1);
                     SetFirstAmongFriendsDate();
                     _firstAmongFriendsPopupCalled = true;
                     UnityService<GameFlowService>.Instance.RequestPopupTransition(PopupContextGroup.ContextUid.CourseOfTheDay_FirstAmongFacebookFriends);
@@ -282,6 +282,7 @@ public class CourseOfTheDayResultComponent : BaseMenuComponent<CourseOfTheDayRes
                     // at the same moment, so it cannot reopen before then.
                     if (now >= dateToCompare)
                     {
+                        AchievementManager.Instance.AdvanceAchievementGroup(AchievementGroupId.Competitor, 1);
                         SetFirstAmongFriendsDate();
                         _firstAmongFriendsPopupCalled = true;
                         UnityService<GameFlowService>.Instance.RequestPopupTransition(PopupContextGroup.ContextUid.CourseOfTheDay_FirstAmongFacebookFriends);
@@ -377,7 +378,7 @@ public class CourseOfTheDayResultComponent : BaseMenuComponent<CourseOfTheDayRes
                     day = DayOfWeek.Monday;
                 }
                 int diff = (int)day - (int)previousDate.DayOfWeek;
-                if (diff == 1 || diff == -5)
+                if ((diff == 1 || diff == -5) && (now.Date - previousDate.Date).TotalDays < 7)
                 {
                     int lastStars = GameProgressManager.Instance.LastCourseOfTheDayStars;
                     for (int i = 0; i < lastStars && i < _menu.WorldStarsRanking.Length; i++)

@@ -192,6 +192,7 @@ namespace Game.Tests
 			Assert.StartsWith(" Main=MainMenu Store=- CourseOfDay=CourseOfTheDayResult Popup=-", s[1]);
 			Assert.Contains("FriendsRank3\n      _positionLabel \"3\"\n      _pictureTexture\n      _nameLabel \"Bob\"", s[0]);
 			Assert.Equal("200", Inventory(player, "SoftCurrency"));
+			Assert.Equal("1", Pref(player, "AchievementGroup.Competitor"));
 		}
 	}
 }
