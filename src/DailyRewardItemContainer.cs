@@ -55,9 +55,9 @@ public class DailyRewardItemContainer : MonoBehaviour
 
         if (dailyReward.SC > 0)
         {
-            // Currency amounts under 10 go into the round badge, while amounts above 10 are
+            // Currency amounts up to 10 go into the round badge, while amounts above 10 are
             // written into the description by GetDescriptionAndSetIcon.
-            if (dailyReward.SC < 10)
+            if (dailyReward.SC <= 10)
             {
                 RoundItemCount.SetActive(true);
                 CountLabel.text = dailyReward.SC.ToString();
@@ -65,7 +65,7 @@ public class DailyRewardItemContainer : MonoBehaviour
         }
         else if (dailyReward.HC > 0)
         {
-            if (dailyReward.HC < 10)
+            if (dailyReward.HC <= 10)
             {
                 RoundItemCount.SetActive(true);
                 CountLabel.text = dailyReward.HC.ToString();
