@@ -368,6 +368,9 @@ public class DailyRewardScreen : MonoBehaviour
             int len = jsonList.Count;
 
             _rewardList = new List<DailyReward>(len);
+            _maxRewardDay = 0;
+            _cycleLength = 0;
+            _cycleStartIdx = -1;
             for (int i = 0; i < len; ++i)
             {
                 IDictionary rewardJson = jsonList[i] as IDictionary;
