@@ -370,6 +370,8 @@ public class DemonwareManager : UnityEngine.MonoBehaviour {
 					// the same friend again.
 					if (newTexture.LoadImage(pictureData)) {
 						_friendsList[_friendPictureDownloading].ProfilePicture = newTexture;
+					} else {
+						UnityEngine.Object.Destroy(newTexture);
 					}
 
 					_friendPictureDownloading = -1;
@@ -431,9 +433,9 @@ public class DemonwareManager : UnityEngine.MonoBehaviour {
 				}
 			} else if (_onAsyncRankInfo != null) {
 				Demonware.LeaderboardReadBuffer currentEntry = null;
-				// Only the first returned entry is kept for a rank request. It carries the
-				// player's rank and time, and its StarNumber_LeaderboardLength is used below as
-				// the leaderboard length.
+				// Every returned entry is cached, but only the first is used for a rank request.
+				// It carries the player's rank and time, and its StarNumber_LeaderboardLength is
+				// used below as the leaderboard length.
 				if (_currentLeaderboardRequest.LeaderboardEntries == null) {
 
 					int nbLeaderboardEntry = Demonware.DW_HasLeaderboardData();
@@ -446,10 +448,16 @@ public class DemonwareManager : UnityEngine.MonoBehaviour {
 						_onAsyncRankInfo(0, 0, 0, 0);
 						ClearLeaderboardCallbacks();
 					} else if (nbLeaderboardEntry > 0) {
-						currentEntry = new Demonware.LeaderboardReadBuffer();
-						Demonware.DW_GetLeaderboardData(currentEntry, 0);
 						_currentLeaderboardRequest.LeaderboardEntries = new System.Collections.Generic.List<Demonware.LeaderboardReadBuffer>();
-						_currentLeaderboardRequest.LeaderboardEntries.Add(currentEntry);
+						for (int i = 0; i < nbLeaderboardEntry; ++i) {
+							var entry = new Demonware.LeaderboardReadBuffer();
+							Demonware.DW_GetLeaderboardData(entry, i);
+							_currentLeaderboardRequest.LeaderboardEntries.Add(entry);
+							if (entry.FriendIndex == 0 || entry.Nickname == _nickname) {
+								_currentLeaderboardRequest.PlayerEntry = entry;
+							}
+						}
+						currentEntry = _currentLeaderboardRequest.LeaderboardEntries[0];
 						_currentLeaderboardRequest.ExpirationTime = UnityEngine.Time.realtimeSinceStartup + LEADERBOARD_KEEP_IN_MEMORY_TIME;
 						_leaderboardDataCache.Add(_currentLeaderboardRequest);
 					} else if (_currentTimeOut < 0f) {
@@ -559,6 +567,7 @@ public class DemonwareManager : UnityEngine.MonoBehaviour {
 	public void ClearFriendsList() {
 		_friendsList = null;
 		_friendsByHighestCoursePlayed = null;
+		_friendPictureDownloading = -1;
 	}
 
 	/// <summary>
