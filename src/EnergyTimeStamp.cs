@@ -73,7 +73,7 @@ public class EnergyTimeStamp
 	
 	public void DoTimeStampFor(string avatarName)
     {
-        // Written in the current culture's default format and read back with DateTime.Parse, so
+        // Written in the current culture's default format and read back with DateTime.TryParse, so
         // both sides depend on the same culture settings.
         PlayerPrefs.SetString(avatarName + TIMESTAMP_ID, System.DateTime.Now.ToString());
 	}
@@ -88,7 +88,13 @@ public class EnergyTimeStamp
     public TimeSpan GetTimeSpanDifferenceFromNow(string lastStampString)
     {
         DateTime actualTime = DateTime.Now;
-        DateTime theTime = DateTime.Parse(lastStampString);
+        DateTime theTime;
+        // A stamp that no longer parses, e.g. after the device's date format changed, counts as
+        // made now.
+        if (!DateTime.TryParse(lastStampString, out theTime))
+        {
+            theTime = actualTime;
+        }
         TimeSpan diff =  actualTime.Subtract(theTime);
         return diff;
     }
