@@ -233,8 +233,15 @@ namespace GameFlowSystem
             mContextStatusValueArray[(uint)actionParams.statusCategory] = actionParams.newStatusValue;
             // The run-scope change for this start is deferred. Only OnActionTask consumes the
             // flag, after the first action task's work method returns; with zero tasks for this
-            // action, no OnActionTask runs for it.
-            mMustUpdateRunnableState = true;
+            // action, no OnActionTask runs for it, so the change is applied here.
+            if (mActionTaskCount.GetActionTaskCount(aAction) > 0u)
+            {
+                mMustUpdateRunnableState = true;
+            }
+            else
+            {
+                UpdateRunnableState(msStartActionRunScopeParams[(uint)aAction]);
+            }
 
             return this.Domain.DoneTaskHandle;
         }
