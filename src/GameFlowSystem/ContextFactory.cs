@@ -45,11 +45,11 @@ namespace GameFlowSystem
 
         public TaskHandle CreateAllContexts()
         {
-            // Calls CreateContext for every registered uid, including any that GetContext already
-            // built, and stores each result over the earlier entry.
+            // Calls CreateContext for every registered uid that GetContext has not already built,
+            // and keeps any context that was built earlier.
             foreach (var contextUid in mContextUidList)
             {
-                AddContext(contextUid, CreateContext(contextUid));
+                CreateContextIfNecessary(contextUid);
             }
 
             return mContextGroup.Domain.DoneTaskHandle;
