@@ -20,7 +20,7 @@ using System;
         public const string STARS_TOTAL_TYPE = "STARS_TOTAL";
         /// <summary>
         /// Global selects the PUBLIC leaderboard collection and Friends the SOCIAL one when scores
-        /// are loaded. The scope of the request at the end of the queue also decides whether loaded
+        /// are loaded. The scope of the request in flight also decides whether loaded
         /// scores land in Scores or FriendsScore.
         /// </summary>
         public enum LeaderboardScopes
@@ -427,10 +427,11 @@ using System;
         }
 
         /// <summary>
-        /// Used as a stack: the last element is the request in flight. A success removes it and
-        /// asks for the new last element, and a failure leaves it in place for the retry.
+        /// Used as a stack: the last element is fetched next. A success removes the request in
+        /// flight and asks for the new last element, and a failure leaves it in place for the retry.
         /// </summary>
         private List<ScoreRequest> _wantedLeaderboardScores = new List<ScoreRequest>();
+        private ScoreRequest _inFlightScoreRequest = null;
         /// <summary>
         /// Replaces the queue with a Friends and then a Global request for every configured
         /// leaderboard. With leaderboards A and B the queue is [A-Friends, A-Global, B-Friends,
@@ -620,7 +621,8 @@ using System;
         {
             if (_wantedLeaderboardScores.Count > 0)
             {
-                DoRetrieveLeaderboardScores(_wantedLeaderboardScores[_wantedLeaderboardScores.Count - 1].LeaderboardType, _wantedLeaderboardScores[_wantedLeaderboardScores.Count - 1].Scope);
+                _inFlightScoreRequest = _wantedLeaderboardScores[_wantedLeaderboardScores.Count - 1];
+                DoRetrieveLeaderboardScores(_inFlightScoreRequest.LeaderboardType, _inFlightScoreRequest.Scope);
                 return true;
             }
 
@@ -686,9 +688,10 @@ using System;
         /// </summary>
         void OnRetrieveScoresSuccessCallback()
         {
-            if (_wantedLeaderboardScores.Count > 0)
+            if (_inFlightScoreRequest != null)
             {
-                _wantedLeaderboardScores.RemoveAt(_wantedLeaderboardScores.Count - 1);
+                _wantedLeaderboardScores.Remove(_inFlightScoreRequest);
+                _inFlightScoreRequest = null;
             }
 
             RetrieveNextLeaderboardScores();
@@ -1158,9 +1161,9 @@ using System;
         }
 
         /// <summary>
-        /// Treats the response as belonging to the request at the end of the queue. It ignores the
-        /// response when no request is queued. The target score list is cleared and refilled, then
-        /// the success callback advances the queue.
+        /// Treats the response as belonging to the request last sent. It ignores the
+        /// response when no request is queued or sent. Unless the response names no leaderboard,
+        /// the target score list is cleared and refilled; then the success callback advances the queue.
         /// </summary>
         void GoogleOnLeaderboardScoresLoaded(int statusCode, List<GoogleLeaderboard> leaderboards, List<GoogleLeaderboardScore> leaderboardsScores, int arg4)
         {
@@ -1171,17 +1174,22 @@ using System;
             }
             else
             {
-                if (_wantedLeaderboardScores.Count == 0)
+                if (_wantedLeaderboardScores.Count == 0 || _inFlightScoreRequest == null)
                 {
                     return;
                 }
 
                 GoogleLeaderboard leaderboardInfo = (leaderboards != null && leaderboards.Count > 0) ? leaderboards[0] : null;
+                if (leaderboardInfo == null)
+                {
+                    OnRetrieveScoresSuccessCallback();
+                    return;
+                }
                 GamePlatformLeaderboard leaderboard = GetLeaderboardById(leaderboardInfo.GetLeaderboardId());
 
                 // Global requests fill Scores and Friends requests fill FriendsScore, both on the
                 // same cached leaderboard.
-                List<GamePlatformScore> scores = (_wantedLeaderboardScores[_wantedLeaderboardScores.Count - 1].Scope == LeaderboardScopes.Global) ? leaderboard.Scores : leaderboard.FriendsScore;
+                List<GamePlatformScore> scores = (_inFlightScoreRequest.Scope == LeaderboardScopes.Global) ? leaderboard.Scores : leaderboard.FriendsScore;
 
                 scores.Clear();
 
