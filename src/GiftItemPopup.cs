@@ -43,6 +43,7 @@ public class GiftItemPopup : MonoBehaviour
         if (giftItem.Items.Count == 1)
         {
             _storeItem1 = CatalogManager.Instance.GetInGameMoneyItem(giftItem.Items[0].ItemType);
+            _storeItem2 = null;
 
             NGUITools.SetActive(Item1.gameObject, false);
             NGUITools.SetActive(Item2.gameObject, false);
