@@ -206,7 +206,7 @@ public class HitAnimationBehavior : MonoBehaviour
             if (list[i] == RagdollHelper.BodyPartName.LeftKnee ||
                 list[i] == RagdollHelper.BodyPartName.RightKnee ||
                 list[i] == RagdollHelper.BodyPartName.LeftFoot ||
-                list[i] == RagdollHelper.BodyPartName.RightHips)
+                list[i] == RagdollHelper.BodyPartName.RightFoot)
             {
                 _hitHeight = HitHeight.Low;
             }
