@@ -344,7 +344,7 @@ public class MainMenu : MonoBehaviour, DemonwareManager.IFacebookReadyHandler
     #region public methods
     public void ToggleLoadingStoreOverlay(bool on)
     {
-            NGUITools.SetActive(LblLoadingStoreOverlay, true);
+            NGUITools.SetActive(LblLoadingStoreOverlay, on);
     }
     #endregion
 
