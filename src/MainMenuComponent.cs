@@ -222,7 +222,14 @@ public class MainMenuComponent : BaseMenuComponent<MainMenu>
         }
         else
         {
-            System.DateTime result = System.DateTime.Parse(s);
+            System.DateTime result;
+            // A value that no longer parses, e.g. after the device's date format changed, counts
+            // as empty.
+            if (!System.DateTime.TryParse(s, out result))
+            {
+                _isThereCourseOfTheDayResult = resultsAreIn;
+                return;
+            }
 
             if (_now.Year > result.Year)
             {
