@@ -103,15 +103,16 @@ public class PauseMenuComponent : ContextComponent
         }
 		
 		// state
-		if (courseData.IsTutoritalteVel() && _pauseMenu.OptionsButton != null)
+		if (_pauseMenu.OptionsButton != null)
 		{
-			// Tutorial levels hide the options button.
-			NGUITools.SetActive(_pauseMenu.OptionsButton, false);
+			// Tutorial levels hide the options button; other levels show it.
+			NGUITools.SetActive(_pauseMenu.OptionsButton, !courseData.IsTutoritalteVel());
 		}
 				
         CameraManager.Instance.HideHammer();
 		
 		// update objective panel
+		NGUITools.SetActive(_pauseMenu.ConfirmPopup.gameObject, false);
 		_pauseMenu.PopupObjective.SetActive(true);
 		UpdateObjective();
 		
