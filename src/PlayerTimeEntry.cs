@@ -153,10 +153,10 @@ public class PlayerTimeEntry : MonoBehaviour
 	public static string GetTimeString(float time)
 	{
         // Formats minutes, seconds and milliseconds. For example, 83.5 gives 1 minute, 23 seconds
-        // and 500 milliseconds, which prints as "01:23:500" because D2 sets only a minimum width.
+        // and 500 milliseconds, which prints as "01:23:500" with milliseconds padded to three digits.
         System.TimeSpan t = System.TimeSpan.FromSeconds(time);
         string elapsedTime =
-            string.Format("{0:D2}:{1:D2}:{2:D2}",
+            string.Format("{0:D2}:{1:D2}:{2:D3}",
                         t.Minutes,
                         t.Seconds,
                         t.Milliseconds
