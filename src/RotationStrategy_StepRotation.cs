@@ -60,7 +60,7 @@ public class RotationStrategy_StepRotation : RotationStrategy
 
         if (_rotationComponentData.RotationDuration > 0.0f)
         {
-            float timeMod = _currentTime % _totalTime;
+            float timeMod = (_currentTime % _totalTime) / _totalTime;
             if (timeMod <= _ratioOfActiveTime)
             {
                 _state = StepRotationState.Step;
