@@ -96,7 +96,10 @@ public class SeasonComponent : MonoBehaviour
 
 			if (seasonUnlocked)
 			{
-				Stargate.SetActive(false);
+				if (Stargate != null)
+				{
+					Stargate.SetActive(false);
+				}
 			}
 			else
 			{
