@@ -25,6 +25,7 @@ public class SeasonsManager
 	private SeasonDataContainer _seasonDataContainer;
 	private ChestContentDataContainer _chestContentDataContainer;
 	private SeasonDifficultyDataContainer _seasonDifficultyDataContainer;
+	private Dictionary<int, SeasonData> _fallbackSeasons = new Dictionary<int, SeasonData>();
 	
 	private static SeasonsManager _instance;
 	
@@ -80,9 +81,9 @@ public class SeasonsManager
 	{
 		SeasonData seasonData = _seasonDataContainer.GetSeason(seasonNumber);
 		
-		if (seasonData == null)
+		if (seasonData == null && !_fallbackSeasons.TryGetValue(seasonNumber, out seasonData))
 		{
-			// The fallback is built fresh on each call, with StarsToUnlock from
+			// Unless UpdateFromJSON stored one, the fallback is built fresh on each call, with StarsToUnlock from
 			// GameProgressManager, and this code does not add it to the container.
 			seasonData = new SeasonData();
 			seasonData.Number = seasonNumber;
@@ -141,6 +142,10 @@ public class SeasonsManager
 						{
 							// A missing starsToUnlock keeps the season's current value.
 							seasonData.StarsToUnlock = JSONObject.GetIntValueFromDict(season, STARS_TO_UNLOCK_KEY, seasonData.StarsToUnlock);
+							if (_seasonDataContainer.GetSeason(seasonNumber) == null)
+							{
+								_fallbackSeasons[seasonNumber] = seasonData;
+							}
 						}
 					}
 				}
