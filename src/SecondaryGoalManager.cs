@@ -262,7 +262,7 @@ public class SecondaryGoalManager
             {
                 bool value = false;
 
-                for (int index = 0; index < _isGoalMonitored.Length && index < _monitoredGoalList.Count; ++index)
+                for (int index = 0; index < _isGoalMonitored.Length; ++index)
                 {
                     value |= _isGoalMonitored[index] == goal.GoalId;
                 }
@@ -488,7 +488,7 @@ public class SecondaryGoalManager
                 }
                 else if (protectedLevel < 20)
                 {
-                    protectedLevel += (numberOfFinishedGoals + 1);
+                    // The stored level is already above the finished count, so it is kept as is.
                     avatarAttr.AvatarLevel = protectedLevel;
                 }
                 else if (protectedLevel > 20)

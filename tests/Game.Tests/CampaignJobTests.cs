@@ -285,6 +285,14 @@ namespace Game.Tests
 			Assert.Contains("LblCharacterLevel \"3\"", s[2]);
 			// 112 + 10 rings + 2 x 50 + 140 for three new stars.
 			Assert.Contains("SoftCurrency=362", player.SavedFile("PlayerSettings/Inventory"));
+
+			// A level above the objectives done (bought upgrades) stays as it is when a pause saves the progress.
+			player = AfterFirstCourse();
+			string character = Path.Combine(player.SaveFolder, "PlayerSettings", "SurferPirateBoy");
+			string saved = File.ReadAllText(character);
+			File.WriteAllText(character, "12" + saved.Substring(saved.IndexOf('\n')));
+			player.Run(NextCourse.Concat(new[] { "trigger Obstacle01(Clone)/Ring1 Avatar", "press UIGameplay Pause", "frames 30" }).ToArray());
+			Assert.StartsWith("12\n", player.SavedFile("PlayerSettings/SurferPirateBoy"));
 		}
 
 		[Fact]
