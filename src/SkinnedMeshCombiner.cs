@@ -240,9 +240,9 @@ public class SkinnedMeshCombiner: MonoBehaviour   {
                         recalculatedIndexesCount++;
                     } catch (Exception ex) {
                         var go = localSubmeshToItem[i];
-                        Logger.LogError(String.Format("Error in bone remapping on {8}: Bone0({0} => {1})(idx: {2}, w: {3}) , Bone1({4} => {5})(idx: {6}, w: {7})",
-                            smrLocal.bones[boneWeights[x].boneIndex0].name, smr.bones[itemToModelBoneIdx[boneWeights[x].boneIndex0]].name, boneWeights[x].boneIndex0, boneWeights[x].weight0,
-                            smrLocal.bones[boneWeights[x].boneIndex1].name, smr.bones[itemToModelBoneIdx[boneWeights[x].boneIndex1]].name, boneWeights[x].boneIndex1, boneWeights[x].weight1
+                        Logger.LogError(String.Format("Error in bone remapping on {4}: Bone0(idx: {0}, w: {1}) , Bone1(idx: {2}, w: {3})",
+                            boneWeights[x].boneIndex0, boneWeights[x].weight0,
+                            boneWeights[x].boneIndex1, boneWeights[x].weight1
                             , go.name), go);
                         Logger.LogError(ex);
                         break;
@@ -338,12 +338,12 @@ public class SkinnedMeshCombiner: MonoBehaviour   {
         // Not merging keeps one submesh per shader mesh, each matching one material.
         finalMesh.CombineMeshes(finalCombineInstances.ToArray(), false, false);
         finalMesh.RecalculateBounds();
-        finalMesh.Optimize();
 
         // Bind poses come from the target's original mesh because every bone index was remapped to
         // its bone list. Bone weights are read again from the shader meshes in merge order.
         finalMesh.bindposes = totalBindPoses;
         finalMesh.boneWeights = GetCombinedBoneWeights(finalCombineInstances);
+        finalMesh.Optimize();
         smr.sharedMesh = finalMesh;
         smr.sharedMaterials = finalMaterials;
         smr.enabled = true;
