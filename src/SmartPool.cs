@@ -34,6 +34,11 @@ public class SmartPool<T> : Pool<T> where T : class
 
     public override void ReleaseAllObjects()
     {
+        while(_availableObjects.Count > 0)
+        {
+            _availableObjects.Pop();
+        }
+
         foreach(T current in _allObjects)
         {
             ReleaseObject(current);
