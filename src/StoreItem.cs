@@ -118,7 +118,8 @@ public class StoreItem
 	{
 		if(storeItem != null)
 		{
-			Title = storeItem.Title.Remove(storeItem.Title.LastIndexOf(" ("));
+			int suffixIndex = storeItem.Title.LastIndexOf(" (");
+			Title = suffixIndex >= 0 ? storeItem.Title.Remove(suffixIndex) : storeItem.Title;
 
 			Description = storeItem.Description;
 			Price = storeItem.Price;
