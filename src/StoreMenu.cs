@@ -508,7 +508,7 @@ public class StoreMenu : MonoBehaviour
                 _isLoadingScreen = true;
                 GameManager.Instance.TimedCallbackService.AddNewTimedCallback(CallbackTimeoutLoadingScreen, 20f, false, true);
             }
-            else
+            else if (!on)
             {
                 GameManager.Instance.TimedCallbackService.RemoveTimedCallback(CallbackTimeoutLoadingScreen);
                 _isLoadingScreen = false;
