@@ -153,8 +153,7 @@ public class TallyScreenMenu : MonoBehaviour
     /// </summary>
     private bool _continuePressed;
 	/// <summary>
-	/// Keeps its previous value when the timer reports a state not in SetStars' switch; it starts
-	/// at 3.
+	/// Set to 3 by SetStars before its switch, which lowers it for the timer states it lists.
 	/// </summary>
 	private int _starsCount = 3;
 	
@@ -394,6 +393,7 @@ public class TallyScreenMenu : MonoBehaviour
     {
         _nextResultStarToActivate = new List<UITweener>();
         _currentStarAnimationCount = 0;
+        _energyAlreadyGiven = 0;
 
         Vector3 charaPosition = _gameManager.AvatarController.transform.position;
         Vector3 emittersPosition = Vector3.zero;
@@ -427,6 +427,7 @@ public class TallyScreenMenu : MonoBehaviour
         }
 
 		TimerComponent.CourseTimerState star = _gameManager.UIManager.Timer.GetStarAmountState();
+		_starsCount = 3;
 		switch(star)
 		{
 			case TimerComponent.CourseTimerState.TwoStar:
