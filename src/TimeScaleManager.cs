@@ -18,6 +18,7 @@ public class TimeScaleManager : MonoBehaviour
 	private float _startedTime;
 
 	private float _prepauseTimeScaleValue;
+	private float _pausedAtTime;
     private TimeScaleDoneCB _timeScaleDoneCB;
 
     private float _fixedDeltaTime;
@@ -64,8 +65,9 @@ public class TimeScaleManager : MonoBehaviour
 				
 				if(_timeScaleDoneCB != null)
 				{
-					_timeScaleDoneCB();
+					TimeScaleDoneCB doneCB = _timeScaleDoneCB;
 					_timeScaleDoneCB = null;
+					doneCB();
 				}
 			}
 			else
@@ -95,7 +97,10 @@ public class TimeScaleManager : MonoBehaviour
 	/// </summary>
 	public void SetTimeScale(float from, float to, float t, TimeScaleDoneCB timeScaleDoneCB)
 	{
-		_fixedDeltaTime = Time.fixedDeltaTime;
+		if (Mathf.Approximately(Time.timeScale, 1.0f))
+		{
+			_fixedDeltaTime = Time.fixedDeltaTime;
+		}
 
 		//If the manager is in middle of sequence then do not allow to set anything
 		if(_timeScaleDoneCB == null) 
@@ -131,11 +136,13 @@ public class TimeScaleManager : MonoBehaviour
 			if (isPause)
 			{
 				_prepauseTimeScaleValue = Time.timeScale;
+				_pausedAtTime = Time.realtimeSinceStartup;
 				Time.timeScale = 0.0f;
 			}
 			else
 			{
 				Time.timeScale = _prepauseTimeScaleValue;
+				_startedTime += Time.realtimeSinceStartup - _pausedAtTime;
 			}
 		}
 	}
