@@ -164,10 +164,12 @@ public class TimedCallbackService : MonoBehaviour
 
     void Update()
     {
-        DoUpdateCallback(_callbackList, false, _newCallbackAdded);
+        bool callbackAdded = _newCallbackAdded;
         _newCallbackAdded = false;
+        DoUpdateCallback(_callbackList, false, callbackAdded);
 
-        DoUpdateCallback(_realTimeCallbackList, true, _newRealTimeCallbackAdded);
+        bool realTimeCallbackAdded = _newRealTimeCallbackAdded;
         _newRealTimeCallbackAdded = false;
+        DoUpdateCallback(_realTimeCallbackList, true, realTimeCallbackAdded);
     }
 }
