@@ -25,9 +25,9 @@ public class TranslationStrategy_Once : TranslationStrategy
             // With offset (0,4,0) and duration 2, time 0.5 adds (0,1,0); from time 2 on, the full
             // offset is written every frame.
             if (aTime < _translationComponentData.TranslationDuration)
-                JointToTranslate.position = InitialPosition + _translationComponentData.TranslationOffset * aTime / _translationComponentData.TranslationDuration;
+                JointToTranslate.localPosition = InitialPosition + _translationComponentData.TranslationOffset * aTime / _translationComponentData.TranslationDuration;
             else
-                JointToTranslate.position = InitialPosition + _translationComponentData.TranslationOffset;
+                JointToTranslate.localPosition = InitialPosition + _translationComponentData.TranslationOffset;
         }
     }
 
