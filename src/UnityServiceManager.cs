@@ -75,15 +75,17 @@ public class UnityServiceManager : MonoBehaviour
 
 		if (_servicesToStart.Count != 0)
 		{
-			foreach (IUnityService service in _servicesToStart)
+			for (int i = 0; i < _servicesToStart.Count; i++)
 			{
-				service.Start();
+				_servicesToStart[i].Start();
 			}
 			_servicesToStart.Clear();
 		}
 
-		foreach (IUnityService service in _services)
+		int serviceCount = _services.Count;
+		for (int i = 0; i < serviceCount; i++)
 		{
+			IUnityService service = _services[i];
 			if (!service.IsPaused)
 			{
 				service.Update();
