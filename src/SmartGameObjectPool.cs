@@ -92,6 +92,11 @@ public class SmartGameObjectPool : GameObjectPool
 
     public override void ReleaseAllObjects()
     {
+        while(_pool.Count > 0)
+        {
+            _pool.Pop();
+        }
+
         foreach(var current in _allObjects)
         {
             current.Release();
