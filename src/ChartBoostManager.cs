@@ -113,7 +113,9 @@ public class ChartBoostManager : MonoBehaviour
 		}
 		else
 		{
-			_lastTimeShownAdAfterXCompletedLevel = System.DateTime.Parse(lastTimeShownAdAfterXCompletedLevel);
+			// A date that no longer parses, e.g. after the device's date format changed, reads as
+			// DateTime.MinValue, long past.
+			System.DateTime.TryParse(lastTimeShownAdAfterXCompletedLevel, out _lastTimeShownAdAfterXCompletedLevel);
 			
 			if (now > _lastTimeShownAdAfterXCompletedLevel.AddDays(1)) // a day passed
 			{
@@ -138,7 +140,7 @@ public class ChartBoostManager : MonoBehaviour
 		}
 		else
 		{
-			_lastTimeShownAdOnGameLoad = System.DateTime.Parse(lastTimeShownAdOnGameLoad);
+			System.DateTime.TryParse(lastTimeShownAdOnGameLoad, out _lastTimeShownAdOnGameLoad);
 			
 			if (now > _lastTimeShownAdOnGameLoad.AddDays(1)) // a day passed
 			{

@@ -154,7 +154,10 @@ public class CourseOfTheDayMenuComponent : BaseMenuComponent<CourseOfTheDayMenu>
             }
             else
             {
-                DateTime dateToCompare = DateTime.Parse(stringDate);
+                DateTime dateToCompare;
+                // A date that no longer parses, e.g. after the device's date format changed, reads as
+                // DateTime.MinValue, so it counts as passed.
+                DateTime.TryParse(stringDate, out dateToCompare);
                 if (now >= dateToCompare)
                 {
                     _resultScreenShown = true;

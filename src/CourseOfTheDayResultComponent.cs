@@ -277,7 +277,10 @@ public class CourseOfTheDayResultComponent : BaseMenuComponent<CourseOfTheDayRes
                 else
                 {
                     DateTime now = DateTime.Now;
-                    DateTime dateToCompare = DateTime.Parse(stringDate);
+                    DateTime dateToCompare;
+                    // A date that no longer parses, e.g. after the device's date format changed, reads as
+                    // DateTime.MinValue, so it counts as passed.
+                    DateTime.TryParse(stringDate, out dateToCompare);
                     // The popup opens only once the saved date has passed, and a new date is saved
                     // at the same moment, so it cannot reopen before then.
                     if (now >= dateToCompare)
