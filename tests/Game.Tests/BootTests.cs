@@ -1,5 +1,5 @@
 /*
- * The start of the game (J01, J05) as the player runs it: first scene, Bootstrap, splash, main menu, and the
+ * The start of the game as the player runs it: first scene, Bootstrap, splash, main menu, and the
  * quit popup that the back key opens on the main menu.
  */
 using Xunit;

@@ -1,7 +1,7 @@
 /*
- * The jobs of the campaign as the player runs them: the first Play into course 1-1-1 (J07), the episode map (J08),
- * a run with rings, checkpoint and end zone (J09), boosts (J10), out of time (J11), pause (J12), the tally (J13),
- * objectives and level up (J14), the level gift (J15), the season-end chests (J16) and the next season (J17).
+ * The jobs of the campaign as the player runs them: the first Play into course 1-1-1, the episode map,
+ * a run with rings, checkpoint and end zone, boosts, out of time, pause, the tally,
+ * objectives and level up, the level gift, the season-end chests and the next season.
  * The first course is played once for the class; the later jobs start from a copy of its save folder.
  */
 using System.IO;

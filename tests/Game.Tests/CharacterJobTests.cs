@@ -1,5 +1,5 @@
 /*
- * The character jobs (J18-J22) as the player runs them: character select reached through Play, the episode map
+ * The character jobs as the player runs them: character select reached through Play, the episode map
  * and its character button, on a save whose first course is done and whose tutorials are finished; the carousel
  * and costumes, buying a character or a costume for hard currency, level upgrades, and the character's energy.
  */
@@ -66,7 +66,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J18_CarouselSelectsCharactersAndCostumesAndTheChoiceIsKeptAfterARestart()
+		public void CarouselSelectsCharactersAndCostumesAndTheChoiceIsKeptAfterARestart()
 		{
 			var player = Save(0, "Unlocked/Characters", "character.SurferPirateBoy\ncharacter.Shawn");
 			string[] s = Screens(player, "screen", "click " + Menu + "BtnNext", "frames 30", "screen",
@@ -94,7 +94,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J19_BuyingACharacterUnlocksItAndTooLittleMoneyLeadsToTheHardCurrencyStore()
+		public void BuyingACharacterUnlocksItAndTooLittleMoneyLeadsToTheHardCurrencyStore()
 		{
 			var player = Save(5);
 			string[] s = Screens(player, "click " + Menu + "BtnNext", "frames 30", "click " + Menu + "BtnBuyCharacter", "frames 5", "screen",
@@ -126,7 +126,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J19_AfterTheFirstCourseTheCharacterSelectTutorialBuysTheSecondCharacterAndLeadsOnWithIt()
+		public void AfterTheFirstCourseTheCharacterSelectTutorialBuysTheSecondCharacterAndLeadsOnWithIt()
 		{
 			const string popup = "click MenuManager/TutorialPopup/BtnYes";
 			var player = new PlayerRunner().Run("frames 150", "click MenuManager/MainMenu/BtnPlay", "frames 60",
@@ -144,7 +144,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J20_BuyingACostumeUnlocksAndSelectsItButALockedCharactersCostumeHasNoPrice()
+		public void BuyingACostumeUnlocksAndSelectsItButALockedCharactersCostumeHasNoPrice()
 		{
 			var player = Save(30);
 			string[] s = Screens(player, "screen", "click " + Menu + "CostumeButton2/BtnBuy", "frames 5",
@@ -168,7 +168,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J21_UpgradePacksRaiseTheLevelAndPacksPassingTwentyAreDisabled()
+		public void UpgradePacksRaiseTheLevelAndPacksPassingTwentyAreDisabled()
 		{
 			var player = Save(200);
 			const string upgrade = "MenuManager/CharacterUpgradeMenu/CharacterUpgrade";
@@ -198,7 +198,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J22_EnergyRefillsByTimeIsSpentByACourseComesBackByStarsAndRefillIsFreeOnceThenPaid()
+		public void EnergyRefillsByTimeIsSpentByACourseComesBackByStarsAndRefillIsFreeOnceThenPaid()
 		{
 			string stamp = DateTime.Now.AddMinutes(-9).ToString(CultureInfo.InvariantCulture);
 			var player = Save(20, "PlayerSettings/SurferPirateBoy", "1\nEnergy:4\n",

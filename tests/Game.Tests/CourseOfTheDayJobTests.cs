@@ -1,6 +1,6 @@
 /*
- * The jobs of the course of the day as the player runs them: play it, free once and then as a paid retry (J30),
- * yesterday's results (J31), and the "results are in" alert on the main menu (J32). The saves are made for each
+ * The jobs of the course of the day as the player runs them: play it, free once and then as a paid retry,
+ * yesterday's results, and the "results are in" alert on the main menu. The saves are made for each
  * case with dates relative to now, as the game's clock is the real one.
  */
 using System;

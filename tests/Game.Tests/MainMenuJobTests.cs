@@ -1,6 +1,6 @@
 /*
- * The jobs of the main menu as the player runs them: the hub and its friends' status line (J03), options (J36),
- * information with credits, trophies and legal text (J37), and the daily login reward (J06). Quit (J05) is in
+ * The jobs of the main menu as the player runs them: the hub and its friends' status line, options,
+ * information with credits, trophies and legal text, and the daily login reward. Quit is in
  * BootTests.
  */
 using System;

@@ -1,8 +1,8 @@
 /*
- * The social jobs as the player runs them: the background sign-in of the online services (J02), achievements
- * (J33), leaderboards and rankings (J34), invite friends (J35) and the Facebook login (J04): without a Facebook
+ * The social jobs as the player runs them: the background sign-in of the online services, achievements,
+ * leaderboards and rankings, invite friends and the Facebook login: without a Facebook
  * account on this machine it ends not logged in; with one and two friends on the server, yesterday's results
- * reward the player first among them (J31).
+ * reward the player first among them.
  */
 using System;
 using System.IO;
@@ -36,7 +36,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J02_ServicesSignInAsAGuestKeptInAccountDataAndOfflineTheyRetryAsWritten()
+		public void ServicesSignInAsAGuestKeptInAccountDataAndOfflineTheyRetryAsWritten()
 		{
 			var player = new PlayerRunner().Run("frames 300");
 			string account = player.SavedFile("PlayerSettings/AccountData").Trim();
@@ -70,7 +70,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J33_CoinsBoostsLevellingUpAndBuyingACharacterUnlockAchievementsOnPlayGamesOnceAndTrophiesShowsThem()
+		public void CoinsBoostsLevellingUpAndBuyingACharacterUnlockAchievementsOnPlayGamesOnceAndTrophiesShowsThem()
 		{
 			var player = PlayedSave();
 			Write(player, "PlayerSettings/Inventory", "HardCurrency=100\nEnergyDrink=1\n");
@@ -105,7 +105,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J34_ACoursesTimeAndStarsGoToTheBoardsTheRankingsReadThemBackAndCompeteShowsTheLeaderboard()
+		public void ACoursesTimeAndStarsGoToTheBoardsTheRankingsReadThemBackAndCompeteShowsTheLeaderboard()
 		{
 			const string hips = "Avatar/joint_Char/Hips";
 			var player = new PlayerRunner().Run("frames 150", "click " + Main + "BtnPlay", "frames 60",
@@ -135,7 +135,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J35_InviteFriendsReturnsToCompeteAndOfflineOpensNoConnection()
+		public void InviteFriendsReturnsToCompeteAndOfflineOpensNoConnection()
 		{
 			var player = new PlayerRunner().Run("frames 300", "click " + Main + "BtnCompete", "frames 20",
 				"click MenuManager/CompeteMenu/BtnInviteFriends", "frames 20", "screen", "offline", "frames 5",
@@ -146,7 +146,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J04_FacebookLoginFromTheMenuOrARankingEndsNotLoggedInAndOfflineOpensNoConnection()
+		public void FacebookLoginFromTheMenuOrARankingEndsNotLoggedInAndOfflineOpensNoConnection()
 		{
 			const string ranking = "MenuManager/EpisodeSelectMenu/Rankings";
 			var player = PlayedSave().Run("frames 300", "click " + Main + "BtnFacebook", "frames 5", "screen",
@@ -163,7 +163,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J31_LoggedInWithTwoFriendsFirstOnYesterdaysBoardOpensTheFirstAmongFriendsPopupWhoseOkRewardsOnce()
+		public void LoggedInWithTwoFriendsFirstOnYesterdaysBoardOpensTheFirstAmongFriendsPopupWhoseOkRewardsOnce()
 		{
 			CourseOfTheDayManager cotd = CourseOfTheDayManager.Instance;
 			string board = "\"" + cotd.GetPreviousLeaderboardId() + "\":";

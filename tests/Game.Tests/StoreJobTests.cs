@@ -1,5 +1,5 @@
 /*
- * The store jobs (J23-J29) as the player runs them: browsing the tabs, buying with soft and hard currency, real
+ * The store jobs as the player runs them: browsing the tabs, buying with soft and hard currency, real
  * money through the billing stand-in (which answers unpaid), an interrupted purchase resumed at the next start,
  * restoring purchases, prices and sales from the remote-content file, and interstitial ads. A paid purchase can only
  * come from a test's own call to the billing stand-in, which a child process cannot receive: that one test drives
@@ -59,7 +59,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J23_Browse_TabsListTheCatalogWithPrices_OwnedShowsOwned_BackCloses_OfflineSaysNoConnection()
+		public void Browse_TabsListTheCatalogWithPrices_OwnedShowsOwned_BackCloses_OfflineSaysNoConnection()
 		{
 			string[] s = Screens(Save("PlayerSettings/Inventory", "CoinsDoubler=1\n"), "screen", "click " + Store + "BtnSpecialItems", "screen",
 				"click " + Store + "BtnHardCurrency", "screen", "back", "frames 5", "screen", "offline", "click MenuManager/MainMenu/BtnStore", "frames 5", "screen");
@@ -102,7 +102,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J24_BuyWithCurrency_SoftAtOnce_HardAfterConfirm_ShortBalanceShowsTheMissingAmount()
+		public void BuyWithCurrency_SoftAtOnce_HardAfterConfirm_ShortBalanceShowsTheMissingAmount()
 		{
 			var player = Save("PlayerSettings/Inventory", "SoftCurrency=200\nHardCurrency=100\nRewind=1\n");
 			const string consumables = "click " + Store + "StoreItemUIGridConsumables/";
@@ -129,7 +129,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J25_RealMoney_TheBillingServiceAnswersUnpaid_PurchaseFailsAndNothingIsGranted()
+		public void RealMoney_TheBillingServiceAnswersUnpaid_PurchaseFailsAndNothingIsGranted()
 		{
 			var player = new PlayerRunner();
 			string[] s = Screens(player, "click " + Store + "BtnSpecialItems", "click " + Store + "StoreItemUIGridSpecialItems/1_StoreItemCoinDoubler(Clone)/BtnRealCurrency",
@@ -155,7 +155,7 @@ namespace Game.Tests
 		/// stand-in is told that the buyer paid for the pack that the store's price button asked it for.
 		/// </summary>
 		[Fact]
-		public void J25_RealMoney_PaidByTheTestsOwnCall_GrantsTheCoinsSwitchesAdsOffAndShowsSuccess()
+		public void RealMoney_PaidByTheTestsOwnCall_GrantsTheCoinsSwitchesAdsOffAndShowsSuccess()
 		{
 			ManagerTestHelper.FreshSaveFolder();
 			ManagerTestHelper.Renew<InventoryManager>();
@@ -186,7 +186,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J26_AnInterruptedPurchaseIsAskedForAtTheNextStart_UnpaidItIsDroppedWithoutAGrant()
+		public void AnInterruptedPurchaseIsAskedForAtTheNextStart_UnpaidItIsDroppedWithoutAGrant()
 		{
 			var player = Save("PlayerSettings/Inventory", "SoftCurrency=7\nLastPurchaseID=" + CatalogManager.STARTER_PACK_ITEM_ID + "\n");
 			player.Run("frames 200", "screen");
@@ -197,7 +197,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J27_RestorePurchases_AsksFirst_ReportsTheResult_AndOfflineSaysNoConnection()
+		public void RestorePurchases_AsksFirst_ReportsTheResult_AndOfflineSaysNoConnection()
 		{
 			var player = new PlayerRunner();
 			string[] s = Screens(player, "click " + Store + "BtnRestore", "screen", "click " + Store + "RestoreConfirm/BtnYes", "frames 3", "screen",
@@ -215,7 +215,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J28_TheRemoteContentFileChangesAPriceAndStartsASale_TheStoreShowsAndChargesIt()
+		public void TheRemoteContentFileChangesAPriceAndStartsASale_TheStoreShowsAndChargesIt()
 		{
 			long start = EpochConverter.ToEpoch(DateTime.UtcNow.AddHours(-1));
 			var player = Save("PlayerSettings/Inventory", "SoftCurrency=200\n", "DynamicContent.json", "{\"Store\": {\"InGameMoneyItems\": ["
@@ -231,7 +231,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J29_FinishingTheSetCourseAsksForAnInterstitial_NoneIsShown_AndAfterPayingItIsNotAsked()
+		public void FinishingTheSetCourseAsksForAnInterstitial_NoneIsShown_AndAfterPayingItIsNotAsked()
 		{
 			var player = Save(CourseThreeReady).Run(PlayCourseThree.Concat(EndCourse).ToArray());
 			Assert.Contains("DidFailToLoadInterstitialEvent: OnLevelCompletion : NoAdFound", player.Log);

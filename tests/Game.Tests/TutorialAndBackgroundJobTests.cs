@@ -1,6 +1,6 @@
 /*
- * The tutorials (J38), the course creator (J39), the local notifications (J41), automatic saving (J42) and the
- * analytics events (J43) as the player runs them. Rate this app (J40) has no entry in the game's code.
+ * The tutorials, the course creator, the local notifications, automatic saving and the
+ * analytics events as the player runs them. Rate this app has no entry in the game's code.
  */
 using System.IO;
 using System.Linq;
@@ -24,7 +24,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J38_FreeBoostOnTheFirstCourse()
+		public void FreeBoostOnTheFirstCourse()
 		{
 			var player = new PlayerRunner().Run("frames 150", "click " + Main + "BtnPlay", "frames 60", "screen",
 				"press UIGameplay/TutorialConsumablePopup OnBoost3Pressed", "frames 40", "screen");
@@ -37,7 +37,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J38_MenuTutorialsBlockOtherButtonsAreSavedAndReplayFromInformation()
+		public void MenuTutorialsBlockOtherButtonsAreSavedAndReplayFromInformation()
 		{
 			var player = FirstCoursePlayed().Run("frames 150", "click " + Main + "BtnPlay", "frames 30", "screen",
 				"click MenuManager/TutorialPopup/BtnYes", "frames 10", "click " + Course2, "click MenuManager/EpisodeSelectMenu/BtnCharacter",
@@ -65,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J39_CourseCreatorDeleteCreateTryToTheEndAndLeaveTheEditorThroughTheQuitPopup()
+		public void CourseCreatorDeleteCreateTryToTheEndAndLeaveTheEditorThroughTheQuitPopup()
 		{
 			const string creator = "MenuManager/CourseCreatorMenu/", course = "MenuManager/CourseMenu/", delete = "MenuManager/CourseDeletePopup/";
 			string[] create = { "click " + course + "BtnEdit", "frames 10", "click MenuManager/CourseThemeSelectMenu/ThemeForest", "frames 10",
@@ -96,7 +96,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J42_QuittingMidMenuAndStartingAgainKeepsInventoryProgressTutorialsAndAchievements()
+		public void QuittingMidMenuAndStartingAgainKeepsInventoryProgressTutorialsAndAchievements()
 		{
 			var player = new PlayerRunner().Run("frames 150", "click " + Main + "BtnPlay", "frames 60",
 				"press UIGameplay/TutorialConsumablePopup OnBoost1Pressed", "frames 200", "trigger Obstacle01(Clone)/Ring1 Avatar",
@@ -122,7 +122,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J41_J43_NotificationsOnEachMainMenuStartAndAnalyticsEvents()
+		public void NotificationsOnEachMainMenuStartAndAnalyticsEvents()
 		{
 			var player = new PlayerRunner().Run("frames 150", "click " + Main + "BtnStore", "frames 20", "click MenuManager/Store/BtnHardCurrency",
 				"frames 10", "click MenuManager/Store/StoreItemUIGridHardCurrency/1_StoreItemHardCurrency(Clone)/BtnRealCurrency", "frames 30",
